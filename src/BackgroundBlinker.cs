@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Pulses image alpha along BlinkCurve in game time and keeps the colour's RGB.
+/// </summary>
+public class BackgroundBlinker : MonoBehaviour
+{
+	public AnimationCurve BlinkCurve;
+	public float BlinkSpeed = 1;
+	private Image _imageComponentRef;
+	private float _blinkingTime;
+
+	Color _defaultColor;
+
+	private void Start ()
+	{
+		_imageComponentRef = GetComponent<Image>();
+		_defaultColor = _imageComponentRef.color;
+
+		// A random phase keeps several blinkers out of step.
+		_blinkingTime = MathUtils.Random.Range(0, 1f);
+	}
+
+	private void Update ()
+	{
+		_blinkingTime += Singleton.TimeMachine.deltaTimeGame;
+
+		// Time wraps every 1 s and is then divided by BlinkSpeed. With a speed above 1 the curve
+		// is read only up to 1/BlinkSpeed.
+		_defaultColor.a = Mathf.Lerp(0f, 1f, BlinkCurve.Evaluate((_blinkingTime % 1f) /  BlinkSpeed ));
+		_imageComponentRef.color = _defaultColor;
+	}
+
+	/// <summary>
+	/// Takes the image's present colour as the base RGB for blinking.
+	/// </summary>
+	public void SaveCurrentColor()
+	{
+		if (_imageComponentRef == null) _imageComponentRef = GetComponent<Image>();
+		_defaultColor = _imageComponentRef.color;
+	}
+
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Changes speed by dividing the player's drag by speedFactor and swapping its trail for a slow or
+/// fast one.
+/// </summary>
+public class SpeedBooster : BaseBoosterEffect
+{
+    ParticleControl associatedParticle;
+
+    public float speedFactor;
+    private float _defaultDrag = 0.0f;
+
+    protected override void OnBoosterStart(){
+        base.OnBoosterStart();
+
+        _defaultDrag = _affectedPlayer.GetComponent<Rigidbody2D>().drag;
+        // Example: drag 2 and factor 2 give drag 1 (faster); factor 0.5 gives 4. A factor of zero
+        // would divide by zero.
+        float newDrag = _defaultDrag / speedFactor;
+        _affectedPlayer.GetComponent<Rigidbody2D>().drag = newDrag;
+        _affectedPlayer.GetComponent<Character>().trailParticle.Stop(false);
+
+        ParticleManager.ParticleType newType = ParticleManager.ParticleType.UNDEFINED;
+
+        // Only player ids 1 and 2 get a per-player trail; others leave the type UNDEFINED.
+        switch (_affectedPlayer.GetComponent<Character>().PlayerId)
+        {
+            case 1:
+                newType = (speedFactor < 1.0f) ? ParticleManager.ParticleType.SLOW_TRAIL_P1 : ParticleManager.ParticleType.FAST_TRAIL_P1;
+                break;
+            case 2:
+                newType = (speedFactor < 1.0f) ? ParticleManager.ParticleType.SLOW_TRAIL_P2 : ParticleManager.ParticleType.FAST_TRAIL_P2;
+                break;
+            default:
+                break;
+        }
+
+        Singleton.ParticleManager.SpawnAndAttachParticleControl((speedFactor < 1.0f) ? ParticleManager.ParticleType.SLOW_TRAIL : ParticleManager.ParticleType.FAST_TRAIL, _affectedPlayer.gameObject);
+        associatedParticle = Singleton.ParticleManager.SpawnAndAttachParticleControl(newType, _affectedPlayer.gameObject);
+    }
+
+    protected override void OnBoosterEnd(){
+        if (_affectedPlayer == null) return;
+		// Restores the drag captured at start, so another drag change made meanwhile would be
+		// overwritten.
+		_affectedPlayer.GetComponent<Rigidbody2D>().drag = _defaultDrag;
+        base.OnBoosterEnd();
+        associatedParticle.Stop(true);
+        _affectedPlayer.GetComponent<Character>().trailParticle.Play(1.0f, false);
+    }
+
+
+    protected override void BoosterUpdate(){
+        base.BoosterUpdate();
+    }
+
+}
