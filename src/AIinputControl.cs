@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataManager;
+using static DataManager;
 
 
 //ai providing aiming by sensing the weapon and generation some accuracy for holding it (default one)
@@ -73,7 +73,7 @@ public class AIinputControl : MonoBehaviour
     {
         if (enemyPlayer == null)
         {
-            enemyPlayer = GameManager.Instance.battleInspector.GetRandomEnemyFor(gameObject);
+            enemyPlayer = Singleton.GameManager.battleInspector.GetRandomEnemyFor(gameObject);
         }
         // With no enemy found the state drops to IDLE, but the decision step below still runs.
         // IDLE then moves to GET_WEAPON on the next PROGRESS step.
@@ -82,7 +82,7 @@ public class AIinputControl : MonoBehaviour
 
         // Decisions run only when this timer runs out, so a longer decisionPeriod makes the
         // fighter react more slowly. The obstacle rays are also cast only on decision ticks.
-        _fDecisionTimer -= TimeMachine.Instance.fixedTimeDelta;
+        _fDecisionTimer -= Singleton.TimeMachine.fixedTimeDelta;
         if (_fDecisionTimer > 0.0f)
             return;		
 		
@@ -132,7 +132,7 @@ public class AIinputControl : MonoBehaviour
                         // place.
                         if (GetComponent<Character>().AttachedWeapon == null)
                         {
-                            SpawnPoint closestWeaponSpawn = (SpawnPoint)GameManager.Instance.battleInspector.layoutDesc.GetClosestWeaponSpawnPoint(gameObject.transform.position);
+                            SpawnPoint closestWeaponSpawn = (SpawnPoint)Singleton.GameManager.battleInspector.layoutDesc.GetClosestWeaponSpawnPoint(gameObject.transform.position);
                             if (closestWeaponSpawn != null)
                             {
                                 _v2CurrentTarget = closestWeaponSpawn.transform.position;
@@ -145,7 +145,7 @@ public class AIinputControl : MonoBehaviour
                             //Attack according to the weapon type
 
                             ItemManager.Weapon weaponType = GetComponent<Character>().AttachedWeapon.GetComponent<BaseWeaponControl>().weaponType;
-                            ItemManager.WeaponCategory weaponCategory = ItemManager.Instance.GetWeaponCategory(weaponType);
+                            ItemManager.WeaponCategory weaponCategory = Singleton.ItemManager.GetWeaponCategory(weaponType);
                             // The weapon category picks the attack state. A category outside these
                             // three leaves the fighter in GET_WEAPON, re-checking on every
                             // decision.
@@ -288,7 +288,7 @@ public class AIinputControl : MonoBehaviour
                             // The timer only advances on ticks with no obstacle hit, and then by a
                             // single frame of time per decision rather than by the whole decision
                             // period.
-                            _fAvoidTimer += TimeMachine.Instance.fixedTimeDelta;
+                            _fAvoidTimer += Singleton.TimeMachine.fixedTimeDelta;
                             if (_fAvoidTimer > AVOID_MAX_TIME) //Could not avoid, go to IDLE and AVOID again
                             {
                                 SetState(AIstate.IDLE);
@@ -608,22 +608,22 @@ public class AIinputControl : MonoBehaviour
         ConfigDataManager.AIDifficultySettings difficultySettings = null;
 
         //hack here not verry obvious           
-        if(string.IsNullOrEmpty(GameManager.Instance.CurrentObjective.MissionID))
+        if(string.IsNullOrEmpty(Singleton.GameManager.CurrentObjective.MissionID))
         {
             //its botmatch or PVP just for determine if it is quickMatch or KOTH
-            if(GameManager.Instance.CurrentObjective.CurrentObjective == GameManager.BaseObjectiveDescription.ObjectiveType.KING_OF_THE_HILL)
+            if(Singleton.GameManager.CurrentObjective.CurrentObjective == GameManager.BaseObjectiveDescription.ObjectiveType.KING_OF_THE_HILL)
             {
-                difficultySettings = ConfigManager.Instance.Viewer.GetAIDifficultySettingsForKOTH();
+                difficultySettings = Singleton.DataManager.ConfigManager.Viewer.GetAIDifficultySettingsForKOTH();
             }
             else
             {
-                difficultySettings = ConfigManager.Instance.Viewer.GetAIDifficultySettingsForQuickMatch();
+                difficultySettings = Singleton.DataManager.ConfigManager.Viewer.GetAIDifficultySettingsForQuickMatch();
             }          
         }
         else //Mission
         {
             {
-                difficultySettings = ConfigManager.Instance.Viewer.GetAIDifficultySettings(GameManager.Instance.CurrentObjective.EnemyDifficulty);
+                difficultySettings = Singleton.DataManager.ConfigManager.Viewer.GetAIDifficultySettings(Singleton.GameManager.CurrentObjective.EnemyDifficulty);
             }
         }
 

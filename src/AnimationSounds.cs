@@ -19,18 +19,18 @@ public class AnimationSounds : MonoBehaviour {
 	{
 		Mute ();
 	 	// The float.MaxValue argument is passed the same way to every PlaySFX call here.
-	 	currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.LIGHTSABER_LIGHTMOVE, float.MaxValue);
+	 	currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.LIGHTSABER_LIGHTMOVE, float.MaxValue);
 	}
 
 	void LightSaberQuickMove()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.LIGHTSABER_QUICKMOVE, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.LIGHTSABER_QUICKMOVE, float.MaxValue);
 	}
 	void LightSaberStedy()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.LIGHTSABER_STEDY, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.LIGHTSABER_STEDY, float.MaxValue);
 	}
 
 	/// <summary>
@@ -39,89 +39,89 @@ public class AnimationSounds : MonoBehaviour {
 	void SwordMove()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWING, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWING, float.MaxValue);
 	}
 
 	void Swing()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWING, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWING, float.MaxValue);
 	}
 
 	void PickaxeIn()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.PICKAXE_IN, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.PICKAXE_IN, float.MaxValue);
 	}
 	void PickaxeOut()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.PICKAXE_OUT, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.PICKAXE_OUT, float.MaxValue);
 	}
 	void DroppingThings()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.DROPPING_THINGS, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.DROPPING_THINGS, float.MaxValue);
 	}
 	void BowShot()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.BOW_SHOT, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.BOW_SHOT, float.MaxValue);
 	}
 	void Catch()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.CATCH, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.CATCH, float.MaxValue);
 	}
 	void Revolver()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.REVOLVER, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.REVOLVER, float.MaxValue);
 	}
 	void ReloadQuick()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.RELOAD_QUICK, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.RELOAD_QUICK, float.MaxValue);
 	}
 	void ReloadSlow()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.RELOAD_SLOW, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.RELOAD_SLOW, float.MaxValue);
 	}
 	void HeavyThrow()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.HEAVY_THROW, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.HEAVY_THROW, float.MaxValue);
 	}
 	void HeavyCatch()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.HEAVY_CATCH, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.HEAVY_CATCH, float.MaxValue);
 	}
 	void SwordIn()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWORD_IN, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWORD_IN, float.MaxValue);
 	}
 	void SwordOut()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWORD_OUT, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.SWORD_OUT, float.MaxValue);
 	}
 	void Igni()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.IGNI, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.IGNI, float.MaxValue);
 	}
 	void FlippingPizzaIn()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.FLIPPING_PIZZA_IN, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.FLIPPING_PIZZA_IN, float.MaxValue);
 	}
 	
 	void FlippingPizzaOut()
 	{
 		Mute ();
-		currentSFX = SoundManagerValvatix.Instance.PlaySFX (SoundManagerValvatix.TypeOfSFX.FLIPPING_PIZZA_OUT, float.MaxValue);
+		currentSFX = Singleton.SoundManagerValvatix.PlaySFX (SoundManagerValvatix.TypeOfSFX.FLIPPING_PIZZA_OUT, float.MaxValue);
 	}
 }

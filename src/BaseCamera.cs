@@ -453,7 +453,7 @@ public class BaseCamera : MonoBehaviour
 		MoveToInternal(v3DestPoint, curveType, t);
 	}
 
-	public void Move(Vector2 v2MoveVector, ECameraCurve curveType, float t)
+	public void Move(Vector2 v2MoveVector, ECameraCurve curveType, float t = 0f)
 	{
 		_TargetRigidBody = null;
 		Vector2 v2MoveToPoint = _myCamera.transform.position.ToVector2() + v2MoveVector;
@@ -589,7 +589,7 @@ public class BaseCamera : MonoBehaviour
 		SetNewCameraOrtoSize(_fDestOrtho);
 	}
 
-	public void Zoom(float zoomPerc, ECameraCurve curveType, float t)
+	public void Zoom(float zoomPerc, ECameraCurve curveType, float t = 0f)
 	{
 		// Zoom requests are refused while following a rigidbody because speed-based zoom owns the
 		// size then.

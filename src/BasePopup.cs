@@ -91,7 +91,7 @@ public class BasePopup : BaseInputController, IPointerClickHandler {
         if (buttonGO == null)
             return;
             
-        if (actionType != ButtonTriggerControl.ButtonActionType.NormalClick)
+        if (actionType != ButtonTriggerControl.ButtonActionType.POINTER_UP)
             return;
             
         switch (buttonGO.name)

@@ -91,7 +91,7 @@ public class BatarangWeapon : BaseRangedWeapon
 		// Sharing the weapon's layer makes the projectile collide according to its owner's weapon
 		// layer.
 		projectile.layer = gameObject.layer;
-		if (weaponOrientation == CharMotionControl.FacingEnum.FACE_UP_LEFT)
+		if (weaponOrientation == Character.PlayerOrientation.LEFT)
 		{
 			Vector3 newScale = projectile.GetComponent<BaseProjectileControl>().ProjectileSprite.transform.localScale;
 			newScale.x *= -1f;

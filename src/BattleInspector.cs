@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Usefull;
+using static Usefull;
 
 /// <summary>
 /// Keeps both team lists and assigns each spawned fighter the other list as its enemies, so later

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DataManager.ConfigDataManager;
+using static DataManager.ConfigDataManager;
 using UnityEngine;
 
 public class BenchmarkManager : BaseSingletonObject

@@ -79,7 +79,7 @@ public class Character : MonoBehaviour
 		if( false == shieldEnable )
 		{
 			// God mode under manual control, or a running benchmark, makes the character immune.
-			if ( ( Singleton.DebugManager.IsGodModeSet( ) && GetComponent<CharacterInputControl>( ).controlType == DebugManager.ManualControlType.e_kManualControlOn ) || Singleton.BenchmarkManager.IsStarted()  )
+			if ( ( Singleton.DebugManager.IsGodModeSet( ) && GetComponent<CharacterInputControl>( ).controlType == CharacterInputControl.ControlType.PLAYER ) || Singleton.BenchmarkManager.IsStarted()  )
 				return;
 			
 			if ( evt.GameObjectThatEnteredDeadlyCollider == gameObject )
@@ -156,7 +156,7 @@ public class Character : MonoBehaviour
 	{
 		if( false == shieldEnable )
 		{
-			if ( ( Singleton.DebugManager.IsGodModeSet( ) && GetComponent<CharacterInputControl>( ).controlType == DebugManager.ManualControlType.e_kManualControlOn ) || Singleton.BenchmarkManager.IsStarted() )
+			if ( ( Singleton.DebugManager.IsGodModeSet( ) && GetComponent<CharacterInputControl>( ).controlType == CharacterInputControl.ControlType.PLAYER ) || Singleton.BenchmarkManager.IsStarted() )
 				return;
 				
 			// Hits on an already defeated character are ignored.
@@ -444,9 +444,9 @@ public class Character : MonoBehaviour
 
 	private void SpawnKillEffectParticle( Vector3 pos )
 	{
-		// The FINAL_BOOM effect is used when the objective reports PLAYER_ONE; every other result
+		// The FINAL_BOOM effect is used when the objective reports MISSION_DONE; every other result
 		// gets STAR_BOOM.
-		if( Singleton.GameManager.CurrentObjective.CheckObjectiveStatus( ) == ObjectiveManager.ObjectiveResult.PLAYER_ONE )
+		if( Singleton.GameManager.CurrentObjective.CheckObjectiveStatus( ) == GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_DONE )
 		{
 			Singleton.ParticleManager.SpawnParticleControl ( ParticleManager.ParticleType.FINAL_BOOM, pos, 1.0f, true );
 		}

@@ -34,7 +34,7 @@ public abstract class CollectionItemControl : MonoBehaviour
     
     private void OnButtonAction( ButtonTriggerControl.ButtonActionType actionType , GameObject buttonGO )
     {
-        if( actionType == ButtonTriggerControl.ButtonActionType.BUTTON_CLICK )
+        if( actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP )
         {
             // The popup is shown before it is given the item, using the id stored by the last
             // SetItem.

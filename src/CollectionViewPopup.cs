@@ -1,6 +1,6 @@
 using UnityEngine;
-using DataManager.ConfigDataManager;
-using DataManager.ProfileDataManager;
+using static DataManager.ConfigDataManager;
+using static DataManager.ProfileDataManager;
 
 /// <summary>
 /// Shows one collectible hero or arena: its tier, name, description and a craft price, or the
@@ -241,7 +241,7 @@ public class CollectionViewPopup : BasePopup
         // buttonGO.name itself after it returns.
         base.OnButtonAction(actionType, buttonGO);
 
-        if (actionType != ButtonTriggerControl.ButtonActionType.NormalClick)
+        if (actionType != ButtonTriggerControl.ButtonActionType.POINTER_UP)
             return;
             
         switch (buttonGO.name)

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DataManager;
+using static DataManager;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -36,11 +36,11 @@ public class CollectionsInputController : BaseInputController
 
         // Both lists must be loaded before ActivateTab, since UpdateCollectionPage reads their
         // counts.
-        _mapsList = base.Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("maps");
-        _heroesList = base.Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("characters");
+        _mapsList = Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("maps");
+        _heroesList = Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("characters");
         // Crafting can change what a slot shows, so the visible page is refreshed on every crafted
         // item.
-        base.Singleton.ShopManager.OnItemCrafted += new ShopManager.ItemCraftedDelegate(OnItemCrafted);
+        Singleton.ShopManager.OnItemCrafted += new ShopManager.ItemCraftedDelegate(OnItemCrafted);
 
         ActivateTab(0);
     }
@@ -50,7 +50,7 @@ public class CollectionsInputController : BaseInputController
         base.OnDestroy();
         // Removing a freshly built delegate still detaches the handler, because delegate equality
         // compares target and method.
-        base.Singleton.ShopManager.OnItemCrafted -= new ShopManager.ItemCraftedDelegate(OnItemCrafted);
+        Singleton.ShopManager.OnItemCrafted -= new ShopManager.ItemCraftedDelegate(OnItemCrafted);
     }
 
     /// <summary>
@@ -178,12 +178,12 @@ public class CollectionsInputController : BaseInputController
         // Refreshes the active tab before the popup shows the crafted item.
         UpdateCollectionPage();
 
-        if (craftedItemCategoryID == "character")
+        if (craftedItemCategoryID == "characters")
         {
-            base.Singleton.RateThisAppManager.RateUsThirdScenarioPotential();
+            Singleton.RateThisAppManager.RateUsThirdScenarioPotential();
         }
 
-        base.Singleton.GuiManager.CollectionViewPopup.GetComponent<CollectionViewPopup>().SetCollectionItemInfo(craftedItemID, craftedItemCategoryID);
+        Singleton.GuiManager.CollectionViewPopup.GetComponent<CollectionViewPopup>().SetCollectionItemInfo(craftedItemID, craftedItemCategoryID);
     }
 
     protected override void OnButtonAction(ButtonTriggerControl.ButtonActionType actionType, GameObject buttonGO)
@@ -200,28 +200,28 @@ public class CollectionsInputController : BaseInputController
         switch (buttonGO.name)
         {
             case "ArenaTabButton":
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    base.Singleton.BIManager.LogEvent<BIManager.MENU_COLLECTIONS>(BIManager.MENU_COLLECTIONS.COLLECTIONS_CHOOSE, "CollectionType", "Arenas");
+                    Singleton.BIManager.LogEvent<BIManager.MENU_COLLECTIONS>(BIManager.MENU_COLLECTIONS.COLLECTIONS_CHOOSE, "CollectionType", "Arenas");
                     ActivateTab(1);
                 }
                 break;
             case "HeroesTabButton":
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    base.Singleton.BIManager.LogEvent<BIManager.MENU_COLLECTIONS>(BIManager.MENU_COLLECTIONS.COLLECTIONS_CHOOSE, "CollectionType", "Heroes");
+                    Singleton.BIManager.LogEvent<BIManager.MENU_COLLECTIONS>(BIManager.MENU_COLLECTIONS.COLLECTIONS_CHOOSE, "CollectionType", "Heroes");
                     ActivateTab(0);
                 }
                 break;
             case "ReturnButton":
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    base.Singleton.BIManager.LogEvent<BIManager.MENU_COLLECTIONS>(BIManager.MENU_COLLECTIONS.COLLECTIONS_BACK);
-                    base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
+                    Singleton.BIManager.LogEvent<BIManager.MENU_COLLECTIONS>(BIManager.MENU_COLLECTIONS.COLLECTIONS_BACK);
+                    Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
                 }
                 break;
             case "LeftButton":
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
                     // The step is 8, matching NUMBER_OF_ITEMS_SHOWN; the start index stays a
                     // multiple of 8 only while these match, and the button interactable flags keep
@@ -238,7 +238,7 @@ public class CollectionsInputController : BaseInputController
                 }
                 break;
             case "RightButton":
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
                     if (_activeTab == 0)
                     {

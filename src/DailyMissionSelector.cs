@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DataManager;
+using static DataManager;
 
 
 #region SELECTORS
@@ -75,7 +75,7 @@ public class DailyMissionSelector : MonoBehaviour
             {
                 ItemsCollection.Add(retreivedMissionsList[i].missionDescription.missionId);
 
-                if (Singleton.DataManager.ProfileManager.Viewer.GetMissionStatus(retreivedMissionsList[i].missionDescription.missionId) == ProfileDataManager.MissionStatusEnum.UNLOCKED)
+                if (Singleton.DataManager.ProfileManager.Viewer.GetDailyMissionStatus(retreivedMissionsList[i].missionDescription.missionId) == ProfileDataManager.MissionStatusEnum.UNLOCKED)
                 {
                     startingItemIndex = i;
                 }

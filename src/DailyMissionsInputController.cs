@@ -1,4 +1,4 @@
-using DataManager;
+using static DataManager;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,7 +20,7 @@ public class DailyMissionsInputController : BaseInputController
     protected override void Start()
     {
         base.Start();
-        base.Singleton.ScenesManager.OnSceneLoad += new ScenesManager.LevelStateCallback(this.OnSceneLoad);
+        Singleton.ScenesManager.OnSceneLoad += new ScenesManager.LevelStateCallback(this.OnSceneLoad);
         
         MissionsScrollView.OnScrollStartDrag += OnScrollStartDrag;
         MissionsScrollView.OnItemSelectedByUser += OnItemSelectedByUser;
@@ -70,7 +70,7 @@ public class DailyMissionsInputController : BaseInputController
         // loads do not repeat it.
         if (scene == ScenesManager.ESceneType.SCENE_DAILY_MISSIONS && phase == ScenesManager.LevelStatePhase.END)
         {
-            base.Singleton.ScenesManager.OnSceneLoad -= new ScenesManager.LevelStateCallback(this.OnSceneLoad);
+            Singleton.ScenesManager.OnSceneLoad -= new ScenesManager.LevelStateCallback(this.OnSceneLoad);
 
             Singleton.DataManager.ProfileManager.RefreshDailyMissions();
             MissionSelector.PopulateScrollViewWithItemsAndReturnActiveMissionIndex();
@@ -151,7 +151,7 @@ public class DailyMissionsInputController : BaseInputController
         // Tapping the centered item starts it only if it is unlocked.
         if (missionStatus == ProfileDataManager.MissionStatusEnum.UNLOCKED)
         {
-            base.Singleton.GameManager.DailyMissionSetup(MissionSelector.GetCurrentlySelectedItemFromScrollView());
+            Singleton.GameManager.DailyMissionSetup(MissionSelector.GetCurrentlySelectedItemFromScrollView());
         }
     }
 
@@ -175,10 +175,10 @@ public class DailyMissionsInputController : BaseInputController
             // Starts the selected mission with no status check, unlike tapping the item itself.
             case "ChooseMissionButton":
                 string selectedMissionKey = MissionSelector.GetCurrentlySelectedItemFromScrollView();
-                base.Singleton.GameManager.DailyMissionSetup(selectedMissionKey);
+                Singleton.GameManager.DailyMissionSetup(selectedMissionKey);
                 break;
             case "ReturnButton":
-                base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
+                Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
                 break;
 
             default:

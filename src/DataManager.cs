@@ -6,8 +6,6 @@ using System.Xml.Serialization;
 using System.Reflection;
 using UnityEngine;
 using DebugToolbar;
-using ShopManager;
-using ItemManager;                              // import class Weapon
 
 using Debug = UnityEngine.Debug;
 
@@ -794,7 +792,8 @@ public class DataManager : BaseSingletonObject {
             NOT_STARTED,
             AFTER_FIGHT,
             IN_LOTTERY,
-            TUTORIAL_DONE
+            TUTORIAL_DONE,
+            KNOW_HOW_DONE
         }
 
         /// <summary>
@@ -1045,7 +1044,7 @@ public class DataManager : BaseSingletonObject {
         }
 
         private void OnSceneLoad(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase) {
-            if (phase == ScenesManager.LevelStatePhase.INITIALIZED) {
+            if (phase == ScenesManager.LevelStatePhase.BEGIN) {
                 Singleton.EventManager.AddListener<DebugToolbar.Events.EventPlusMinus>(DebugToolbarPlusMinus);
             }
         }

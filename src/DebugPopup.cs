@@ -106,7 +106,7 @@ public class DebugPopup : BasePopup {
     {
         base.OnButtonAction(actionType, buttonGO);
 
-        if (actionType != ButtonTriggerControl.ButtonActionType.NormalClick)
+        if (actionType != ButtonTriggerControl.ButtonActionType.POINTER_UP)
             return;
             
         switch (buttonGO.name)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.MVP;
 
 /// <summary>
 /// Repeating cycle: wait a random idle time, rattle, burst with a big fire that pushes bodies or

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.MVP;
 
 /// <summary>
 /// Same idle and rattle cycle as FlameThrower, but the burst fires head1, head2 and head3 in turn.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataManager;
+using static DataManager;
 
 public partial class GameManager : BaseSingletonObject
 {

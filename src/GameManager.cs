@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using DataManager;
+using static DataManager;
 
 public partial class GameManager : BaseSingletonObject
 {
@@ -585,7 +585,7 @@ public partial class GameManager : BaseSingletonObject
                 battleInspector = battleInspectorInSceneGameObject.GetComponent<BattleInspector>();
 
 
-                BattleContextUiController bcUiInSceneGameObject = FindObjectOfType<BattleContextUiController>();
+                BattleContextUiController bcUiInSceneGameObject = UnityEngine.Object.FindObjectOfType<BattleContextUiController>();
                 if (bcUiInSceneGameObject != null)
                 {
                     bcUiInSceneGameObject.ContextGuiEarlyRegister();
@@ -898,7 +898,7 @@ public partial class GameManager : BaseSingletonObject
 
         if (ShouldCharacterBeRemoved(playerObject))
         {
-            Destroy(playerObject, ENEMY_AI_DESTROY_TIME);
+            UnityEngine.Object.Destroy(playerObject, ENEMY_AI_DESTROY_TIME);
         }
     }
 
@@ -913,7 +913,7 @@ public partial class GameManager : BaseSingletonObject
 
         Singleton.GameManager.battleInspector.RemoveEnemyFromList(playerObject);
 
-        Destroy(playerObject, ENEMY_AI_DESTROY_TIME);
+        UnityEngine.Object.Destroy(playerObject, ENEMY_AI_DESTROY_TIME);
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-using DataManager;
+using static DataManager;
 
 public partial class GameManager : BaseSingletonObject
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataManager;
+using static DataManager;
 
 public partial class GameManager : BaseSingletonObject
 {
@@ -158,7 +158,7 @@ public partial class GameManager : BaseSingletonObject
             //King of the hill - the main condition is the P2 kill
             if (_iPlayer2Score > 0)
             {
-                return MissionObjectiveStatus.MISSION_FAILED;
+                return MissionObjectiveStatus.MISSION_DONE;
             }
 
             return MissionObjectiveStatus.MISSION_IN_PROGRESS;

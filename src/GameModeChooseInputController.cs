@@ -28,38 +28,38 @@ public class GameModeChooseInputController : BaseInputController
         {
             case "MissionsSelectButton":
                 //Go to Mission Choose
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    base.Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_MISSIONS_CLICK);
+                    Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_MISSIONS_CLICK);
                     // The game mode is set before the scene change so the next scene reads the
                     // chosen mode.
-                    base.Singleton.GameManager.currentGameMode = GameManager.GameMode.MISSION;
-                    base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MISSIONS);
+                    Singleton.GameManager.currentGameMode = GameManager.GameMode.MISSION;
+                    Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MISSIONS);
                 }
                 break;
             case "ClassicSelectButton":
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    base.Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_QUICK_CLICK);
-                    base.Singleton.GameManager.currentGameMode = GameManager.GameMode.PLAYER_VS_AI;
-                    base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MATCH_PREPARE);
+                    Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_QUICK_CLICK);
+                    Singleton.GameManager.currentGameMode = GameManager.GameMode.PLAYER_VS_AI;
+                    Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MATCH_PREPARE);
                 }
                 break;
             case "KOTHSelectButton":
                 //Go to KOTH Choose
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    base.Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_KOTH_CLICK);
+                    Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_KOTH_CLICK);
                     // No game mode is set here; KOTH is configured later through
                     // KingOfTheHillSetup.
-                    base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_KOTH);
+                    Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_KOTH);
                 }
                 break;
             case "ReturnButton":
-                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_CLICK)
+                if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    base.Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_BACK);
-                    base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
+                    Singleton.BIManager.LogEvent<BIManager.MENU_SINGLE>(BIManager.MENU_SINGLE.P1_BACK);
+                    Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
                 }
                 break;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Xml.Serialization;
-using DataManager;
+using static DataManager;
 
 /// <summary>
 /// Owns the shared-scene popups: finds them when the shared scene starts, hides them on load and on
@@ -74,7 +74,7 @@ public class GuiManager : BaseSingletonObject
     {
         // Popups live only in the shared scene, so lookups run once, at its START phase; other
         // scenes and phases leave the properties untouched.
-        if (sceneType == ScenesManager.ESceneType.SCENE_SHARED && phase == ScenesManager.LevelStatePhase.START)
+        if (sceneType == ScenesManager.ESceneType.SCENE_SHARED && phase == ScenesManager.LevelStatePhase.BEGIN)
         {
             // Each call appends to allPopups, so a second START of the shared scene adds the same
             // popups again and HideAllPopups then hides them twice.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DataManager;
+using static DataManager;
 
 /// <summary>
 /// Hero card. When the card is centred, it swaps the static avatar sprite for the hero's animated

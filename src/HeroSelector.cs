@@ -1,4 +1,4 @@
-using DataManager;
+using static DataManager;
 using UnityEngine;
 /// <summary>
 /// Hero carousel. It keeps at most one hero animation loaded, the one on the selected available

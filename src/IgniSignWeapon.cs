@@ -90,7 +90,7 @@ public class IgniSignWeapon : BaseRangedWeapon
                     // the weapon's own transform out of it.
                     igniParticle.transform.parent = ParentTransform;
 
-                    if (weaponOrientation == CharMotionControl.FacingEnum.FACE_UP_LEFT)
+                    if (weaponOrientation == Character.PlayerOrientation.LEFT)
                     {
                         Vector3 newScale = igniParticle.transform.localScale;
                         newScale.x *= -1f;

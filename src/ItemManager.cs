@@ -181,7 +181,7 @@ public class ItemManager : BaseSingletonObject
 		}
 		switch (phase)
 		{
-			case ScenesManager.LevelStatePhase.ENTERING_LEVEL:
+			case ScenesManager.LevelStatePhase.BEGIN:
 				// Looked up again on each level entry because the previous scene's object is gone.
 				layoutDescriptor = (LayoutDescriptor)UnityEngine.Object.FindObjectOfType(typeof(LayoutDescriptor));
 

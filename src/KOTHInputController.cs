@@ -26,7 +26,7 @@ public class KOTHInputController : BaseInputController
         CharactersScrollView.OnScrollStartDrag += OnAnyItemDragStart;
         MapsScrollView.OnScrollStartDrag += OnAnyItemDragStart;
 
-        base.Singleton.ScenesManager.OnSceneLoad += new ScenesManager.LevelStateCallback(this.OnSceneLoad);
+        Singleton.ScenesManager.OnSceneLoad += new ScenesManager.LevelStateCallback(this.OnSceneLoad);
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ public class KOTHInputController : BaseInputController
     private void OnSceneLoad(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase)
     {
         // SET FIRST ITEM AS FIRST PICK
-        base.Singleton.ScenesManager.OnSceneLoad -= new ScenesManager.LevelStateCallback(this.OnSceneLoad);
+        Singleton.ScenesManager.OnSceneLoad -= new ScenesManager.LevelStateCallback(this.OnSceneLoad);
         CharactersScrollView.CalibratePaddingForCurrentResolution(CharactersSelectorScript.GetStartingItemIndex());
         MapsScrollView.CalibratePaddingForCurrentResolution(MapsSelectorScript.GetStartingItemIndex());
 
@@ -116,12 +116,12 @@ public class KOTHInputController : BaseInputController
                 // The analytics fight event and mode are recorded before KingOfTheHillSetup starts
                 // the match.
                 this.StartEventFight(p1CharacterUnlockableItemID, mapUnlockableItemID);
-                base.Singleton.BIManager.CurrentFightMode = BIManager.STATE.SINGLE_KOTH;
-                base.Singleton.GameManager.KingOfTheHillSetup(mapUnlockableItemID, p1CharacterUnlockableItemID);
+                Singleton.BIManager.CurrentFightMode = BIManager.STATE.SINGLE_KOTH;
+                Singleton.GameManager.KingOfTheHillSetup(mapUnlockableItemID, p1CharacterUnlockableItemID);
                 break;
             case "ReturnButton":
-                base.Singleton.BIManager.LogEvent<BIManager.SINGLE_KOTH>(BIManager.SINGLE_KOTH.KOTH_BACK);
-                base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
+                Singleton.BIManager.LogEvent<BIManager.SINGLE_KOTH>(BIManager.SINGLE_KOTH.KOTH_BACK);
+                Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
                 break;
 
             default:
@@ -135,7 +135,7 @@ public class KOTHInputController : BaseInputController
         // The empty string stands in for the second player's character, which this mode has none
         // of.
         BIManager.FightEvent fightEvent = new BIManager.FightEvent(BIManager.SINGLE_KOTH.KOTH_FIGHT.ToString(), player1Character, string.Empty, mapID);
-        base.Singleton.BIManager.CurrentFightEvent = fightEvent;
-        base.Singleton.BIManager.StartEvent<BIManager.SINGLE_KOTH>(BIManager.SINGLE_KOTH.KOTH_FIGHT, "Player1", player1Character, "MapName", mapID);
+        Singleton.BIManager.CurrentFightEvent = fightEvent;
+        Singleton.BIManager.StartEvent<BIManager.SINGLE_KOTH>(BIManager.SINGLE_KOTH.KOTH_FIGHT, "Player1", player1Character, "MapName", mapID);
     }
 }

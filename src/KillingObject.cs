@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.MVP;
 
 public class KillingObject : MonoBehaviour {
 

@@ -93,7 +93,7 @@ public class LaserGunWeapon : BaseRangedWeapon
                     _ray.gameObject.layer = gameObject.layer;
                     _ray.GetComponent<BaseProjectileControl>().Shooter = GetPlayer();
 
-                    if (weaponOrientation == CharMotionControl.FacingEnum.FACE_UP_LEFT)
+                    if (weaponOrientation == Character.PlayerOrientation.LEFT)
                     {
                         _ray.transform.localScale = new Vector3(-_ray.transform.localScale.x, _ray.transform.localScale.y, _ray.transform.localScale.z);
                     }

@@ -1,4 +1,4 @@
-using DataManager;
+using static DataManager;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,7 +24,7 @@ public class LotteryInputController : BaseInputController
     protected override void Start()
     {
         base.Start();
-        base.Singleton.SoundManagerValvatix.PlayMenuMusic();
+        Singleton.SoundManagerValvatix.PlayMenuMusic();
 
         LotteryScrollBarObject.GetComponent<LotteryScrollBar>().OnLotteryStateEvent += new LotteryScrollBar.LotteryStateEvent(OnLotteryScrollEvent);
     }
@@ -33,10 +33,10 @@ public class LotteryInputController : BaseInputController
     {
         // Popup unsubscription goes through the Singleton, so it is skipped once that is no longer
         // valid.
-        if (base.Singleton.IsValid)
+        if (Singleton.IsValid)
         {
-            base.Singleton.GuiManager.CollectionViewPopup.OnPopupClosed -= new BasePopup.PopupClosed(CollectionViewPopupClosed);
-            base.Singleton.GuiManager.NotEnoughLikesPopup.OnPopupClosed -= new BasePopup.PopupClosed(OnNotEnoughLikesPopupClosed);
+            Singleton.GuiManager.CollectionViewPopup.OnPopupClosed -= new BasePopup.PopupClosed(CollectionViewPopupClosed);
+            Singleton.GuiManager.NotEnoughLikesPopup.OnPopupClosed -= new BasePopup.PopupClosed(OnNotEnoughLikesPopupClosed);
             LotteryScrollBarObject.GetComponent<LotteryScrollBar>().OnLotteryStateEvent -= new LotteryScrollBar.LotteryStateEvent(OnLotteryScrollEvent);
         }
 
@@ -60,7 +60,7 @@ public class LotteryInputController : BaseInputController
                 SpinInfoControl.SetActive(true);
 
                 // CHECK BUTTONS INTERACTABLE
-                if (base.Singleton.DataManager.ProfileManager.Viewer.CanMakeFreeLotterySpin())
+                if (Singleton.DataManager.ProfileManager.Viewer.CanMakeFreeLotterySpin())
                 {
                     SpinInfoControl.GetChildByName("CostForSpinContainer").SetActive(false);
                     SpinInfoControl.GetChildByName("CostForFreeSpinContainer").SetActive(true);
@@ -71,7 +71,7 @@ public class LotteryInputController : BaseInputController
                     SpinInfoControl.GetChildByName("CostForSpinContainer").SetActive(true);
                     SpinInfoControl.GetChildByName("CostForFreeSpinContainer").SetActive(false);
                     SpinInfoControl.GetChildByName("FreeSpinInfo").SetActive(true);
-                    SpinInfoControl.GetChildByName("CostValueText").GetComponent<Text>().text = base.Singleton.DataManager.ConfigManager.Viewer.GetLotterySoftPrice().ToString();
+                    SpinInfoControl.GetChildByName("CostValueText").GetComponent<Text>().text = Singleton.DataManager.ConfigManager.Viewer.GetLotterySoftPrice().ToString();
                 }
                 break;
             case LotteryScrollBar.LotteryState.LOTTERY_START_DRAG:
@@ -79,42 +79,42 @@ public class LotteryInputController : BaseInputController
             case LotteryScrollBar.LotteryState.START_LOTTERY:
                 // Purchase starts when the spin starts; input and the back button stay blocked
                 // until the result is shown.
-                base.Singleton.ShopManager.TryToBuyRandomCollectibleItem();
+                Singleton.ShopManager.TryToBuyRandomCollectibleItem();
 
                 InputMask.SetActive(true);
                 backButton.GetComponent<Button>().interactable = false;
 
-                base.Singleton.TutorialManager.HideTutorialHelpText();
+                Singleton.TutorialManager.HideTutorialHelpText();
                 break;
             case LotteryScrollBar.LotteryState.STOP_LOTTERY:
                 // The handler removes itself when the popup closes, so it is added once per win.
-                base.Singleton.GuiManager.CollectionViewPopup.OnPopupClosed += CollectionViewPopupClosed;
-                base.Singleton.GuiManager.CollectionViewPopup.GetComponent<CollectionViewPopup>().SetItemToClaim( base.Singleton.ShopManager.GetLotteryWinItem().itemId );
-                base.Singleton.GuiManager.CollectionViewPopup.ShowPopup(0.2f);
+                Singleton.GuiManager.CollectionViewPopup.OnPopupClosed += CollectionViewPopupClosed;
+                Singleton.GuiManager.CollectionViewPopup.GetComponent<CollectionViewPopup>().SetItemToClaim( Singleton.ShopManager.GetLotteryWinItem().itemId );
+                Singleton.GuiManager.CollectionViewPopup.ShowPopup(0.2f);
 
                 backButton.GetComponent<Button>().interactable = true;
 
-                base.Singleton.TutorialManager.EndTutorial();
+                Singleton.TutorialManager.EndTutorial();
                 break;
             case LotteryScrollBar.LotteryState.SCORLL_ERROR_TO_SLOW:
-                base.Singleton.BIManager.LogEvent<BIManager.MENU_LOTTERY>(BIManager.MENU_LOTTERY.LOTTERY_SPIN_LOW);
+                Singleton.BIManager.LogEvent<BIManager.MENU_LOTTERY>(BIManager.MENU_LOTTERY.LOTTERY_SPIN_LOW);
                 InputMask.SetActive(false);
                 SwipeErrorInfoControl.SetActive(true);
                 break;
             case LotteryScrollBar.LotteryState.SCORLL_ERROR_NOT_ENOUGH_MONEY:
-                base.Singleton.BIManager.LogEvent<BIManager.MENU_LOTTERY>(BIManager.MENU_LOTTERY.LOTTERY_SPIN_FAIL);
+                Singleton.BIManager.LogEvent<BIManager.MENU_LOTTERY>(BIManager.MENU_LOTTERY.LOTTERY_SPIN_FAIL);
                 InputMask.SetActive(false);
-                base.Singleton.GuiManager.NotEnoughLikesPopup.ShowPopup(0.2f);
+                Singleton.GuiManager.NotEnoughLikesPopup.ShowPopup(0.2f);
                 // Subscribed on each failure and removed again in its handler, so it does not pile
                 // up.
-                base.Singleton.GuiManager.NotEnoughLikesPopup.OnPopupClosed += OnNotEnoughLikesPopupClosed;
+                Singleton.GuiManager.NotEnoughLikesPopup.OnPopupClosed += OnNotEnoughLikesPopupClosed;
                 break;
         }
     }
 
     private void CollectionViewPopupClosed()
     {
-        base.Singleton.GuiManager.CollectionViewPopup.OnPopupClosed -= CollectionViewPopupClosed;
+        Singleton.GuiManager.CollectionViewPopup.OnPopupClosed -= CollectionViewPopupClosed;
         // Returns the scroll bar to idle, which also refreshes the spin cost panel through the
         // IDLE event.
         LotteryScrollBarObject.GetComponent<LotteryScrollBar>().SetIdleState();
@@ -122,7 +122,7 @@ public class LotteryInputController : BaseInputController
 
     private void OnNotEnoughLikesPopupClosed()
     {
-        base.Singleton.GuiManager.NotEnoughLikesPopup.OnPopupClosed -= OnNotEnoughLikesPopupClosed;
+        Singleton.GuiManager.NotEnoughLikesPopup.OnPopupClosed -= OnNotEnoughLikesPopupClosed;
 
         LotteryScrollBarObject.GetComponent<LotteryScrollBar>().SetIdleState();
     }
@@ -134,9 +134,9 @@ public class LotteryInputController : BaseInputController
         if (SpinInfoControl.activeSelf == true)
         {
             // Countdown text is refreshed every frame while the spin panel is visible.
-            SpinInfoControl.GetChildByName("FreeSpinInfo").GetChildByName("Time").GetComponent<Text>().text = Usefull.FormatTimeSpan(base.Singleton.DataManager.ProfileManager.Viewer.GetTimeToFreeSpin());
+            SpinInfoControl.GetChildByName("FreeSpinInfo").GetChildByName("Time").GetComponent<Text>().text = Usefull.FormatTimeSpan(Singleton.DataManager.ProfileManager.Viewer.GetTimeToFreeSpin());
         }
-        if (base.Singleton.DataManager.ProfileManager.Viewer.CanMakeFreeLotterySpin())
+        if (Singleton.DataManager.ProfileManager.Viewer.CanMakeFreeLotterySpin())
         {
             // Once a free spin becomes possible while no spin runs, IDLE is re-applied so the
             // free-cost panel replaces the paid one. This repeats every frame while the spin is
@@ -163,12 +163,12 @@ public class LotteryInputController : BaseInputController
                 // The mask button claims the prize only after the wheel has stopped.
                 if (_scrollEvent == LotteryScrollBar.LotteryState.STOP_LOTTERY)
                 {
-                    base.Singleton.ShopManager.ClaimLotteryItem(null);
+                    Singleton.ShopManager.ClaimLotteryItem(null);
                 }
                 break;
             case "ReturnButton":
-                base.Singleton.BIManager.LogEvent<BIManager.MENU_LOTTERY>(BIManager.MENU_LOTTERY.LOTTERY_BACK);
-                base.Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
+                Singleton.BIManager.LogEvent<BIManager.MENU_LOTTERY>(BIManager.MENU_LOTTERY.LOTTERY_BACK);
+                Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
                 break;
             default:
                 DebugUtils.LogError("Button " + buttonGO.name + " is not added to list!");

@@ -36,13 +36,13 @@ public class MatchPrepareInputController : BaseInputController
 
 		// Padding is calibrated on scene load rather than here, and the handler removes itself, so
 		// it runs once per screen.
-		Singleton<ScenesManager>.Instance.OnSceneLoad += OnSceneLoad;
+		Singleton.ScenesManager.OnSceneLoad += OnSceneLoad;
 
-		if(Singleton<GameManager>.Instance.currentGameMode == GameManager.GameMode.PLAYER_VS_AI)
+		if(Singleton.GameManager.currentGameMode == GameManager.GameMode.PLAYER_VS_AI)
 		{
 			Player2Label.text = "ENEMY";
 		}
-		else if(Singleton<GameManager>.Instance.currentGameMode == GameManager.GameMode.PLAYER_VS_PLAYER)
+		else if(Singleton.GameManager.currentGameMode == GameManager.GameMode.PLAYER_VS_PLAYER)
 		{
 			Player2Label.text = "PLAYER 2";
 		}
@@ -50,7 +50,7 @@ public class MatchPrepareInputController : BaseInputController
 
 	private void OnSceneLoad(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase)
 	{
-		Singleton<ScenesManager>.Instance.OnSceneLoad -= OnSceneLoad;
+		Singleton.ScenesManager.OnSceneLoad -= OnSceneLoad;
 		
 		// Each scroll view is calibrated around its selector's starting index so the starting item
 		// lands centred.
@@ -144,9 +144,9 @@ public class MatchPrepareInputController : BaseInputController
 			case "FightButton":
 				// A player who has not started the tutorial is sent there instead of into the
 				// chosen match.
-				if(Singleton<DataManager>.Instance.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.TUTORIAL_NOT_STARTED_YET)
+				if(Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.NOT_STARTED)
 				{
-					Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_TUTORIAL);
+					Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_TUTORIAL);
 				}
 				else
 				{
@@ -154,41 +154,41 @@ public class MatchPrepareInputController : BaseInputController
 					string characterID1 = CharactersSelectorScript.GetCurrentlySelectedItemFromScrollView();
 					string characterID2 = Characters2SelectorScript.GetCurrentlySelectedItemFromScrollView();
 
-					if(Singleton<GameManager>.Instance.currentGameMode == GameManager.GameMode.PLAYER_VS_AI)
+					if(Singleton.GameManager.currentGameMode == GameManager.GameMode.PLAYER_VS_AI)
 					{
 						StartEventFight(BIManager.SINGLE_QUICK.QUICK_FIGHT, characterID1, characterID2, mapID);
-						Singleton<BIManager>.Instance.CurrentFightMode = BIManager.STATE.SINGLE_QUICK;
+						Singleton.BIManager.CurrentFightMode = BIManager.STATE.SINGLE_QUICK;
 					}
 
 					// Player-versus-player also stores its own fight event, overwriting the one
 					// StartEventFight just set with the same values.
-					if(Singleton<GameManager>.Instance.currentGameMode == GameManager.GameMode.PLAYER_VS_PLAYER)
+					if(Singleton.GameManager.currentGameMode == GameManager.GameMode.PLAYER_VS_PLAYER)
 					{
 						StartEventFight(BIManager.MENU_VERSUS.P2_FIGHT, characterID1, characterID2, mapID);
 
 						BIManager.FightEvent fEvent = new BIManager.FightEvent(BIManager.MENU_VERSUS.P2_FIGHT.ToString(), characterID1, characterID2, mapID);
-						Singleton<BIManager>.Instance.CurrentFightEvent = fEvent;
-						Singleton<BIManager>.Instance.CurrentFightMode = BIManager.STATE.VERSUS_FIGHT;
+						Singleton.BIManager.CurrentFightEvent = fEvent;
+						Singleton.BIManager.CurrentFightMode = BIManager.STATE.VERSUS_FIGHT;
 					}
 					
 					// Runs for every game mode, including ones with no analytics branch above.
-					Singleton<GameManager>.Instance.MatchSetup(Singleton<GameManager>.Instance.currentGameMode, mapID, characterID1, characterID2);
+					Singleton.GameManager.MatchSetup(Singleton.GameManager.currentGameMode, mapID, characterID1, characterID2);
 				}
 				break;
 			case "ReturnButton":
-				if(Singleton<GameManager>.Instance.currentGameMode == GameManager.GameMode.PLAYER_VS_PLAYER)
+				if(Singleton.GameManager.currentGameMode == GameManager.GameMode.PLAYER_VS_PLAYER)
 				{
-					Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_VERSUS.P2_BACK);
-					Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
+					Singleton.BIManager.LogEvent(BIManager.MENU_VERSUS.P2_BACK);
+					Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
 				}
-				else if(Singleton<GameManager>.Instance.currentGameMode == GameManager.GameMode.PLAYER_VS_AI)
+				else if(Singleton.GameManager.currentGameMode == GameManager.GameMode.PLAYER_VS_AI)
 				{
-					Singleton<BIManager>.Instance.LogEvent(BIManager.SINGLE_QUICK.QUICK_BACK);
-					Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
+					Singleton.BIManager.LogEvent(BIManager.SINGLE_QUICK.QUICK_BACK);
+					Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
 				}
 				else
 				{
-					Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
+					Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
 				}
 				break;
 			default:
@@ -205,9 +205,9 @@ public class MatchPrepareInputController : BaseInputController
 	{
 		BIManager.FightEvent fEvent = new BIManager.FightEvent(gameModeEvent.ToString(), player1Character, player2Character, mapID);
 		
-		Singleton<BIManager>.Instance.CurrentFightEvent = fEvent;
+		Singleton.BIManager.CurrentFightEvent = fEvent;
 		
-		Singleton<BIManager>.Instance.StartEvent(gameModeEvent,
+		Singleton.BIManager.StartEvent(gameModeEvent,
 		                                         BIManager.EVENT_PARAMETERS.Player1.ToString(),     player1Character,
 		                                         BIManager.EVENT_PARAMETERS.Player2.ToString(),     player2Character,
 		                                         BIManager.EVENT_PARAMETERS.MapName.ToString(),     mapID

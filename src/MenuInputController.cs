@@ -17,12 +17,12 @@ public class MenuInputController : BaseInputController
 	{
 		base.Start();
 		
-		Singleton<SoundManagerValvatix>.Instance.PlayMenuMusic();
+		Singleton.SoundManagerValvatix.PlayMenuMusic();
 		
-		if(Singleton<ShopManager>.Instance.GetLotteryWinItem() != null)
+		if(Singleton.ShopManager.GetLotteryWinItem() != null)
 		{
-			Singleton<GuiManager>.Instance.CollectionViewPopup.GetComponent<CollectionViewPopup>().SetItemToClaim(Singleton<ShopManager>.Instance.GetLotteryWinItem().itemId);
-			Singleton<GuiManager>.Instance.CollectionViewPopup.ShowPopup();
+			Singleton.GuiManager.CollectionViewPopup.GetComponent<CollectionViewPopup>().SetItemToClaim(Singleton.ShopManager.GetLotteryWinItem().itemId);
+			Singleton.GuiManager.CollectionViewPopup.ShowPopup();
 		}
 
 		Canvas rootCanvas = gameObject.transform.root.GetComponent<Canvas>();
@@ -35,10 +35,10 @@ public class MenuInputController : BaseInputController
 			}
 		}
 
-		if(Singleton<DataManager>.Instance.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.TUTORIAL_DONE)
+		if(Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.TUTORIAL_DONE)
 		{
-			DailyMissionNotificationIco.SetActive(Singleton<DataManager>.Instance.ProfileManager.Viewer.IsAnyDailyMissionToPlay());
-			FreeSpinNotificationIco.SetActive(Singleton<DataManager>.Instance.ProfileManager.Viewer.CanMakeFreeLotterySpin());
+			DailyMissionNotificationIco.SetActive(Singleton.DataManager.ProfileManager.Viewer.IsAnyDailyMissionToPlay());
+			FreeSpinNotificationIco.SetActive(Singleton.DataManager.ProfileManager.Viewer.CanMakeFreeLotterySpin());
 		}
 		else
 		{
@@ -46,7 +46,7 @@ public class MenuInputController : BaseInputController
 			FreeSpinNotificationIco.SetActive(false);
 		}
 		
-		if(Singleton<DataManager>.Instance.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.TUTORIAL_DONE)
+		if(Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.TUTORIAL_DONE)
 		{
 			#if UNITY_4_3 || UNITY_4_2 || UNITY_4_1 || UNITY_4_0
 			
@@ -84,36 +84,36 @@ public class MenuInputController : BaseInputController
 		switch(buttonGO.name)
 		{
 			case "PlayButton":
-				Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_MAIN.MAIN_SINGLE);
-				Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
+				Singleton.BIManager.LogEvent(BIManager.MENU_MAIN.MAIN_SINGLE);
+				Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
 				break;
 			case "PvPButton":
-				Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_MAIN.MAIN_VERSUS);
-				Singleton<GameManager>.Instance.currentGameMode = GameManager.GameMode.PLAYER_VS_PLAYER;
-				Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_MATCH_PREPARE);
+				Singleton.BIManager.LogEvent(BIManager.MENU_MAIN.MAIN_VERSUS);
+				Singleton.GameManager.currentGameMode = GameManager.GameMode.PLAYER_VS_PLAYER;
+				Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MATCH_PREPARE);
 				break;
 			case "CollectionButton":
-				Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_MAIN.MAIN_COLLECTIONS);
-				Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_COLLECTIONS);
+				Singleton.BIManager.LogEvent(BIManager.MENU_MAIN.MAIN_COLLECTIONS);
+				Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_COLLECTIONS);
 				break;
 			case "DailyMissionsButton":
-				Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_DAILY_MISSIONS);
+				Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_DAILY_MISSIONS);
 				break;
 			case "LotteryButton":
-				Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_MAIN.MAIN_LOTTERY);
-				Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_LOTTERY);
+				Singleton.BIManager.LogEvent(BIManager.MENU_MAIN.MAIN_LOTTERY);
+				Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_LOTTERY);
 				break;
 			case "EveryplayButton":
-				Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_MAIN.MAIN_EVERYPLAY);
-				Singleton<EveryPlayManager>.Instance.GoToEveryplay();
+				Singleton.BIManager.LogEvent(BIManager.MENU_MAIN.MAIN_EVERYPLAY);
+				Singleton.EveryPlayManager.GoToEveryplay();
 				break;
 			case "SettingButton":
-				Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_MAIN.MAIN_SETTINGS);
-				Singleton<GuiManager>.Instance.SettingsPopup.ShowPopup();
+				Singleton.BIManager.LogEvent(BIManager.MENU_MAIN.MAIN_SETTINGS);
+				Singleton.GuiManager.SettingsPopup.ShowPopup();
 				break;
 			case "ShopButton":
-				Singleton<BIManager>.Instance.LogEvent(BIManager.MENU_MAIN.MAIN_SHOP);
-				Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_SHOP);
+				Singleton.BIManager.LogEvent(BIManager.MENU_MAIN.MAIN_SHOP);
+				Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_SHOP);
 				break;
 
 				#if UNITY_4_3 || UNITY_4_2 || UNITY_4_1 || UNITY_4_0

@@ -75,7 +75,7 @@ public class MiniGunWeapon : BaseRangedWeapon
         projectile.transform.rotation = projectile.transform.rotation * Quaternion.Euler(0, 0, Random.Range(-10, 10));
         projectile.layer = gameObject.layer;
 
-        if (weaponOrientation == CharMotionControl.FacingEnum.FACE_UP_LEFT)
+        if (weaponOrientation == Character.PlayerOrientation.LEFT)
         {
             // The sprite scale is overwritten, not flipped, so any other scale on the prefab is
             // lost when facing left.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DataManager;
+using static DataManager;
 
 /// <summary>
 /// Mission card. SetAvatar is unused; SetMissionAvatar fills the card from a mission description

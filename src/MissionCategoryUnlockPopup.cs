@@ -75,7 +75,7 @@ public class MissionCategoryUnlockPopup : BasePopup
 	protected override void OnButtonAction(ButtonTriggerControl.ButtonActionType actionType, GameObject buttonGO)
 	{
 		base.OnButtonAction(actionType, buttonGO);
-		if (actionType == ButtonTriggerControl.ButtonActionType.ACTION_Release)
+		if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
 		{
 			switch (buttonGO.name)
 			{

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DataManager;
+using static DataManager;
 
 #region SELECTORS
 /// <summary>

@@ -28,7 +28,7 @@ public class MissionsInputController : BaseInputController
 		
 		// Tab setup waits for scene load so category unlocks and the starting tab are worked out
 		// once, after the scene is ready.
-		Singleton<ScenesManager>.Instance.OnSceneLoad += OnSceneLoad;
+		Singleton.ScenesManager.OnSceneLoad += OnSceneLoad;
 		MissionsScrollView.OnScrollStartDrag += OnScrollStartDrag;
 		MissionsScrollView.OnItemSelectedByUser += OnItemSelectedByUser;
 		MissionsScrollView.OnSelectedItemClicked += OnSelectedItemClicked;
@@ -44,18 +44,18 @@ public class MissionsInputController : BaseInputController
 	
 	private void OnSceneLoad(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase)
 	{
-		Singleton<ScenesManager>.Instance.OnSceneLoad -= OnSceneLoad;
+		Singleton.ScenesManager.OnSceneLoad -= OnSceneLoad;
 		
 		CheckMissionCategoryUnlocks();
 		int missionStartingTab = 0;
-		if(Singleton<GameManager>.Instance.CurrentObjective != null)
+		if(Singleton.GameManager.CurrentObjective != null)
 		{
 			// Category numbers from config start at 1 and tabs at 0; a result below zero falls
 			// back to the highest unlocked category.
-			missionStartingTab = (Singleton<DataManager>.Instance.ConfigManager.Viewer.GetMissionCategoryNumberByMissionID(Singleton<GameManager>.Instance.CurrentObjective.MissionID) - 1);
+			missionStartingTab = (Singleton.DataManager.ConfigManager.Viewer.GetMissionCategoryNumberByMissionID(Singleton.GameManager.CurrentObjective.MissionID) - 1);
 			if(missionStartingTab < 0)
 			{
-				missionStartingTab = Singleton<DataManager>.Instance.ProfileManager.Viewer.GetHighestMussionCategoryNumberUnlocked() - 1;
+				missionStartingTab = Singleton.DataManager.ProfileManager.Viewer.GetHighestMussionCategoryNumberUnlocked() - 1;
 			}
 		}
 		ActivateTab(missionStartingTab);
@@ -75,7 +75,7 @@ public class MissionsInputController : BaseInputController
 	{
 		// Status is read from the centred item rather than from itemIndex; _activeMission keeps
 		// the index for padding calibration.
-		DataManager.ProfileDataManager.MissionStatusEnum missionStatus = Singleton<DataManager>.Instance.ProfileManager.Viewer.GetMissionStatus(MissionSelector.GetCurrentlySelectedItemFromScrollView());
+		DataManager.ProfileDataManager.MissionStatusEnum missionStatus = Singleton.DataManager.ProfileManager.Viewer.GetMissionStatus(MissionSelector.GetCurrentlySelectedItemFromScrollView());
 		_activeMission = itemIndex;
 		switch(missionStatus)
 		{
@@ -94,7 +94,7 @@ public class MissionsInputController : BaseInputController
 		// variant shows when no rewarded video is ready.
 		if(missionStatus == DataManager.ProfileDataManager.MissionStatusEnum.UNLOCKED)
 		{
-			if(Singleton<AdsManager>.Instance.HasRewardedVideo)
+			if(Singleton.AdsManager.HasRewardedVideo)
 			{
 				SkipMissionActiveButton.SetActive(true);
 				SkipMissionInactiveButton.SetActive(false);
@@ -114,11 +114,11 @@ public class MissionsInputController : BaseInputController
 	
 	private void OnSelectedItemClicked()
 	{
-		DataManager.ProfileDataManager.MissionStatusEnum missionStatus = Singleton<DataManager>.Instance.ProfileManager.Viewer.GetMissionStatus(MissionSelector.GetCurrentlySelectedItemFromScrollView());
+		DataManager.ProfileDataManager.MissionStatusEnum missionStatus = Singleton.DataManager.ProfileManager.Viewer.GetMissionStatus(MissionSelector.GetCurrentlySelectedItemFromScrollView());
 		// Tapping the centred item starts it directly unless it is locked.
 		if(missionStatus == DataManager.ProfileDataManager.MissionStatusEnum.LOCKED) return;
 		
-		Singleton<GameManager>.Instance.MissionSetup(MissionSelector.GetCurrentlySelectedItemFromScrollView());
+		Singleton.GameManager.MissionSetup(MissionSelector.GetCurrentlySelectedItemFromScrollView());
 	}
 	
 	private void ActivateTab(int tabNumber)
@@ -147,12 +147,12 @@ public class MissionsInputController : BaseInputController
 	/// </summary>
 	private void CheckMissionCategoryUnlocks()
 	{
-		System.Collections.Generic.List<DataManager.ConfigDataManager.MissionCategory> categoryList = Singleton<DataManager>.Instance.ConfigManager.Viewer.GetMissionCategoryList();
+		System.Collections.Generic.List<DataManager.ConfigDataManager.MissionCategory> categoryList = Singleton.DataManager.ConfigManager.Viewer.GetMissionCategoryList();
 		// Entries the loop never reaches stay false, so those tabs open the locked-category popup.
 		_bIsCategoryUnlocked = new bool[TabButtons.Length];
 		for(int i=1; i<(categoryList.Count); ++i)
 		{
-			int count = Singleton<DataManager>.Instance.ProfileManager.Viewer.GetCompletedMissionsCountFromCategory(categoryList[i - 1].missionCategoryName);
+			int count = Singleton.DataManager.ProfileManager.Viewer.GetCompletedMissionsCountFromCategory(categoryList[i - 1].missionCategoryName);
 			if(count >= categoryList[i].missionCategoryUnlockCount)
 			{
 				TabLockSprites[i - 1].gameObject.SetActive(false);
@@ -160,10 +160,10 @@ public class MissionsInputController : BaseInputController
 				// The first mission of a newly unlocked category is set to UNLOCKED once, together
 				// with the popup; later visits skip this because the profile already reports it
 				// unlocked.
-				if(!Singleton<DataManager>.Instance.ProfileManager.Viewer.IsMissionCategoryUnlocked(categoryList[i].missionCategoryName))
+				if(!Singleton.DataManager.ProfileManager.Viewer.IsMissionCategoryUnlocked(categoryList[i].missionCategoryName))
 				{
-					Singleton<DataManager>.Instance.ProfileManager.Writer.SetMissionStatus(categoryList[i].missionsList[0].missionId, categoryList[i].missionCategoryName, DataManager.ProfileDataManager.MissionStatusEnum.UNLOCKED);
-					Singleton<GuiManager>.Instance.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForUnlockedMissionCategory();
+					Singleton.DataManager.ProfileManager.Writer.SetMissionStatus(categoryList[i].missionsList[0].missionId, categoryList[i].missionCategoryName, DataManager.ProfileDataManager.MissionStatusEnum.UNLOCKED);
+					Singleton.GuiManager.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForUnlockedMissionCategory();
 				}
 			}
 			else
@@ -188,65 +188,65 @@ public class MissionsInputController : BaseInputController
 		{
 		case "ChooseMissionButton":
 			string missionId = MissionSelector.GetCurrentlySelectedItemFromScrollView();
-			Singleton<BIManager>.Instance.LogEvent(BIManager.SINGLE_MISSIONS.MISSIONS_PLAY, BIManager.EVENT_PARAMETERS.Mission.ToString(), missionId);
-			Singleton<BIManager>.Instance.CurrentFightMode = BIManager.STATE.SINGLE_MISSIONS;
-			Singleton<GameManager>.Instance.MissionSetup(missionId);
+			Singleton.BIManager.LogEvent(BIManager.SINGLE_MISSIONS.MISSIONS_PLAY, BIManager.EVENT_PARAMETERS.Mission.ToString(), missionId);
+			Singleton.BIManager.CurrentFightMode = BIManager.STATE.SINGLE_MISSIONS;
+			Singleton.GameManager.MissionSetup(missionId);
 			break;
 		case "SkipMissionActiveButton":
-			Singleton<BIManager>.Instance.LogEvent(BIManager.SINGLE_MISSIONS.MISSIONS_SKIP);
+			Singleton.BIManager.LogEvent(BIManager.SINGLE_MISSIONS.MISSIONS_SKIP);
 			// Removing before adding keeps a single subscription when Skip is pressed more than
 			// once.
-			Singleton<GuiManager>.Instance.SkipMissionConfirmPopup.GetComponent<SkipMissionConfirmPopup>().OnSkipMissionResult -= OnSkipMissionResult;
-			Singleton<GuiManager>.Instance.SkipMissionConfirmPopup.GetComponent<SkipMissionConfirmPopup>().OnSkipMissionResult += OnSkipMissionResult;
-			Singleton<GuiManager>.Instance.SkipMissionConfirmPopup.ShowPopup();
+			Singleton.GuiManager.SkipMissionConfirmPopup.GetComponent<SkipMissionConfirmPopup>().OnSkipMissionResult -= OnSkipMissionResult;
+			Singleton.GuiManager.SkipMissionConfirmPopup.GetComponent<SkipMissionConfirmPopup>().OnSkipMissionResult += OnSkipMissionResult;
+			Singleton.GuiManager.SkipMissionConfirmPopup.ShowPopup();
 			break;
 		case "SkipMissionInactiveButton":
-			Singleton<BIManager>.Instance.LogEvent(BIManager.SINGLE_MISSIONS.MISSIONS_SKIP_NO_AD);
-			Singleton<GuiManager>.Instance.InfoPopup.GetComponent<InfoPopup>().SetPopupContent("NO VIDEO ADS!", "TRY AGAIN LATER!", true);
-			Singleton<GuiManager>.Instance.InfoPopup.ShowPopup();
+			Singleton.BIManager.LogEvent(BIManager.SINGLE_MISSIONS.MISSIONS_SKIP_NO_AD);
+			Singleton.GuiManager.InfoPopup.GetComponent<InfoPopup>().SetPopupContent("NO VIDEO ADS!", "TRY AGAIN LATER!", true);
+			Singleton.GuiManager.InfoPopup.ShowPopup();
 			break;
 		case "ReturnButton":
-			Singleton<BIManager>.Instance.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_BACK, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "2");
-			Singleton<ScenesManager>.Instance.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
+			Singleton.BIManager.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_BACK, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "2");
+			Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE);
 			break;
 		case "Tab1Button":
 			// Resetting to 0 makes a tab switch calibrate padding from the first mission.
 			_activeMission = 0;
 			if(_bIsCategoryUnlocked[0])
 			{
-				Singleton<BIManager>.Instance.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_CHOOSE, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "1");
+				Singleton.BIManager.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_CHOOSE, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "1");
 				ActivateTab(0);
 			}
 			else
 			{
-				Singleton<BIManager>.Instance.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_LOCKED_INFO, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "1");
-				Singleton<GuiManager>.Instance.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForLockedMissionCategory(0);
+				Singleton.BIManager.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_LOCKED_INFO, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "1");
+				Singleton.GuiManager.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForLockedMissionCategory(0);
 			}
 			break;
 		case "Tab2Button":
 			_activeMission = 0;
 			if(_bIsCategoryUnlocked[1])
 			{
-				Singleton<BIManager>.Instance.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_CHOOSE, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "2");
+				Singleton.BIManager.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_CHOOSE, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "2");
 				ActivateTab(1);
 			}
 			else
 			{
-				Singleton<BIManager>.Instance.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_LOCKED_INFO, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "2");
-				Singleton<GuiManager>.Instance.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForLockedMissionCategory(1);
+				Singleton.BIManager.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_LOCKED_INFO, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "2");
+				Singleton.GuiManager.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForLockedMissionCategory(1);
 			}
 			break;
 		case "Tab3Button":
 			_activeMission = 0;
 			if(_bIsCategoryUnlocked[2])
 			{
-				Singleton<BIManager>.Instance.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_CHOOSE, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "3");
+				Singleton.BIManager.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_CHOOSE, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "3");
 				ActivateTab(2);
 			}
 			else
 			{
-				Singleton<BIManager>.Instance.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_LOCKED_INFO, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "3");
-				Singleton<GuiManager>.Instance.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForLockedMissionCategory(2);
+				Singleton.BIManager.LogEvent<BIManager.SINGLE_MISSIONS>(BIManager.SINGLE_MISSIONS.MISSIONS_CAMPAIGN_LOCKED_INFO, BIManager.EVENT_PARAMETERS.CampaignName.ToString(), "3");
+				Singleton.GuiManager.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>().ShowPopupForLockedMissionCategory(2);
 			}
 			break;
 		default:
@@ -259,16 +259,16 @@ public class MissionsInputController : BaseInputController
 	{
 		DebugUtils.Log("Skip mission result: " + result);
 		// The handler removes itself so one confirmation is handled exactly once.
-		Singleton<GuiManager>.Instance.SkipMissionConfirmPopup.GetComponent<SkipMissionConfirmPopup>().OnSkipMissionResult -= OnSkipMissionResult;
+		Singleton.GuiManager.SkipMissionConfirmPopup.GetComponent<SkipMissionConfirmPopup>().OnSkipMissionResult -= OnSkipMissionResult;
 		if(result)
 		{
 			string missionIDToBeSkipped = MissionSelector.GetCurrentlySelectedItemFromScrollView();
-			string missionCategory = Singleton<DataManager>.Instance.ConfigManager.Viewer.GetMissionCategoryByMissionID(missionIDToBeSkipped);
-			Singleton<BIManager>.Instance.LogEvent(BIManager.MISSION_SKIP.ADS_P1_MISSION_SKIPPED, BIManager.EVENT_PARAMETERS.Mission.ToString(), missionIDToBeSkipped);
-			Singleton<DataManager>.Instance.ProfileManager.Writer.SetMissionStatus(missionIDToBeSkipped, missionCategory, DataManager.ProfileDataManager.MissionStatusEnum.SKIPPED);
+			string missionCategory = Singleton.DataManager.ConfigManager.Viewer.GetMissionCategoryByMissionID(missionIDToBeSkipped);
+			Singleton.BIManager.LogEvent(BIManager.MISSION_SKIP.ADS_P1_MISSION_SKIPPED, BIManager.EVENT_PARAMETERS.Mission.ToString(), missionIDToBeSkipped);
+			Singleton.DataManager.ProfileManager.Writer.SetMissionStatus(missionIDToBeSkipped, missionCategory, DataManager.ProfileDataManager.MissionStatusEnum.SKIPPED);
 			// Skipping counts toward progress like a completion, opening the next mission; the tab
 			// is then rebuilt to show the new statuses.
-			Singleton<GameManager>.Instance.TryToUnlockNextMission(missionIDToBeSkipped, missionCategory);
+			Singleton.GameManager.TryToUnlockNextMission(missionIDToBeSkipped, missionCategory);
 			ActivateTab(_activeTab);
 		}
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.MVP;
 
 /// <summary>
 /// Moves at a constant speed to a target, then hands itself to the parent CloudManager to restart.

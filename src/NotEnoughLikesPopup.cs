@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
-using DataManager;
+using static DataManager;
 
 public class NotEnoughLikesPopup : BasePopup
 {
@@ -92,7 +92,7 @@ public class NotEnoughLikesPopup : BasePopup
 	protected override void OnButtonAction(ButtonTriggerControl.ButtonActionType actionType, GameObject buttonGO)
 	{
 		base.OnButtonAction(actionType, buttonGO);
-		if (actionType == ButtonTriggerControl.ButtonActionType.ACTION_Release)
+		if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
 		{
 			switch (buttonGO.name)
 			{

@@ -79,7 +79,7 @@ public class ParticleManager : BaseSingletonObject
 	{
 		switch (phase)
 		{
-			case ScenesManager.LevelStatePhase.ENTERING_LEVEL:
+			case ScenesManager.LevelStatePhase.BEGIN:
 				if (GameObject.Find("particleContainer") != null)
 				{
 					// The container is found by object name each time a level is entered; without

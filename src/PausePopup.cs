@@ -106,7 +106,7 @@ public class PausePopup : BasePopup
     protected override void OnButtonAction(ButtonTriggerControl.ButtonActionType actionType, GameObject buttonGO)
     {
         base.OnButtonAction(actionType, buttonGO);
-        if (actionType == ButtonTriggerControl.ButtonActionType.ACTION_Release)
+        if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
         {
             switch (buttonGO.name)
             {

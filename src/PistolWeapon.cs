@@ -28,7 +28,7 @@ public class PistolWeapon : BaseRangedWeapon
         // The muzzle flash shows even if the projectile turns out to have no rigidbody.
         SpawnMuzzleFlash();
 
-        if (weaponOrientation == CharMotionControl.FacingEnum.FACE_UP_LEFT)
+        if (weaponOrientation == Character.PlayerOrientation.LEFT)
         {
             Vector3 newScale = projectile.GetComponent<BaseProjectileControl>().ProjectileSprite.transform.localScale;
             newScale.x *= -1f;

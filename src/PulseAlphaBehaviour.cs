@@ -1,5 +1,5 @@
 using UnityEngine;
-using MathUtils;
+using static MathUtils;
 
 /// <summary>
 /// Fades a UI Graphic's alpha along effectCurve, multiplied by the alpha it had at Start so a

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using MathUtils;
+using static MathUtils;
 
 /// <summary>
 /// Scales the object between startingScale and endingScale in repeating up and down phases; a stop

@@ -1,5 +1,5 @@
 using UnityEngine;
-using MathUtils;
+using static MathUtils;
 
 /// <summary>
 /// Scales the object once from startScale to endScale over a given time with a chosen easing, then

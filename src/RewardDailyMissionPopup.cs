@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.Advertisements;
 using System;
 using System.Collections.Generic;
-using DataManager;
+using static DataManager;
 
 /// <summary>
 /// After a daily mission, the panel slides in and offers a normal reward or a larger one for
@@ -215,7 +215,7 @@ public class RewardDailyMissionPopup : BasePopup
 	protected override void OnButtonAction(ButtonTriggerControl.ButtonActionType actionType, GameObject buttonGO)
 	{
 	    base.OnButtonAction(actionType, buttonGO);
-	    if (actionType == ButtonTriggerControl.ButtonActionType.ACTION_Release)
+	    if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
 	    {
 	        switch (buttonGO.name)
 	        {

@@ -79,7 +79,7 @@ public partial class ShopManager : BaseSingletonObject
     /// PLAYER_VS_PLAYER pays for the combined score of both players. For example, scores 3 and 2
     /// with a bonus of 10 per point give 50, plus the video-ad bonus if one was watched.
     /// </summary>
-    public int GetObjectiveBonusCurrency(GameManager.BaseObjectiveDescription objectiveDesc, GameManager.GameMode gameMode, bool withVideoAd)
+    public int GetObjectiveBonusCurrency(GameManager.BaseObjectiveDescription objectiveDesc, GameManager.GameMode gameMode, bool withVideoAd = false)
     {
         int bonusCurrency = 0;
         switch (gameMode)
@@ -108,7 +108,7 @@ public partial class ShopManager : BaseSingletonObject
                     }
                     else
                     {
-                        if (objectiveDesc.CheckObjectiveStatus() == GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_COMPLETED)
+                        if (objectiveDesc.CheckObjectiveStatus() == GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_DONE)
                         {
                             if (objectiveDesc.IsDailyMission())
                             {
@@ -217,11 +217,11 @@ public partial class ShopManager : BaseSingletonObject
             switch (currencyType)
             {
                 case CurrencyType.CURRENCY_LIKES:
-                    currencyItem = Instantiate(Resources.Load("Prefabs/UI/Controls/CollectLikesControl")) as GameObject;
+                    currencyItem = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/Controls/CollectLikesControl")) as GameObject;
                     soft = GameObject.Find("PlayersLikesSprite");
                     break;
                 case CurrencyType.CURRENCY_SUBS:
-                    currencyItem = Instantiate(Resources.Load("Prefabs/UI/Controls/CollectSubsControl")) as GameObject;
+                    currencyItem = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/Controls/CollectSubsControl")) as GameObject;
                     soft = GameObject.Find("PlayersSubsSprite");
                     break;
             }

@@ -388,6 +388,7 @@ public class Singleton : MonoBehaviour {
         _notificationManager.Initialize();
         _tutorialManager.Initialize();
         _statsManager.Initialize();
+        _dataManager.ProfileManager.ForceRefreshProfile();
 	}
 
     void Update()
@@ -450,6 +451,7 @@ public class Singleton : MonoBehaviour {
 
 		_notificationManager.OnApplicationPause(focus);
         _scenesManager.OnApplicationPause(focus);		
+        _dataManager.OnApplicationPause(focus);
 		
 		if(focus)
 		{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XMLAnimationEvents;
 using System.Collections.Generic;
 
 

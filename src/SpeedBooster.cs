@@ -27,16 +27,16 @@ public class SpeedBooster : BaseBoosterEffect
         switch (_affectedPlayer.GetComponent<Character>().PlayerId)
         {
             case 1:
-                newType = (speedFactor < 1.0f) ? ParticleManager.ParticleType.SLOW_TRAIL_P1 : ParticleManager.ParticleType.FAST_TRAIL_P1;
+                newType = (speedFactor < 1.0f) ? ParticleManager.ParticleType.TRAIL_BLUE_SLOW : ParticleManager.ParticleType.TRAIL_BLUE_FAST;
                 break;
             case 2:
-                newType = (speedFactor < 1.0f) ? ParticleManager.ParticleType.SLOW_TRAIL_P2 : ParticleManager.ParticleType.FAST_TRAIL_P2;
+                newType = (speedFactor < 1.0f) ? ParticleManager.ParticleType.TRAIL_RED_SLOW : ParticleManager.ParticleType.TRAIL_RED_FAST;
                 break;
             default:
                 break;
         }
 
-        Singleton.ParticleManager.SpawnAndAttachParticleControl((speedFactor < 1.0f) ? ParticleManager.ParticleType.SLOW_TRAIL : ParticleManager.ParticleType.FAST_TRAIL, _affectedPlayer.gameObject);
+        Singleton.ParticleManager.SpawnAndAttachParticleControl((speedFactor < 1.0f) ? ParticleManager.ParticleType.PLAYERSLOWDOWN : ParticleManager.ParticleType.PLAYERSPEEDUP, _affectedPlayer.gameObject);
         associatedParticle = Singleton.ParticleManager.SpawnAndAttachParticleControl(newType, _affectedPlayer.gameObject);
     }
 

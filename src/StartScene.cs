@@ -111,7 +111,7 @@ public class StartScene : MonoBehaviour
 
     private void ScenesManager_OnSceneLoad(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase)
     {
-        if (scene == ScenesManager.ESceneType.SCENE_MAIN_MENU && phase == ScenesManager.LevelStatePhase.START)
+        if (scene == ScenesManager.ESceneType.SCENE_MAIN_MENU && phase == ScenesManager.LevelStatePhase.BEGIN)
         {
             // Unsubscribes at once, so later main-menu loads do not restart the slide.
             Singleton.ScenesManager.OnSceneLoad -= ScenesManager_OnSceneLoad;

@@ -377,7 +377,7 @@ public class SummaryPopup : BasePopup
         buttonPressedBeforeAd = buttonGO.name;
 
         // Handle action buttons
-        if (actionType == ButtonTriggerControl.ButtonActionType.CLICK)
+        if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
         {
             bool missionMode = false;
             bool kothMode = false;

@@ -371,6 +371,7 @@ public class TutorialInspector : MonoBehaviour {
 			// Unsubscribed first so further trigger entries cannot start the mission again.
 			triggerCollider.OnTutorialTriggerEvent -= Collider_OnTutorialTriggerEvent;
 
+				Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(DataManager.ProfileDataManager.TutorialStatusEnum.KNOW_HOW_DONE);
 				Singleton.GameManager.MissionSetup( "Tutorial" );
 		}
 

@@ -17,9 +17,9 @@ public class TutorialManager : BaseSingletonObject
 
     private void ScenesManager_OnSceneLoad(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase)
     {
-        if (scene == ScenesManager.ESceneType.SCENE_MAIN_MENU && phase == ScenesManager.LevelStatePhase.START)
+        if (scene == ScenesManager.ESceneType.SCENE_MAIN_MENU && phase == ScenesManager.LevelStatePhase.BEGIN)
         {
-            if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.NONE)
+            if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.NOT_STARTED)
             {
                 // GameObject.Find returns null if the button is missing or inactive when the scene
                 // starts.
@@ -37,9 +37,9 @@ public class TutorialManager : BaseSingletonObject
             }
         }
 
-        if (scene == ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE && phase == ScenesManager.LevelStatePhase.START)
+        if (scene == ScenesManager.ESceneType.SCENE_CHOOSE_GAME_MODE && phase == ScenesManager.LevelStatePhase.BEGIN)
         {
-            if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.NONE)
+            if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.NOT_STARTED)
             {
                 Singleton.GuiManager.ClickBlocker.GetComponent<ClickBlocker>().AttachToGUIGameObject(GameObject.Find("TutorialSelectorClassicSelectButton"));
                 Singleton.GuiManager.ClickBlocker.ShowPopup();
@@ -47,16 +47,16 @@ public class TutorialManager : BaseSingletonObject
 
         }
 
-        if (scene == ScenesManager.ESceneType.SCENE_MATCH_PREPARE && phase == ScenesManager.LevelStatePhase.START)
+        if (scene == ScenesManager.ESceneType.SCENE_MATCH_PREPARE && phase == ScenesManager.LevelStatePhase.BEGIN)
         {
-            if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.NONE)
+            if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.NOT_STARTED)
             {
                 Singleton.GuiManager.ClickBlocker.GetComponent<ClickBlocker>().AttachToGUIGameObject(GameObject.Find("FightButton"));
                 Singleton.GuiManager.ClickBlocker.ShowPopup();
             }
         }
 
-        if (scene == ScenesManager.ESceneType.SCENE_LOTTERY && phase == ScenesManager.LevelStatePhase.START)
+        if (scene == ScenesManager.ESceneType.SCENE_LOTTERY && phase == ScenesManager.LevelStatePhase.BEGIN)
         {
             if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.AFTER_FIGHT)
             {
@@ -76,9 +76,9 @@ public class TutorialManager : BaseSingletonObject
     {
         if (Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus() == DataManager.ProfileDataManager.TutorialStatusEnum.IN_LOTTERY)
         {
-            // Passing true with an empty text clears the help messages shown on entering the
+            // AutoHide and HideOther with an empty text clear the help messages shown on entering the
             // lottery.
-            Singleton.GuiManager.ShowSimpleMessageText("", true);
+            Singleton.GuiManager.ShowSimpleMessageText("", true, true);
             Singleton.GuiManager.ClickBlocker.HidePopup();
         }
     }

@@ -80,7 +80,7 @@ public class UziWeapon : BaseRangedWeapon
                 // Sharing the shooter's layer lets layer-based collision rules treat the
                 // projectile like its owner.
                 projectile.layer = gameObject.layer;
-        if (weaponOrientation == WeaponOrientationEnum.LEFT)
+        if (weaponOrientation == Character.PlayerOrientation.LEFT)
         {
             projectile.GetComponent<BaseProjectileControl>().ProjectileSprite.transform.localScale = new Vector3(-1f,1f,1f);
         }
