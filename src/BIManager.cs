@@ -240,6 +240,15 @@ public class BIManager : BaseSingletonObject
 
 	#region Missions
 
+	public enum EVENT_PARAMETERS
+	{
+		Mission,
+		CampaignName,
+		Player1,
+		Player2,
+		MapName,
+	}
+
 	public enum SINGLE_MISSIONS
 	{
 		MISSIONS_PLAY,

@@ -1,0 +1,120 @@
+using UnityEngine;
+
+/// <summary>
+/// A pickup spot of the arena layout. It holds at most one pickup, a weapon or a booster by its
+/// itemType; a fighter entering its trigger takes it: a weapon is attached to the fighter, a
+/// booster starts on the fighter, or on its living enemies for boosters that hit the enemy. The
+/// spot is free again once its pickup is taken or destroyed.
+/// </summary>
+public class SpawnPoint : MonoBehaviour
+{
+    public ItemManager.GettableItemType itemType = ItemManager.GettableItemType.ITEM_WEAPON;
+
+    /// <summary>
+    /// The object standing for the waiting pickup, named after the item; null when the spot is free.
+    /// </summary>
+    private GameObject _pickup;
+    private string _sItemName = string.Empty;
+    private ItemManager.Booster _booster;
+
+    void Awake()
+    {
+        // The spot is taken by a trigger contact, so it needs a trigger collider.
+        Collider2D trigger = GetComponent<Collider2D>();
+        if (trigger == null)
+        {
+            trigger = gameObject.AddComponent<BoxCollider2D>();
+        }
+        trigger.isTrigger = true;
+    }
+
+    public bool IsFree()
+    {
+        return _pickup == null;
+    }
+
+    public void SpawnWeapon(ItemManager.WeaponCategory category)
+    {
+        _sItemName = Singleton.ItemManager.GetRandomWeaponNameFromCategory(category);
+        CreatePickup();
+    }
+
+    public void SpawnBooster()
+    {
+        _booster = Singleton.ItemManager.GetRandomBooster();
+        _sItemName = Singleton.ItemManager.GetBoosterName(_booster);
+        CreatePickup();
+    }
+
+    private void CreatePickup()
+    {
+        if (_pickup != null)
+        {
+            Destroy(_pickup);
+        }
+
+        _pickup = new GameObject("Pickup " + _sItemName);
+        _pickup.transform.SetParent(transform, false);
+    }
+
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (_pickup == null)
+        {
+            return;
+        }
+
+        // Only fighters take pickups; weapons and projectiles are not children of a fighter.
+        Character character = other.GetComponentInParent<Character>();
+        if (character == null || character.IsPlayerDefeated())
+        {
+            return;
+        }
+
+        if (itemType == ItemManager.GettableItemType.ITEM_WEAPON)
+        {
+            GiveWeapon(character);
+            Singleton.SoundManagerValvatix.PlaySFX(SoundManagerValvatix.TypeOfSFX.CHANGE_WEAPON, float.MaxValue);
+        }
+        else
+        {
+            if (Singleton.ItemManager.IsBoosterAffectingEnemy(_booster))
+            {
+                foreach (GameObject enemy in character.enemyTeam.ToArray())
+                {
+                    if (enemy != null && !enemy.GetComponent<Character>().IsPlayerDefeated())
+                    {
+                        StartBooster(enemy.GetComponent<Character>());
+                    }
+                }
+            }
+            else
+            {
+                StartBooster(character);
+            }
+            Singleton.SoundManagerValvatix.PlaySFX(SoundManagerValvatix.TypeOfSFX.COLLECT_BOOSTER, float.MaxValue);
+        }
+
+        Destroy(_pickup);
+        _pickup = null;
+    }
+
+    private void GiveWeapon(Character character)
+    {
+        GameObject weapon = Instantiate(Resources.Load("Prefabs/Weapons/" + _sItemName)) as GameObject;
+
+        // The weapon goes on the owner's weapon layer, as the starting weapon does.
+        string weaponLayer = LayerMask.LayerToName(character.gameObject.layer) + "Weapon";
+        Usefull.LayerUtils.SetLayerRecursively(weapon, LayerMask.NameToLayer(weaponLayer));
+
+        character.AttachWeapon(weapon);
+    }
+
+    private void StartBooster(Character character)
+    {
+        GameObject booster = Instantiate(Resources.Load("Prefabs/Boosters/" + _sItemName)) as GameObject;
+        booster.transform.parent = character.transform;
+        booster.transform.localPosition = Vector3.zero;
+        booster.GetComponent<BaseBoosterEffect>().SetAffectedPlayerAndStartBooster(character);
+    }
+}

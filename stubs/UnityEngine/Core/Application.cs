@@ -1,0 +1,105 @@
+// Stand-in for Unity's Application and SystemInfo (UnityEngine): data folders from GAME_DATA_PATH, platform Android.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        Android = 11
+    }
+
+    public enum SystemLanguage
+    {
+        Dutch = 9,
+        English = 10,
+        French = 14,
+        German = 15,
+        Italian = 21,
+        Korean = 23,
+        Polish = 27,
+        Portuguese = 28,
+        Russian = 30,
+        Spanish = 34,
+        Swedish = 35
+    }
+
+    public static class Application
+    {
+        private static string _dataPath;
+
+        internal static void Reset()
+        {
+            _dataPath = null;
+            Directory.CreateDirectory(temporaryCachePath);
+        }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (_dataPath == null)
+                {
+                    string env = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                    _dataPath = string.IsNullOrEmpty(env) ? Path.Combine(Path.GetTempPath(), "game-data") : env;
+                }
+                Directory.CreateDirectory(_dataPath);
+                return _dataPath;
+            }
+        }
+
+        public static string temporaryCachePath
+        {
+            get
+            {
+                string cache = Path.Combine(persistentDataPath, "cache");
+                Directory.CreateDirectory(cache);
+                return cache;
+            }
+        }
+
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.Android; }
+        }
+
+        public static SystemLanguage systemLanguage
+        {
+            get { return SystemLanguage.English; }
+        }
+
+        public static string identifier
+        {
+            get { return "com.example.fightinggame"; }
+        }
+
+        public static string unityVersion
+        {
+            get { return "stand-in"; }
+        }
+
+        public static void OpenURL(string url)
+        {
+            Console.Out.WriteLine("OpenURL: " + url);
+            UnityStub.Engine.OpenedUrls.Add(url);
+        }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceModel
+        {
+            get { return "stand-in device"; }
+        }
+
+        public static string deviceName
+        {
+            get { return "stand-in"; }
+        }
+
+        public static string operatingSystem
+        {
+            get { return "Android OS (stand-in)"; }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Starts the game through the host's own boot for a test: a fresh data folder, the stand-ins reset.
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class GameRun
+{
+    // The game fixes its data paths once a process (PathData), so every test gets the same folder,
+    // emptied before it starts.
+    public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+    public static GameHost Fresh(float seconds)
+    {
+        if (Directory.Exists(DataPath))
+        {
+            Directory.Delete(DataPath, true);
+        }
+        return Again(seconds);
+    }
+
+    // A new start on the data folder as the last run left it.
+    public static GameHost Again(float seconds)
+    {
+        GameHost host = GameHost.Boot(DataPath);
+        host.Wait(seconds);
+        return host;
+    }
+}

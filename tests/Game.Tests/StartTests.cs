@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void StartInitialisesTheServicesAndKeepsTheEncryptedProfileAcrossStarts()
+    {
+        GameHost host = GameRun.Fresh(4.5f);
+
+        Assert.True(Singleton.IsValid);
+        DataManager.ConfigDataManager.ConfigDataViewer config = Singleton.DataManager.ConfigManager.Viewer;
+        XDocument xml = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources/XML/Config/config.xml"));
+        int characters = xml.Descendants("collectionsCategory").First(c => (string)c.Attribute("categoryName") == "characters").Elements().Count();
+        Assert.Equal(characters, config.GetItemListFromCategoryByName("characters").Count);
+        int categories = config.GetMissionCategoryList().Count;
+        Assert.Equal(xml.Descendants("missionCategory").Elements("mission").Count(),
+            Enumerable.Range(0, categories).Sum(i => config.GetMissionListByCategoryNumber(i).Count));
+
+        string profile = Path.Combine(GameRun.DataPath, "Profile/profileData.ecr");
+        Assert.True(File.Exists(profile));
+        Assert.ThrowsAny<XmlException>(() => XDocument.Parse(File.ReadAllText(profile)));
+
+        int likes = Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount() + 250;
+        Singleton.ShopManager.AddCurrency(ShopManager.CurrencyType.CURRENCY_LIKES, 250);
+        host.Wait(0.1f);
+        GameRun.Again(4.5f);
+        Assert.Equal(likes, Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount());
+
+        File.WriteAllText(profile, "damaged");
+        GameRun.Again(4.5f);
+        Assert.Equal(likes, Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount());
+    }
+}
