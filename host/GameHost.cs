@@ -6,7 +6,9 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public class GameHost
 {
@@ -61,6 +63,7 @@ public class GameHost
     // Runs one command line; false once the player quits.
     public bool Command(string line)
     {
+        Console.WriteLine("> " + line);
         string[] words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
         {
@@ -73,11 +76,116 @@ public class GameHost
                 break;
             case "quit":
                 return false;
+            case "press":
+                Pointer(Find(words[1]), true, true);
+                Frame();
+                break;
+            case "hold":
+                Pointer(Find(words[1]), true, false);
+                Frame();
+                break;
+            case "release":
+                Pointer(Find(words[1]), false, true);
+                Frame();
+                break;
+            case "key":
+                UnityStub.InputState.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down");
+                Frame();
+                break;
+            case "drag":
+                Drag(Find(words[1]), float.Parse(words[2], CultureInfo.InvariantCulture));
+                break;
+            case "contact":
+                UnityStub.Contacts.Contact(Find(words[1]), Find(words[2]));
+                Frame();
+                break;
+            case "pause":
+            case "resume":
+                UnityStub.Engine.SendToAll("OnApplicationPause", words[0] == "pause");
+                Frame();
+                break;
+            case "show":
+                Show();
+                break;
             default:
                 Console.WriteLine("unknown command: " + line);
                 break;
         }
         return true;
+    }
+
+    // The active object of that name; the command fails when there is none.
+    private static GameObject Find(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null)
+        {
+            throw new ArgumentException("no active object named " + name);
+        }
+        return go;
+    }
+
+    // Pointer down and/or up (with its click) on an object, as the EventSystem delivers them.
+    private static void Pointer(GameObject go, bool down, bool up)
+    {
+        PointerEventData data = PointerData(go);
+        if (down)
+        {
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+        }
+        if (up)
+        {
+            ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IPointerUpHandler>(go), data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IPointerClickHandler>(go), data, ExecuteEvents.pointerClickHandler);
+        }
+    }
+
+    private static PointerEventData PointerData(GameObject go)
+    {
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        data.position = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        data.pressPosition = data.position;
+        data.pointerPress = go;
+        data.rawPointerPress = go;
+        data.pointerPressRaycast = new RaycastResult { gameObject = go };
+        data.eligibleForClick = true;
+        data.clickCount = 1;
+        return data;
+    }
+
+    // A fling of DX pixels in one frame on a drag handler.
+    private void Drag(GameObject go, float dx)
+    {
+        PointerEventData data = PointerData(go);
+        GameObject target = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+        data.pointerDrag = target;
+        ExecuteEvents.Execute(target, data, ExecuteEvents.initializePotentialDrag);
+        ExecuteEvents.Execute(target, data, ExecuteEvents.beginDragHandler);
+        data.dragging = true;
+        data.delta = new Vector2(dx, 0f);
+        data.position += data.delta;
+        ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler);
+        Frame();
+        data.delta = Vector2.zero;
+        ExecuteEvents.Execute(target, data, ExecuteEvents.endDragHandler);
+        Frame();
+    }
+
+    // The loaded scenes, the popups shown and the texts on screen.
+    private static void Show()
+    {
+        Console.WriteLine("scenes: " + string.Join(", ", UnityStub.Engine.LoadedScenes));
+        foreach (BasePopup popup in UnityEngine.Object.FindObjectsOfType<BasePopup>())
+        {
+            Console.WriteLine("popup: " + popup.name);
+        }
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+        {
+            if (!string.IsNullOrEmpty(text.text))
+            {
+                Console.WriteLine("text: " + text.name + " = " + text.text);
+            }
+        }
     }
 
     public void Quit()

@@ -10,9 +10,16 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            if (!host.Command(line))
+            try
             {
-                break;
+                if (!host.Command(line))
+                {
+                    break;
+                }
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("error: " + e.Message);
             }
         }
         host.Quit();

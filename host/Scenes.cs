@@ -9,7 +9,10 @@ public static class Scenes
     {
         UnityStub.Engine.RegisterScene("startScene", StartScene);
         UnityStub.Engine.RegisterScene("initScene", InitScene);
-        UnityStub.Engine.RegisterScene("sharedScene", SharedScene);
+        SharedContent.Register();
+        WorldContent.Register();
+        MenuContent.Register();
+        ScreenContent.Register();
     }
 
     // The splash: StartScene with its splash canvas (CanvasFader, CanvasGroup), loading bar and animation.
@@ -29,22 +32,5 @@ public static class Scenes
     private static void InitScene()
     {
         Content.Activate(Content.Root("Singleton", typeof(Singleton), typeof(GameStarter)));
-    }
-
-    // Never unloaded: the curtain, SharedScene, the particle container and every popup GuiManager looks up.
-    private static void SharedScene()
-    {
-        GameObject canvas = Content.Root("SharedCanvas", typeof(RectTransform), typeof(Canvas));
-        Content.Make("Curtain", canvas, typeof(RectTransform), typeof(BaseCurtainControl));
-        Content.Make("SharedScene", canvas, typeof(SharedScene));
-        foreach (Type popup in new[] { typeof(PausePopup), typeof(NotEnoughLikesPopup), typeof(CollectionViewPopup),
-            typeof(MissionCategoryUnlockPopup), typeof(SkipMissionConfirmPopup), typeof(InfoPopup), typeof(RewardPopup),
-            typeof(RewardDailyMissionPopup), typeof(SummaryPopup), typeof(SettingsPopup), typeof(RateUsPopup),
-            typeof(ClickBlocker), typeof(DebugPopup) })
-        {
-            Content.Make(popup.Name, canvas, typeof(RectTransform), typeof(CanvasGroup), typeof(CanvasFader), popup);
-        }
-        Content.Make("MessageManager", canvas, typeof(RectTransform), typeof(MessageManager));
-        Content.Activate(canvas);
     }
 }

@@ -37,7 +37,20 @@ namespace UnityEngine.UI
         {
             SetLayout();
             _dirty = false;
-            _laidOutChildren = transform.childCount;
+            _laidOutChildren = ActiveChildren();
+        }
+
+        private int ActiveChildren()
+        {
+            int count = 0;
+            for (int i = 0; i < transform.childCount; ++i)
+            {
+                if (transform.GetChild(i).gameObject.activeSelf)
+                {
+                    count++;
+                }
+            }
+            return count;
         }
 
         protected virtual void OnEnable()
@@ -45,10 +58,11 @@ namespace UnityEngine.UI
             _dirty = true;
         }
 
-        // The canvas rebuilds a layout marked dirty (enabled, children added or removed) before it draws.
+        // The canvas rebuilds a layout marked dirty (enabled, children added, removed, shown or hidden) before it
+        // draws.
         protected virtual void LateUpdate()
         {
-            if (_dirty || _laidOutChildren != transform.childCount)
+            if (_dirty || _laidOutChildren != ActiveChildren())
             {
                 Rebuild();
             }
