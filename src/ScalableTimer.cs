@@ -15,6 +15,8 @@ public class ScalableTimer
     private static int _updateCount;
 
     private int _startedAtUpdate;
+    // The clock of the game that started the timer; a new start of the game leaves it behind.
+    private TimeMachine _owner;
     private float _duration;
     private float _timePassed;
 
@@ -28,6 +30,7 @@ public class ScalableTimer
         _duration = seconds;
         _timePassed = 0f;
         _startedAtUpdate = _updateCount;
+        _owner = Singleton.TimeMachine;
         IsTimerRunning = true;
         if (!_runningTimers.Contains(this))
         {
@@ -88,9 +91,10 @@ public class ScalableTimer
     /// Ticks every running timer by the frame's game time. A timer started by a handler during
     /// this call begins counting on the next call.
     /// </summary>
-    public static void UpdateAll(float deltaTimeGame)
+    public static void UpdateAll(TimeMachine owner, float deltaTimeGame)
     {
         _updateCount++;
+        _runningTimers.RemoveAll(timer => timer._owner != owner);
         ScalableTimer[] timers = _runningTimers.ToArray();
         for (int i = 0; i < timers.Length; ++i)
         {

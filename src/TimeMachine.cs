@@ -218,6 +218,8 @@ public class TimeMachine : BaseSingletonObject
         _real.Update(deltaTimeReal);
         _game.Update(deltaTimeReal);
         _physics.Update(deltaTimeReal);
+        ScalableTimer.UpdateAll(this, _game.deltaTime);
+        Timer.UpdateAll(this, deltaTimeReal);
 
         frameSinceLastUnpause++;
     }

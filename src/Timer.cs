@@ -16,6 +16,8 @@ public class Timer
     private static int _updateCount;
 
     private int _startedAtUpdate;
+    // The clock of the game that started the timer; a new start of the game leaves it behind.
+    private TimeMachine _owner;
     private float _duration;
     private float _timePassed;
 
@@ -30,6 +32,7 @@ public class Timer
         _duration = seconds;
         _timePassed = 0f;
         _startedAtUpdate = _updateCount;
+        _owner = Singleton.TimeMachine;
         IsTimerRunning = true;
         IsTimerPaused = false;
         if (!_runningTimers.Contains(this))
@@ -81,9 +84,10 @@ public class Timer
     /// Ticks every running timer by the frame's real time. A timer started by a handler during
     /// this call begins counting on the next call.
     /// </summary>
-    public static void UpdateAll(float deltaTimeReal)
+    public static void UpdateAll(TimeMachine owner, float deltaTimeReal)
     {
         _updateCount++;
+        _runningTimers.RemoveAll(timer => timer._owner != owner);
         Timer[] timers = _runningTimers.ToArray();
         for (int i = 0; i < timers.Length; ++i)
         {
