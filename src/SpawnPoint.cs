@@ -71,6 +71,10 @@ public class SpawnPoint : MonoBehaviour
             return;
         }
 
+        // The pickup is gone before its effect starts, so the spot is free whatever the effect does.
+        Destroy(_pickup);
+        _pickup = null;
+
         if (itemType == ItemManager.GettableItemType.ITEM_WEAPON)
         {
             GiveWeapon(character);
@@ -94,9 +98,6 @@ public class SpawnPoint : MonoBehaviour
             }
             Singleton.SoundManagerValvatix.PlaySFX(SoundManagerValvatix.TypeOfSFX.COLLECT_BOOSTER, float.MaxValue);
         }
-
-        Destroy(_pickup);
-        _pickup = null;
     }
 
     private void GiveWeapon(Character character)

@@ -39,15 +39,14 @@ public static class Usefull
     public static class Hash
     {
         /// <summary>
-        /// A stable check value of the two currency balances, saved with the profile.
+        /// A stable check value of the two currency balances, saved with the profile; 0 for a
+        /// profile with no currency, as in the built-in profile.
         /// </summary>
         public static int GetHashCode(int soft, int mats)
         {
             unchecked
             {
-                int hash = 0x2D9A3F1;
-                hash = hash * 486187739 + soft;
-                hash = hash * 486187739 + mats;
+                int hash = soft * 486187739 + mats * 16777619;
                 return hash ^ (hash >> 15);
             }
         }

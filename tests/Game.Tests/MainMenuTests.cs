@@ -1,0 +1,36 @@
+using System.Linq;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+public class MainMenuTests
+{
+    [Fact]
+    public void StartEndsInTheMainMenuWithItsBackgroundFightAndTheLikesCounter()
+    {
+        GameRun.Fresh(10f);
+
+        var scenes = UnityStub.Engine.LoadedScenes;
+        Assert.DoesNotContain("startScene", scenes);
+        Assert.DoesNotContain("initScene", scenes);
+        Assert.Contains("sharedScene", scenes);
+        Assert.Contains("mainMenuScene", scenes);
+        Assert.Contains(Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("maps"), map => scenes.Contains(map.collectibleId));
+        Assert.Equal(ScenesManager.ESceneType.SCENE_MAIN_MENU, Singleton.ScenesManager.GetSceneType());
+        Character[] fighters = Object.FindObjectsOfType<Character>();
+        Assert.Equal(2, fighters.Length);
+        Assert.All(fighters, f => Assert.NotNull(f.GetComponent<AIinputControl>()));
+        Assert.Equal(Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount().ToString(), Object.FindObjectOfType<PlayerLikesControl>().LikesCountLabel.text);
+    }
+
+    [Fact]
+    public void PauseSchedulesTheRemindersAndResumeCancelsThem()
+    {
+        GameHost host = GameRun.Fresh(10f);
+
+        host.Command("pause");
+        Assert.NotEmpty(EtceteraAndroid.StubScheduled);
+        host.Command("resume");
+        Assert.Empty(EtceteraAndroid.StubScheduled);
+    }
+}
