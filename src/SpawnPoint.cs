@@ -36,6 +36,11 @@ public class SpawnPoint : MonoBehaviour
     public void SpawnWeapon(ItemManager.WeaponCategory category)
     {
         _sItemName = Singleton.ItemManager.GetRandomWeaponNameFromCategory(category);
+        // A RANDOM_UNLOCKED draw gives no name: nothing is placed and the spot stays free.
+        if (string.IsNullOrEmpty(_sItemName))
+        {
+            return;
+        }
         CreatePickup();
     }
 
