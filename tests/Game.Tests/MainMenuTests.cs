@@ -8,7 +8,7 @@ public class MainMenuTests
     [Fact]
     public void StartEndsInTheMainMenuWithItsBackgroundFightAndTheLikesCounter()
     {
-        GameRun.Fresh(10f);
+        GameHost host = GameRun.Fresh(10f);
 
         var scenes = UnityStub.Engine.LoadedScenes;
         Assert.DoesNotContain("startScene", scenes);
@@ -20,6 +20,9 @@ public class MainMenuTests
         Character[] fighters = Object.FindObjectsOfType<Character>();
         Assert.Equal(2, fighters.Length);
         Assert.All(fighters, f => Assert.NotNull(f.GetComponent<AIinputControl>()));
+        Vector3[] before = fighters.Select(f => f.transform.position).ToArray();
+        host.Wait(1f);
+        Assert.All(fighters.Select((f, i) => (f.transform.position - before[i]).magnitude), moved => Assert.True(moved > 0.1f));
         Assert.Equal(Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount().ToString(), Object.FindObjectOfType<PlayerLikesControl>().LikesCountLabel.text);
     }
 
