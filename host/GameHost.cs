@@ -2,6 +2,7 @@
 // every scene's and prefab's content, loads startScene, runs frames at a fixed 1/60 s and delivers
 // the player's input. TimeMachine reads a real stopwatch, so frames are paced to real time.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
@@ -16,6 +17,7 @@ public class GameHost
 
     private readonly Stopwatch _clock = Stopwatch.StartNew();
     private long _frames;
+    private readonly Dictionary<string, GameObject> _held = new Dictionary<string, GameObject>();
 
     // Starts the game from startScene, as the player does. A dataPath gives the game its own data folder.
     public static GameHost Boot(string dataPath = null)
@@ -81,11 +83,14 @@ public class GameHost
                 Frame();
                 break;
             case "hold":
-                Pointer(Find(words[1]), true, false);
+                _held[words[1]] = Find(words[1]);
+                Pointer(_held[words[1]], true, false);
                 Frame();
                 break;
             case "release":
-                Pointer(Find(words[1]), false, true);
+                // The pointer goes up on the object it went down on, even if that was hidden since.
+                Pointer(_held.ContainsKey(words[1]) ? _held[words[1]] : Find(words[1]), false, true);
+                _held.Remove(words[1]);
                 Frame();
                 break;
             case "key":
