@@ -10,16 +10,6 @@ public class SettingsPopup : BasePopup
     public Text musicToggle;
     public Text sfxToggle;
 
-    protected override void Start()
-    {
-        base.Start();
-    }
-
-    protected override void Update()
-    {
-        base.Update();
-    }
-
     public override void ShowPopup(float fadeTime = 0.2f)
     {
         base.ShowPopup(fadeTime);
