@@ -27,4 +27,26 @@ public static class GameRun
         host.Wait(seconds);
         return host;
     }
+
+    // Runs frames until the condition holds, for at most that long; true when it held.
+    public static bool Until(this GameHost host, Func<bool> condition, float seconds)
+    {
+        for (float waited = 0f; !condition(); waited += GameHost.FRAME_TIME)
+        {
+            if (waited >= seconds)
+            {
+                return false;
+            }
+            host.Frame();
+        }
+        return true;
+    }
+
+    // A new player past the tutorial, in the main menu.
+    public static GameHost Menu()
+    {
+        GameHost host = Fresh(8f);
+        Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(DataManager.ProfileDataManager.TutorialStatusEnum.TUTORIAL_DONE);
+        return host;
+    }
 }
