@@ -28,9 +28,13 @@ namespace UnityEngine
     {
         private static string _dataPath;
 
+        // The device's language; a test may set another before the game starts.
+        public static SystemLanguage StubSystemLanguage = SystemLanguage.English;
+
         internal static void Reset()
         {
             _dataPath = null;
+            StubSystemLanguage = SystemLanguage.English;
             Directory.CreateDirectory(temporaryCachePath);
         }
 
@@ -65,7 +69,7 @@ namespace UnityEngine
 
         public static SystemLanguage systemLanguage
         {
-            get { return SystemLanguage.English; }
+            get { return StubSystemLanguage; }
         }
 
         public static string identifier
