@@ -68,7 +68,7 @@ public class InAppManager : BaseSingletonObject, IStoreListener {
 
     /// <summary>
     /// Returns "UNAVAILABLE" until the server response has marked the shop as ready or when the ID
-    /// is unknown; "#.##" prints 0.99 as ".99".
+    /// is unknown.
     /// </summary>
     public string GetStringPrice(string storeSpecificId)
     {
@@ -84,7 +84,7 @@ public class InAppManager : BaseSingletonObject, IStoreListener {
             Debug.Log(product.metadata.isoCurrencyCode);
             Debug.Log(product.metadata.localizedPrice);
 
-            strPrice = string.Format("{0:#.##} {1}",
+            strPrice = string.Format("{0:0.##} {1}",
                 product.metadata.localizedPrice,
                 product.metadata.isoCurrencyCode);
         }
