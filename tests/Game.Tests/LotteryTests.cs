@@ -12,7 +12,7 @@ public class LotteryTests
         get { return Singleton.DataManager.ProfileManager.Viewer; }
     }
 
-    // Now in the profile's free-spin encoding (milliseconds since DateTime's year-1 origin).
+    // A time in the profile's free-spin encoding (milliseconds since DateTime's year-1 origin).
     private static long Stamp(DateTime time)
     {
         return (long)TimeSpan.FromTicks(time.Ticks).TotalMilliseconds;
