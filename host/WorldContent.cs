@@ -151,7 +151,7 @@ public static class WorldContent
     // LayoutDescriptor with its spawn points, and the walls on the world bounds.
     public static void Arena()
     {
-        GameObject cam = Content.Root("MainCamera", typeof(Camera), typeof(BaseCamera), typeof(BaseCameraOperator));
+        GameObject cam = Content.Root("MainCamera", typeof(Camera), typeof(BaseCamera), typeof(BaseCameraOperator), typeof(PixelateEffect));
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0f, 0f, -10f);
         cam.GetComponent<Camera>().orthographicSize = 10f;

@@ -1,0 +1,72 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class DebugTests
+{
+    private static string Label(string button)
+    {
+        return Singleton.GuiManager.DebugPopup.transform.Find(button + "/Text").GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void DebugPanelUnlocksEverythingSetsGodModePixelatesAndClearsTheProfile()
+    {
+        GameHost host = GameRun.Menu();
+        DataManager.ConfigDataManager.ConfigDataViewer config = Singleton.DataManager.ConfigManager.Viewer;
+        DataManager.ProfileDataManager.ProfileDataViewer profile = Singleton.DataManager.ProfileManager.Viewer;
+        Assert.Contains(config.GetItemListFromCategoryByName("characters"), c => !profile.IsItemAlreadyInPlayersCollection(c.collectibleId, "characters"));
+
+        host.Command("press DebugButton");
+        Assert.True(Singleton.GuiManager.DebugPopup.gameObject.activeInHierarchy);
+
+        host.Command("press ButtonClaimAll");
+        Assert.All(config.GetItemListFromCategoryByName("characters"), c => Assert.True(profile.IsItemAlreadyInPlayersCollection(c.collectibleId, "characters")));
+        Assert.All(config.GetItemListFromCategoryByName("maps"), m => Assert.True(profile.IsItemAlreadyInPlayersCollection(m.collectibleId, "maps")));
+
+        host.Command("press ButtonGodMode");
+        Assert.True(Singleton.DebugManager.IsGodModeSet());
+        Assert.Equal("God Mode (On)", Label("ButtonGodMode"));
+
+        PixelateEffect pixelate = Singleton.CameraManager.GameCamera.GetComponent<PixelateEffect>();
+        int size = pixelate.GetPixelSize();
+        host.Command("press ButtonPixelate");
+        host.Command("press ButtonPixelatePlus");
+        Assert.True(pixelate.GetPixelate());
+        Assert.Equal("Pixelate (On) Size: " + (size + 1), Label("ButtonPixelate"));
+
+        host.Wait(0.2f);
+        Assert.True(Directory.Exists(Path.Combine(GameRun.DataPath, "Profile")));
+        host.Command("press ButtonClear");
+        Assert.False(Directory.Exists(Path.Combine(GameRun.DataPath, "Profile")));
+        GameRun.Again(4.5f);
+        Assert.Equal(DataManager.ProfileDataManager.TutorialStatusEnum.NOT_STARTED, Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus());
+        Assert.Contains(config.GetItemListFromCategoryByName("characters"), c => !Singleton.DataManager.ProfileManager.Viewer.IsItemAlreadyInPlayersCollection(c.collectibleId, "characters"));
+    }
+
+    [Fact]
+    public void DebugPanelWinsTheMatchInABattleAndOpensTheTutorial()
+    {
+        GameHost host = GameRun.Menu();
+        host.Command("press PlayButton");
+        Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("gameModeChooseScene"), 5f));
+        host.Command("press MissionsSelectButton");
+        Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("missionsScene"), 5f));
+        host.Wait(0.5f);
+        host.Command("press ChooseMissionButton");
+        Assert.True(host.Until(() => Object.FindObjectsOfType<Character>().Length == 2 && Singleton.ScenesManager.GetSceneType() == ScenesManager.ESceneType.SCENE_BATTLE, 8f));
+        string mission = Singleton.GameManager.CurrentObjective.MissionID;
+        Assert.NotEqual(DataManager.ProfileDataManager.MissionStatusEnum.COMPLETED, Singleton.DataManager.ProfileManager.Viewer.GetMissionStatus(mission));
+
+        host.Command("press DebugButton");
+        host.Command("press ButtonWinMatch");
+        Assert.Equal(DataManager.ProfileDataManager.MissionStatusEnum.COMPLETED, Singleton.DataManager.ProfileManager.Viewer.GetMissionStatus(mission));
+        Assert.True(Singleton.GuiManager.RewardPopup.gameObject.activeInHierarchy);
+
+        host.Command("press TutorialScene");
+        Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("tutorialKnowHow"), 8f));
+        Assert.Equal(ScenesManager.ESceneType.SCENE_TUTORIAL, Singleton.ScenesManager.GetSceneType());
+    }
+}
