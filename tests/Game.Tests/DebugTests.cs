@@ -69,4 +69,33 @@ public class DebugTests
         Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("tutorialKnowHow"), 8f));
         Assert.Equal(ScenesManager.ESceneType.SCENE_TUTORIAL, Singleton.ScenesManager.GetSceneType());
     }
+
+    [Fact]
+    public void BenchmarkRunsAnAiFightOfTheFirstTwoCharactersInGodModeAndChartsIt()
+    {
+        GameHost host = GameRun.Fresh(8f);
+        host.Command("press DebugButton");
+        host.Command("press ButtonBenchmark");
+        Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("Map_01_01") && Object.FindObjectsOfType<Character>().Length == 2, 8f));
+
+        Assert.True(Singleton.DebugManager.IsGodModeSet());
+        Assert.Equal(GameManager.GameMode.AI_VS_AI, Singleton.GameManager.currentGameMode);
+        var characters = Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("characters");
+        Character[] fighters = Object.FindObjectsOfType<Character>();
+        Assert.Equal(new[] { characters[0].collectibleId, characters[1].collectibleId }.OrderBy(id => id), fighters.Select(f => f.CharacterId).OrderBy(id => id));
+        Assert.All(fighters, f => Assert.NotNull(f.GetComponent<AIinputControl>()));
+
+        // The chart outlives the menu scene it was made in, and samples about twice a second.
+        host.Wait(1.2f);
+        GameObject benchmark = GameObject.Find("Benchmark(Clone)");
+        Assert.NotNull(benchmark);
+        foreach (string chart in new[] { "fps", "camera zoom", "particles sys", "particles", "GC mem" })
+        {
+            Assert.NotNull(benchmark.transform.Find("Background/" + chart).GetComponent<LineRenderer>());
+            Assert.StartsWith(chart + ": ", benchmark.transform.Find("Labels/" + chart + "label").GetComponent<TextMesh>().text);
+        }
+        float zoom = GameObject.Find("MainCamera").GetComponent<Camera>().orthographicSize;
+        Assert.Equal(string.Format("camera zoom: {0:F2}", zoom), benchmark.transform.Find("Labels/camera zoomlabel").GetComponent<TextMesh>().text);
+        Assert.True(Singleton.BenchmarkManager.IsStarted());
+    }
 }
