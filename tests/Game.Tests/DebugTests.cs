@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -97,5 +99,36 @@ public class DebugTests
         float zoom = GameObject.Find("MainCamera").GetComponent<Camera>().orthographicSize;
         Assert.Equal(string.Format("camera zoom: {0:F2}", zoom), benchmark.transform.Find("Labels/camera zoomlabel").GetComponent<TextMesh>().text);
         Assert.True(Singleton.BenchmarkManager.IsStarted());
+    }
+
+    [Fact]
+    public void ResolutionIsHalvedOnlyWhenTheThirdSlowPeriodInARowIsMeasured()
+    {
+        GameHost host = GameRun.Fresh(4.5f);
+        List<float> fps = new List<float>();
+        List<int> widths = new List<int>();
+        Singleton.PerformanceManager.onCurrentFPS += f => { fps.Add(f); widths.Add(Screen.width); };
+        // From full resolution and a fast period (which clears the count of slow ones).
+        Singleton.PerformanceManager.IncreaseResolution();
+        int native = Screen.width;
+        Assert.True(host.Until(() => fps.Count > 0 && fps[fps.Count - 1] >= 30f, 5f));
+        int start = fps.Count;
+
+        // Frames of about 60 ms (the manager reads the real clock): about 16 fps.
+        for (float t = 0f; t < 6f && Screen.width == native; t += 0.06f)
+        {
+            Thread.Sleep(60);
+            host.Frame();
+        }
+        int run = 0;
+        for (int i = start; i < fps.Count; i++)
+        {
+            run = fps[i] < 30f ? run + 1 : 0;
+            Assert.Equal(native, widths[i]);
+            Assert.True(run < 3 || i == fps.Count - 1);
+        }
+        Assert.Equal(3, run);
+        Assert.Equal(native / 2, Screen.width);
+        Assert.Equal(2, Singleton.PerformanceManager.GetResolutionDivider());
     }
 }
