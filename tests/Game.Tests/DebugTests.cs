@@ -131,4 +131,74 @@ public class DebugTests
         Assert.Equal(native / 2, Screen.width);
         Assert.Equal(2, Singleton.PerformanceManager.GetResolutionDivider());
     }
+
+    [Fact]
+    public void MouseSlideAndPinchPanAndZoomTheCameraWithinItsBounds()
+    {
+        GameHost host = GameRun.Fresh(8f);
+        Camera cam = GameObject.Find("MainCamera").GetComponent<Camera>();
+        BaseCameraOperator op = cam.GetComponent<BaseCameraOperator>();
+        Vector2 min = op.cameraBoundsMinXY, max = op.cameraBoundsMaxXY;
+        // The whole view inside the bounds, the size within the zoom range.
+        System.Action inside = () =>
+        {
+            Vector3 p = cam.transform.position;
+            float h = cam.orthographicSize, w = h * cam.aspect;
+            Assert.InRange(p.x - w, min.x - 0.01f, max.x);
+            Assert.InRange(p.x + w, min.x, max.x + 0.01f);
+            Assert.InRange(p.y - h, min.y - 0.01f, max.y);
+            Assert.InRange(p.y + h, min.y, max.y + 0.01f);
+            Assert.InRange(h, op.zoomMin - 0.001f, op.zoomMax + 0.001f);
+        };
+        Vector3 start = cam.transform.position;
+        float ortho = cam.orthographicSize;
+
+        // A mouse drag 100 px to the left pans the camera right by as much world.
+        UnityStub.InputState.mousePosition = new Vector3(640f, 360f);
+        UnityStub.InputState.SetMouseButton(0, true);
+        host.Frame();
+        UnityStub.InputState.mousePosition = new Vector3(540f, 360f);
+        host.Frame();
+        Assert.Equal(start.x + 100f * 2f * ortho / Screen.height, cam.transform.position.x, 3);
+        for (int i = 0; i < 20; i++)
+        {
+            UnityStub.InputState.mousePosition += new Vector3(-100f, -100f);
+            host.Frame();
+            inside();
+        }
+        Assert.Equal(max.x - ortho * cam.aspect, cam.transform.position.x, 2);
+        Assert.Equal(max.y - ortho, cam.transform.position.y, 2);
+        UnityStub.InputState.SetMouseButton(0, false);
+        for (int i = 0; i < 30; i++)
+        {
+            host.Frame();
+            inside();
+        }
+
+        // Two fingers spreading zoom in down to the least size, closing zoom out to the largest.
+        UnityStub.InputState.BeginTouch(0, new Vector2(600f, 360f));
+        UnityStub.InputState.BeginTouch(1, new Vector2(680f, 360f));
+        host.Frame();
+        for (int i = 1; i <= 10; i++)
+        {
+            UnityStub.InputState.MoveTouch(0, new Vector2(600f - 30f * i, 360f));
+            UnityStub.InputState.MoveTouch(1, new Vector2(680f + 30f * i, 360f));
+            host.Frame();
+            Assert.True(cam.orthographicSize < ortho);
+            inside();
+        }
+        Assert.Equal(op.zoomMin, cam.orthographicSize, 3);
+        for (int i = 9; i >= 0; i--)
+        {
+            UnityStub.InputState.MoveTouch(0, new Vector2(600f - 30f * i, 360f));
+            UnityStub.InputState.MoveTouch(1, new Vector2(680f + 30f * i, 360f));
+            host.Frame();
+            inside();
+        }
+        Assert.Equal(op.zoomMax, cam.orthographicSize, 3);
+        UnityStub.InputState.EndTouch(0);
+        UnityStub.InputState.EndTouch(1);
+        host.Frame();
+        inside();
+    }
 }
