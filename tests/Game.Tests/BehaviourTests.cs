@@ -108,4 +108,62 @@ public class BehaviourTests
         Assert.Equal(10f, blink.transform.position.x, 3);
         Assert.True(like == null);
     }
+
+    [Fact]
+    public void FadingShowingAndSpawningBehavioursChangeAlphaAndPresence()
+    {
+        UnityStub.Engine.Reset();
+
+        CanvasFader fader = Make<CanvasFader>("Fader", typeof(RectTransform), typeof(CanvasGroup));
+        fader.GetComponent<CanvasGroup>().alpha = 0.8f;
+        int shown = 0, hidden = 0;
+        fader.OnShowComplete += () => shown++;
+        fader.OnHideComplete += () => hidden++;
+
+        ObjectVisibility never = Make<ObjectVisibility>("Never");
+        never.probabilityOfVisibility = 0f;
+        ObjectVisibility always = Make<ObjectVisibility>("Always");
+        always.probabilityOfVisibility = 1f;
+
+        RemoveIfSpriterenderer withSprite = Make<RemoveIfSpriterenderer>("WithSprite", typeof(SpriteRenderer));
+        RemoveIfSpriterenderer checksOther = Make<RemoveIfSpriterenderer>("ChecksOther");
+        checksOther.ObjectToCheck = new GameObject("Plain");
+
+        GameObject flake = new GameObject("Flake");
+        flake.AddComponent<Rigidbody2D>();
+        flake.SetActive(false);
+        snowGenerator snow = Make<snowGenerator>("Snow");
+        snow.obj = flake;
+        snow.szerokosc_gen = 5f;
+
+        UnityStub.Engine.Frame(DT);
+        Assert.False(never.gameObject.activeSelf);
+        Assert.True(always.gameObject.activeSelf);
+        Assert.False(withSprite.gameObject.activeSelf);
+        Assert.True(checksOther.gameObject.activeSelf);
+
+        // Show fades from 0 up to the alpha the group had; Hide fades down and deactivates.
+        fader.Show(0.5f);
+        Assert.Equal(0f, fader.GetComponent<CanvasGroup>().alpha);
+        Frames(0.25f);
+        Assert.InRange(fader.GetComponent<CanvasGroup>().alpha, 0.3f, 0.5f);
+        Frames(0.3f);
+        Assert.Equal(0.8f, fader.GetComponent<CanvasGroup>().alpha, 3);
+        Assert.Equal(1, shown);
+        fader.Hide(0.5f);
+        Frames(0.25f);
+        Assert.InRange(fader.GetComponent<CanvasGroup>().alpha, 0.3f, 0.5f);
+        Assert.True(fader.gameObject.activeSelf);
+        Frames(0.3f);
+        Assert.Equal(1, hidden);
+        Assert.False(fader.gameObject.activeSelf);
+
+        // A flake a frame under the generator, across its width, each gone after 10 s.
+        Transform[] flakes = Enumerable.Range(0, snow.transform.childCount).Select(i => snow.transform.GetChild(i)).ToArray();
+        Assert.InRange(flakes.Length, 60, 70);
+        Assert.All(flakes, f => Assert.InRange(f.localPosition.x, -5f, 5f));
+        Assert.All(flakes, f => Assert.InRange(f.GetComponent<Rigidbody2D>().mass, 0.01f, 0.2f));
+        Frames(10f);
+        Assert.All(flakes, f => Assert.True(f == null));
+    }
 }
