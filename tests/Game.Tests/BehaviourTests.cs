@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -165,5 +166,137 @@ public class BehaviourTests
         Assert.All(flakes, f => Assert.InRange(f.GetComponent<Rigidbody2D>().mass, 0.01f, 0.2f));
         Frames(10f);
         Assert.All(flakes, f => Assert.True(f == null));
+    }
+
+    [Fact]
+    public void PointerWidgetsTutorialFrameAndGameTimedBehavioursInTheRunningGame()
+    {
+        GameHost host = GameRun.Fresh(8f);
+
+        // The tutorial's frame sits on the button it leaves reachable.
+        ClickBlocker blocker = Singleton.GuiManager.ClickBlocker.GetComponent<ClickBlocker>();
+        RectTransform play = GameObject.Find("PlayButton").GetComponent<RectTransform>();
+        Assert.True(blocker.gameObject.activeInHierarchy);
+        Assert.Equal((Vector2)play.position, (Vector2)blocker.Middle.position);
+        Assert.Equal(new Vector2(play.rect.width, play.rect.height), blocker.Middle.sizeDelta);
+
+        // A cloud flies to its target, then its manager restarts it from the start helper.
+        MoveingCloud cloud = Object.FindObjectOfType<MoveingCloud>();
+        CloudManager clouds = cloud.transform.parent.GetComponent<CloudManager>();
+        cloud.ReInit(clouds.spritesList[0], Color.white, 0f, 0f, 0f, 10f, new Vector3(-2f, 0f, 0f));
+        host.Wait(0.1f);
+        Assert.InRange(cloud.transform.position.x, -1.9f, -0.1f);
+        host.Wait(0.3f);
+        Assert.InRange(cloud.transform.position.x, clouds.startPositionHelper.transform.position.x - 2f, clouds.startPositionHelper.transform.position.x);
+
+        // A button that is not interactable sends nothing; an interactable one sends down and up.
+        List<ButtonTriggerControl.ButtonActionType> actions = new List<ButtonTriggerControl.ButtonActionType>();
+        play.GetComponent<ButtonTriggerControl>().OnButtonAction += (type, go) => actions.Add(type);
+        play.GetComponent<Button>().interactable = false;
+        host.Command("press PlayButton");
+        Assert.Empty(actions);
+        play.GetComponent<Button>().interactable = true;
+        host.Command("press PlayButton");
+        Assert.Equal(new[] { ButtonTriggerControl.ButtonActionType.POINTER_DOWN, ButtonTriggerControl.ButtonActionType.POINTER_UP }, actions);
+        Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("gameModeChooseScene"), 5f));
+
+        // No map here: a camera of our own, a widget at the screen's centre, the timed behaviours.
+        GameObject cam = new GameObject("MainCamera");
+        cam.AddComponent<Camera>();
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        cam.GetComponent<Camera>().orthographicSize = 10f;
+        GUIWidgetInput widget = Make<GUIWidgetInput>("Widget", typeof(BoxCollider2D));
+        List<string> events = new List<string>();
+        widget.onPress = d => { if (events.LastOrDefault() != d.pressState.ToString()) events.Add(d.pressState.ToString()); };
+        widget.onClick = go => events.Add("CLICK");
+        widget.onDragDrop = d => events.Add(d.dragState.ToString());
+        StylusMouse stylus = new StylusMouse();
+        List<StylusAction> hover = new List<StylusAction>();
+
+        AnimationCurve rise = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        PulseAlphaBehaviour pulseAlpha = Make<PulseAlphaBehaviour>("PulseAlpha", typeof(RectTransform), typeof(Image));
+        pulseAlpha.durationTime = 0.5f;
+        pulseAlpha.effectCurve = rise;
+        pulseAlpha.playOnAwake = true;
+        ResizeBehaviour resize = Make<ResizeBehaviour>("Resize");
+        int resized = 0;
+        resize.OnMaxScaleReached += go => resized++;
+        FloatingBehaviour floating = Make<FloatingBehaviour>("Floating");
+        floating.Amplitude = 1f;
+        floating.TimeIntervalInSeconds = 1f;
+        BackgroundBlinker blinker = Make<BackgroundBlinker>("Blinker", typeof(RectTransform), typeof(Image));
+        blinker.BlinkCurve = rise;
+        WrappedMovingBehaviour wrapped = Make<WrappedMovingBehaviour>("Wrapped");
+        wrapped.moveSpeed = new Vector2(4f, 0f);
+        wrapped.wrapRightBounds = 1f;
+        wrapped.wrapDistance = 2f;
+        GellyBehaviour gelly = Make<GellyBehaviour>("Gelly");
+        UIPanelScroller scroller = Make<UIPanelScroller>("Scroller", typeof(RectTransform));
+        scroller.Curve = rise;
+        scroller.ScrollTime = 0.5f;
+        scroller.DestinationPosition = new Vector2(100f, 0f);
+        int scrolled = 0;
+        scroller.OnScrollFinished += () => scrolled++;
+        ComicSpeechBalloon balloon = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/Effects/ComicSpeechBalloon"))).GetComponent<ComicSpeechBalloon>();
+        host.Frame();
+
+        resize.StartResizing(1f, 2f, 0.5f, ResizeBehaviour.Progress.LINEAR);
+        floating.EnableFloating(true);
+        scroller.StartScrolling();
+        balloon.InitComicBalloon(new Vector3(-1f, 0f), Vector3.zero, ItemManager.Weapon.HAMMER, 2);
+        float blinkAlpha = blinker.GetComponent<Image>().color.a;
+        UnityStub.InputState.mousePosition = new Vector3(640f, 360f);
+        UnityStub.InputState.SetMouseButton(0, true);
+        UnityStub.InputState.SetKey(KeyCode.LeftShift, true);
+        for (int i = 0; i < 3; i++)
+        {
+            host.Frame();
+            stylus.Update();
+            hover.Add(stylus.GetStylusState().Action);
+        }
+        UnityStub.InputState.SetMouseButton(0, false);
+        UnityStub.InputState.SetKey(KeyCode.LeftShift, false);
+        host.Frame();
+        stylus.Update();
+        Assert.True(stylus.HasPendingEvent());
+        hover.Add(stylus.GetStylusState().Action);
+        Assert.False(stylus.HasPendingEvent());
+        Assert.Equal(new[] { StylusAction.HOVER_ENTER, StylusAction.HOVER_MOVE, StylusAction.HOVER_MOVE, StylusAction.HOVER_EXIT }, hover);
+        Assert.Equal(new[] { "PRESS", "STILL_PRESSED", "RELEASE", "CLICK" }, events);
+        Assert.NotEqual(blinkAlpha, blinker.GetComponent<Image>().color.a);
+
+        // A press that moves on becomes a drag and drop.
+        events.Clear();
+        UnityStub.InputState.SetMouseButton(0, true);
+        host.Frame();
+        UnityStub.InputState.mousePosition = new Vector3(700f, 360f);
+        host.Frame();
+        UnityStub.InputState.mousePosition = new Vector3(760f, 360f);
+        host.Frame();
+        UnityStub.InputState.SetMouseButton(0, false);
+        host.Frame();
+        Assert.Equal(new[] { "PRESS", "RELEASE", "DRAG_START", "DRAG", "DROP" }, events.Where(e => e != "STILL_PRESSED"));
+
+        host.Wait(0.1f);
+        Assert.InRange(pulseAlpha.GetComponent<Image>().color.a, 0.01f, 0.99f);
+        Assert.InRange(resize.transform.localScale.x, 1.01f, 1.99f);
+        Assert.InRange(floating.transform.localPosition.y, 0.001f, 0.25f);
+        Assert.InRange(scroller.GetComponent<RectTransform>().anchoredPosition.x, 1f, 99f);
+        Assert.True(balloon.foreground.transform.localScale.x > balloon.startScale);
+        Assert.Equal(balloon.Player_2, balloon.background.color);
+        Assert.Same(balloon.bang, balloon.foreground.sprite);
+        Assert.NotEqual(Vector3.one, gelly.transform.localScale);
+        Assert.InRange(wrapped.transform.localPosition.x, 0.01f, 1f);
+        Assert.True(host.Until(() => wrapped.transform.localPosition.x < 0f, 1f));
+        Assert.InRange(wrapped.transform.localPosition.x, -1f, 0f);
+
+        Assert.True(host.Until(() => resized == 1 && scrolled == 1, 1f));
+        Assert.Equal(1f, pulseAlpha.GetComponent<Image>().color.a, 3);
+        Assert.Equal(2f, resize.transform.localScale.x, 3);
+        Assert.Equal(new Vector2(100f, 0f), scroller.GetComponent<RectTransform>().anchoredPosition);
+        float top = floating.transform.localPosition.y;
+        Assert.True(host.Until(() => floating.transform.localPosition.y < top - 0.02f, 1f));
+        Assert.True(host.Until(() => balloon == null, 2f));
     }
 }
