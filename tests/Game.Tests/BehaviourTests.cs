@@ -1,0 +1,302 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class BehaviourTests
+{
+    private const float DT = 1f / 60f;
+
+    private static void Frames(float seconds)
+    {
+        for (float t = 0f; t < seconds - 0.0001f; t += DT)
+        {
+            UnityStub.Engine.Frame(DT);
+        }
+    }
+
+    private static T Make<T>(string name, params System.Type[] others) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        foreach (System.Type type in others)
+        {
+            go.AddComponent(type);
+        }
+        return go.AddComponent<T>();
+    }
+
+    private static float Angle(Transform t)
+    {
+        return t.localEulerAngles.z;
+    }
+
+    [Fact]
+    public void MovingRotatingAndScalingBehavioursChangeTheirTransforms()
+    {
+        UnityStub.Engine.Reset();
+
+        RotateBehaviour rotate = Make<RotateBehaviour>("Rotate");
+        rotate.speed = 90f;
+
+        ShakeBehaviour shake = Make<ShakeBehaviour>("Shake");
+        shake.shakeSpeed = 10f;
+        shake.shakePower = 20f;
+        bool shaken = false;
+        shake.OnShakedOnceComplete += () => shaken = true;
+
+        PulseBehaviour pulse = Make<PulseBehaviour>("Pulse");
+        pulse.startingScale = 1f;
+        pulse.endingScale = 2f;
+        int pulseMax = 0;
+        pulse.OnPulseMaxScaleReached += go => pulseMax++;
+
+        GameObject start = new GameObject("Start"), end = new GameObject("End");
+        end.transform.position = new Vector3(10f, 0f, 0f);
+        BlinkUI blink = Make<BlinkUI>("Blink", typeof(RectTransform));
+        blink.blinkGraphic = new GameObject("BlinkGraphic").AddComponent<Image>();
+        blink.startPositionHelper = start;
+        blink.endPositionHelper = end;
+        blink.moveTime = 1f;
+        blink.BlinkAlphaOverLifetime = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+        GameObject blinkEnd = null;
+        blink.OnEndReached += go => blinkEnd = go;
+
+        SingleLikeMovement like = Make<SingleLikeMovement>("Like");
+
+        NoiseEffect noise = Make<NoiseEffect>("Noise", typeof(RawImage));
+
+        GameObject cam = new GameObject("MainCamera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        ParallaxBackground parallax = Make<ParallaxBackground>("Parallax");
+        parallax.backgrounds = new[] { new GameObject("Far").transform, new GameObject("Near").transform };
+
+        UnityStub.Engine.Frame(DT);
+        shake.ShakeOnce(0.5f);
+        pulse.PulseOnce();
+        blink.StartMoveing();
+        like.StartMove(3f, 0f, 1f, 0f, -2f);
+        cam.transform.position = new Vector3(1f, 0f, -10f);
+        Frames(0.25f);
+
+        // Rotation at speed degrees per second; the shake tilts; the pulse grows; the blink moves
+        // toward its end with its alpha from the curve; the like drifts left; the camera's move
+        // pulls the backgrounds the other way, the nearer layer more.
+        Assert.InRange(Angle(rotate.transform), 20f, 25f);
+        Assert.NotEqual(0f, shake.transform.localRotation.eulerAngles.z);
+        Assert.InRange(pulse.transform.localScale.x, 1.3f, 1.7f);
+        Assert.InRange(blink.transform.position.x, 1f, 5f);
+        Assert.InRange(blink.blinkGraphic.color.a, 0.2f, 0.99f);
+        Assert.InRange(like.transform.localPosition.x, -1f, -0.5f);
+        Transform[] layers = parallax.backgrounds;
+        Assert.True(layers[0].position.x < 0f && layers[1].position.x < layers[0].position.x);
+
+        Quaternion noiseRotation = noise.transform.localRotation;
+        Rect uv = noise.GetComponent<RawImage>().uvRect;
+        Assert.Contains(Mathf.RoundToInt(noiseRotation.eulerAngles.z), new[] { 0, 90, 180, 270, 360 });
+        UnityStub.Engine.Frame(DT);
+        Assert.NotEqual(uv, noise.GetComponent<RawImage>().uvRect);
+
+        Frames(1f);
+        Assert.InRange(Angle(rotate.transform), 110f, 117f);
+        Assert.True(shaken);
+        Assert.Equal(0f, shake.transform.localRotation.eulerAngles.z, 3);
+        Assert.Equal(1, pulseMax);
+        Assert.Equal(PulseBehaviour.PulseState.IDLE, pulse.GetPulseState());
+        Assert.Equal(1f, pulse.transform.localScale.x, 3);
+        Assert.Same(blink.gameObject, blinkEnd);
+        Assert.Equal(10f, blink.transform.position.x, 3);
+        Assert.True(like == null);
+    }
+
+    [Fact]
+    public void FadingShowingAndSpawningBehavioursChangeAlphaAndPresence()
+    {
+        UnityStub.Engine.Reset();
+
+        CanvasFader fader = Make<CanvasFader>("Fader", typeof(RectTransform), typeof(CanvasGroup));
+        fader.GetComponent<CanvasGroup>().alpha = 0.8f;
+        int shown = 0, hidden = 0;
+        fader.OnShowComplete += () => shown++;
+        fader.OnHideComplete += () => hidden++;
+
+        ObjectVisibility never = Make<ObjectVisibility>("Never");
+        never.probabilityOfVisibility = 0f;
+        ObjectVisibility always = Make<ObjectVisibility>("Always");
+        always.probabilityOfVisibility = 1f;
+
+        RemoveIfSpriterenderer withSprite = Make<RemoveIfSpriterenderer>("WithSprite", typeof(SpriteRenderer));
+        RemoveIfSpriterenderer checksOther = Make<RemoveIfSpriterenderer>("ChecksOther");
+        checksOther.ObjectToCheck = new GameObject("Plain");
+
+        GameObject flake = new GameObject("Flake");
+        flake.AddComponent<Rigidbody2D>();
+        flake.SetActive(false);
+        snowGenerator snow = Make<snowGenerator>("Snow");
+        snow.obj = flake;
+        snow.szerokosc_gen = 5f;
+
+        UnityStub.Engine.Frame(DT);
+        Assert.False(never.gameObject.activeSelf);
+        Assert.True(always.gameObject.activeSelf);
+        Assert.False(withSprite.gameObject.activeSelf);
+        Assert.True(checksOther.gameObject.activeSelf);
+
+        // Show fades from 0 up to the alpha the group had; Hide fades down and deactivates.
+        fader.Show(0.5f);
+        Assert.Equal(0f, fader.GetComponent<CanvasGroup>().alpha);
+        Frames(0.25f);
+        Assert.InRange(fader.GetComponent<CanvasGroup>().alpha, 0.3f, 0.5f);
+        Frames(0.3f);
+        Assert.Equal(0.8f, fader.GetComponent<CanvasGroup>().alpha, 3);
+        Assert.Equal(1, shown);
+        fader.Hide(0.5f);
+        Frames(0.25f);
+        Assert.InRange(fader.GetComponent<CanvasGroup>().alpha, 0.3f, 0.5f);
+        Assert.True(fader.gameObject.activeSelf);
+        Frames(0.3f);
+        Assert.Equal(1, hidden);
+        Assert.False(fader.gameObject.activeSelf);
+
+        // A flake a frame under the generator, across its width, each gone after 10 s.
+        Transform[] flakes = Enumerable.Range(0, snow.transform.childCount).Select(i => snow.transform.GetChild(i)).ToArray();
+        Assert.InRange(flakes.Length, 60, 70);
+        Assert.All(flakes, f => Assert.InRange(f.localPosition.x, -5f, 5f));
+        Assert.All(flakes, f => Assert.InRange(f.GetComponent<Rigidbody2D>().mass, 0.01f, 0.2f));
+        Frames(10f);
+        Assert.All(flakes, f => Assert.True(f == null));
+    }
+
+    [Fact]
+    public void PointerWidgetsTutorialFrameAndGameTimedBehavioursInTheRunningGame()
+    {
+        GameHost host = GameRun.Fresh(8f);
+
+        // The tutorial's frame sits on the button it leaves reachable.
+        ClickBlocker blocker = Singleton.GuiManager.ClickBlocker.GetComponent<ClickBlocker>();
+        RectTransform play = GameObject.Find("PlayButton").GetComponent<RectTransform>();
+        Assert.True(blocker.gameObject.activeInHierarchy);
+        Assert.Equal((Vector2)play.position, (Vector2)blocker.Middle.position);
+        Assert.Equal(new Vector2(play.rect.width, play.rect.height), blocker.Middle.sizeDelta);
+
+        // A cloud flies to its target, then its manager restarts it from the start helper.
+        MoveingCloud cloud = Object.FindObjectOfType<MoveingCloud>();
+        CloudManager clouds = cloud.transform.parent.GetComponent<CloudManager>();
+        cloud.ReInit(clouds.spritesList[0], Color.white, 0f, 0f, 0f, 10f, new Vector3(-2f, 0f, 0f));
+        host.Wait(0.1f);
+        Assert.InRange(cloud.transform.position.x, -1.9f, -0.1f);
+        host.Wait(0.3f);
+        Assert.InRange(cloud.transform.position.x, clouds.startPositionHelper.transform.position.x - 2f, clouds.startPositionHelper.transform.position.x);
+
+        // A button that is not interactable sends nothing; an interactable one sends down and up.
+        List<ButtonTriggerControl.ButtonActionType> actions = new List<ButtonTriggerControl.ButtonActionType>();
+        play.GetComponent<ButtonTriggerControl>().OnButtonAction += (type, go) => actions.Add(type);
+        play.GetComponent<Button>().interactable = false;
+        host.Command("press PlayButton");
+        Assert.Empty(actions);
+        play.GetComponent<Button>().interactable = true;
+        host.Command("press PlayButton");
+        Assert.Equal(new[] { ButtonTriggerControl.ButtonActionType.POINTER_DOWN, ButtonTriggerControl.ButtonActionType.POINTER_UP }, actions);
+        Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("gameModeChooseScene"), 5f));
+
+        // No map here: a camera of our own, a widget at the screen's centre, the timed behaviours.
+        GameObject cam = new GameObject("MainCamera");
+        cam.AddComponent<Camera>();
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        cam.GetComponent<Camera>().orthographicSize = 10f;
+        GUIWidgetInput widget = Make<GUIWidgetInput>("Widget", typeof(BoxCollider2D));
+        List<string> events = new List<string>();
+        widget.onPress = d => { if (events.LastOrDefault() != d.pressState.ToString()) events.Add(d.pressState.ToString()); };
+        widget.onClick = go => events.Add("CLICK");
+        widget.onDragDrop = d => events.Add(d.dragState.ToString());
+        StylusMouse stylus = new StylusMouse();
+        List<StylusAction> hover = new List<StylusAction>();
+
+        AnimationCurve rise = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        PulseAlphaBehaviour pulseAlpha = Make<PulseAlphaBehaviour>("PulseAlpha", typeof(RectTransform), typeof(Image));
+        pulseAlpha.durationTime = 0.5f;
+        pulseAlpha.effectCurve = rise;
+        pulseAlpha.playOnAwake = true;
+        ResizeBehaviour resize = Make<ResizeBehaviour>("Resize");
+        int resized = 0;
+        resize.OnMaxScaleReached += go => resized++;
+        FloatingBehaviour floating = Make<FloatingBehaviour>("Floating");
+        floating.Amplitude = 1f;
+        floating.TimeIntervalInSeconds = 1f;
+        BackgroundBlinker blinker = Make<BackgroundBlinker>("Blinker", typeof(RectTransform), typeof(Image));
+        blinker.BlinkCurve = rise;
+        WrappedMovingBehaviour wrapped = Make<WrappedMovingBehaviour>("Wrapped");
+        wrapped.moveSpeed = new Vector2(4f, 0f);
+        wrapped.wrapRightBounds = 1f;
+        wrapped.wrapDistance = 2f;
+        GellyBehaviour gelly = Make<GellyBehaviour>("Gelly");
+        UIPanelScroller scroller = Make<UIPanelScroller>("Scroller", typeof(RectTransform));
+        scroller.Curve = rise;
+        scroller.ScrollTime = 0.5f;
+        scroller.DestinationPosition = new Vector2(100f, 0f);
+        int scrolled = 0;
+        scroller.OnScrollFinished += () => scrolled++;
+        ComicSpeechBalloon balloon = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/Effects/ComicSpeechBalloon"))).GetComponent<ComicSpeechBalloon>();
+        host.Frame();
+
+        resize.StartResizing(1f, 2f, 0.5f, ResizeBehaviour.Progress.LINEAR);
+        floating.EnableFloating(true);
+        scroller.StartScrolling();
+        balloon.InitComicBalloon(new Vector3(-1f, 0f), Vector3.zero, ItemManager.Weapon.HAMMER, 2);
+        float blinkAlpha = blinker.GetComponent<Image>().color.a;
+        UnityStub.InputState.mousePosition = new Vector3(640f, 360f);
+        UnityStub.InputState.SetMouseButton(0, true);
+        UnityStub.InputState.SetKey(KeyCode.LeftShift, true);
+        for (int i = 0; i < 3; i++)
+        {
+            host.Frame();
+            stylus.Update();
+            hover.Add(stylus.GetStylusState().Action);
+        }
+        UnityStub.InputState.SetMouseButton(0, false);
+        UnityStub.InputState.SetKey(KeyCode.LeftShift, false);
+        host.Frame();
+        stylus.Update();
+        Assert.True(stylus.HasPendingEvent());
+        hover.Add(stylus.GetStylusState().Action);
+        Assert.False(stylus.HasPendingEvent());
+        Assert.Equal(new[] { StylusAction.HOVER_ENTER, StylusAction.HOVER_MOVE, StylusAction.HOVER_MOVE, StylusAction.HOVER_EXIT }, hover);
+        Assert.Equal(new[] { "PRESS", "STILL_PRESSED", "RELEASE", "CLICK" }, events);
+        Assert.NotEqual(blinkAlpha, blinker.GetComponent<Image>().color.a);
+
+        // A press that moves on becomes a drag and drop.
+        events.Clear();
+        UnityStub.InputState.SetMouseButton(0, true);
+        host.Frame();
+        UnityStub.InputState.mousePosition = new Vector3(700f, 360f);
+        host.Frame();
+        UnityStub.InputState.mousePosition = new Vector3(760f, 360f);
+        host.Frame();
+        UnityStub.InputState.SetMouseButton(0, false);
+        host.Frame();
+        Assert.Equal(new[] { "PRESS", "RELEASE", "DRAG_START", "DRAG", "DROP" }, events.Where(e => e != "STILL_PRESSED"));
+
+        host.Wait(0.1f);
+        Assert.InRange(pulseAlpha.GetComponent<Image>().color.a, 0.01f, 0.99f);
+        Assert.InRange(resize.transform.localScale.x, 1.01f, 1.99f);
+        Assert.InRange(floating.transform.localPosition.y, 0.001f, 0.25f);
+        Assert.InRange(scroller.GetComponent<RectTransform>().anchoredPosition.x, 1f, 99f);
+        Assert.True(balloon.foreground.transform.localScale.x > balloon.startScale);
+        Assert.Equal(balloon.Player_2, balloon.background.color);
+        Assert.Same(balloon.bang, balloon.foreground.sprite);
+        Assert.NotEqual(Vector3.one, gelly.transform.localScale);
+        Assert.InRange(wrapped.transform.localPosition.x, 0.01f, 1f);
+        Assert.True(host.Until(() => wrapped.transform.localPosition.x < 0f, 1f));
+        Assert.InRange(wrapped.transform.localPosition.x, -1f, 0f);
+
+        Assert.True(host.Until(() => resized == 1 && scrolled == 1, 1f));
+        Assert.Equal(1f, pulseAlpha.GetComponent<Image>().color.a, 3);
+        Assert.Equal(2f, resize.transform.localScale.x, 3);
+        Assert.Equal(new Vector2(100f, 0f), scroller.GetComponent<RectTransform>().anchoredPosition);
+        float top = floating.transform.localPosition.y;
+        Assert.True(host.Until(() => floating.transform.localPosition.y < top - 0.02f, 1f));
+        Assert.True(host.Until(() => balloon == null, 2f));
+    }
+}
