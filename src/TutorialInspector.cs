@@ -25,14 +25,6 @@ public class TutorialInspector : MonoBehaviour {
 	public GameObject gateLock;
 
 
-		/// <summary>
-		/// Runs in Awake, before Start subscribes to the state machine, so the INIT phase of init
-		/// is handled only if the machine reports it on a later Update.
-		/// </summary>
-		void Awake () {
-				ChangeState(TutorialState.init);
-		}
-
 		private StateMachine _stateMachine = new StateMachine(0, StateMachine.StateMachinePhase.PROGRESS);
 		private TutorialState tutorialState;
 
@@ -56,9 +48,13 @@ public class TutorialInspector : MonoBehaviour {
 		}
 
 		/// <summary>
-		/// The tutorial messages start only when a scene load reaches its END phase.
+		/// init (the helper trail on Player1) is entered at BEGIN, once the player has spawned; the
+		/// tutorial messages start only when a scene load reaches its END phase.
 		/// </summary>
 		void ScenesManager_OnSceneLoad (ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase) {
+			if (phase == ScenesManager.LevelStatePhase.BEGIN) {
+				ChangeState(TutorialState.init);
+			}
 			if (phase == ScenesManager.LevelStatePhase.END) {
 				ChangeState(TutorialState.helloMsg);
 			}
