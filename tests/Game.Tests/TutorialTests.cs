@@ -1,0 +1,86 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Status = DataManager.ProfileDataManager.TutorialStatusEnum;
+
+public class TutorialTests
+{
+    private static Status Tutorial()
+    {
+        return Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus();
+    }
+
+    // The ClickBlocker is shown and its frame sits on the named control.
+    private static bool Framed(string name)
+    {
+        GameObject target = GameObject.Find(name);
+        ClickBlocker blocker = Singleton.GuiManager.ClickBlocker.GetComponent<ClickBlocker>();
+        return target != null && blocker.gameObject.activeSelf
+            && blocker.Middle.position.x == target.transform.position.x && blocker.Middle.position.y == target.transform.position.y;
+    }
+
+    private static bool Shown(string text)
+    {
+        return Object.FindObjectsOfType<Text>().Any(t => t.text == text);
+    }
+
+    [Fact]
+    public void ANewPlayerGoesThroughTheKnowHowTheFightAndTheLotteryToTheEndOfTheTutorial()
+    {
+        GameHost host = GameRun.Fresh(8f);
+        Assert.Equal(Status.NOT_STARTED, Tutorial());
+        Assert.True(Framed("PlayButton"));
+
+        host.Command("press PlayButton");
+        Assert.True(host.Until(() => Framed("TutorialSelectorClassicSelectButton"), 5f));
+        host.Command("press TutorialSelectorClassicSelectButton");
+        Assert.True(host.Until(() => Framed("FightButton"), 5f));
+        host.Command("press FightButton");
+
+        // The know-how: the helper trail follows the player, the steps run on the player's steering.
+        Assert.True(host.Until(() => Shown("Hold left button to fly left."), 15f));
+        Assert.Empty(UnityStub.Engine.LoggedExceptions);
+        Assert.NotNull(Singleton.GameManager.battleInspector.Player1.transform.Find("HelperTrail(Clone)"));
+        host.Command("key LeftArrow down");
+        host.Command("key LeftArrow up");
+        Assert.True(host.Until(() => Shown("Hold right button to fly right."), 8f));
+        host.Command("key RightArrow down");
+        host.Command("key RightArrow up");
+        Assert.True(host.Until(() => Shown("Hold Both buttons to fly forward!"), 8f));
+        host.Command("key LeftArrow down");
+        host.Command("key RightArrow down");
+        host.Wait(0.3f);
+        host.Command("key LeftArrow up");
+        host.Command("key RightArrow up");
+        Assert.True(host.Until(() => Shown("Fly upward to start your first fight!"), 8f));
+        Assert.Null(GameObject.Find("GateLock"));
+        Assert.True(GameObject.Find("GateLeft").GetComponent<BoxCollider2D>().isTrigger);
+
+        host.Command("contact TutorialTrigger Player1");
+        Assert.Equal(Status.KNOW_HOW_DONE, Tutorial());
+
+        // The tutorial fight, lost: back to the menu, the lottery highlighted.
+        Assert.True(host.Until(() => Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
+        Assert.True(host.Until(() => !Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 3f));
+        host.Command("contact Sword(Clone) Player1");
+        Assert.True(host.Until(() => Tutorial() == Status.AFTER_FIGHT, 3f));
+        Assert.True(host.Until(() => Framed("LotteryButton"), 10f));
+
+        string prize = Singleton.DataManager.ConfigManager.Viewer.GetTutorialLotteryPrize();
+        string category = Singleton.DataManager.ConfigManager.Viewer.GetItemCategoryName(prize);
+        Assert.False(Singleton.DataManager.ProfileManager.Viewer.IsItemAlreadyInPlayersCollection(prize, category));
+        host.Command("press LotteryButton");
+        Assert.True(host.Until(() => Framed("LotteryPanel"), 5f));
+        Assert.Equal(Status.IN_LOTTERY, Tutorial());
+        Assert.True(Shown("Swipe lottery left or right.") && Shown("Come back for daily free spin!"));
+
+        host.Command("drag LotteryScrollBar -600");
+        Assert.True(host.Until(() => Singleton.GuiManager.CollectionViewPopup.gameObject.activeSelf, 15f));
+        Assert.Equal(Status.TUTORIAL_DONE, Tutorial());
+        Assert.True(Singleton.DataManager.ProfileManager.Viewer.IsItemAlreadyInPlayersCollection(prize, category));
+        host.Wait(1f);
+        Assert.False(Shown("Swipe lottery left or right.") || Shown("Come back for daily free spin!"));
+        Assert.False(Singleton.GuiManager.ClickBlocker.gameObject.activeSelf);
+    }
+}
