@@ -83,4 +83,64 @@ public class TutorialTests
         Assert.False(Shown("Swipe lottery left or right.") || Shown("Come back for daily free spin!"));
         Assert.False(Singleton.GuiManager.ClickBlocker.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void AProfilePastTheTutorialSeesNoHighlightAndFightsTheChosenMatch()
+    {
+        GameHost host = GameRun.Fresh(8f);
+        Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(Status.TUTORIAL_DONE);
+        host.Wait(0.1f);
+        host = GameRun.Again(8f);
+        Assert.False(Singleton.GuiManager.ClickBlocker.gameObject.activeSelf);
+
+        host.Command("press PlayButton");
+        Assert.True(host.Until(() => GameObject.Find("TutorialSelectorClassicSelectButton") != null, 5f));
+        host.Wait(0.5f);
+        Assert.False(Singleton.GuiManager.ClickBlocker.gameObject.activeSelf);
+        host.Command("press TutorialSelectorClassicSelectButton");
+        Assert.True(host.Until(() => GameObject.Find("FightButton") != null, 5f));
+        host.Wait(0.5f);
+        Assert.False(Singleton.GuiManager.ClickBlocker.gameObject.activeSelf);
+
+        host.Command("press FightButton");
+        Assert.True(host.Until(() => Singleton.ScenesManager.GetSceneType() == ScenesManager.ESceneType.SCENE_BATTLE, 10f));
+        Assert.DoesNotContain("tutorialKnowHow", UnityStub.Engine.LoadedScenes);
+        Assert.Equal(Status.TUTORIAL_DONE, Tutorial());
+    }
+
+    [Fact]
+    public void TheTutorialFightWonLeadsToTheLotteryStepAndRecordsNothing()
+    {
+        GameHost host = GameRun.Fresh(8f);
+        Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(Status.KNOW_HOW_DONE);
+        Singleton.GameManager.MissionSetup("Tutorial");
+        Assert.True(host.Until(() => Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
+        Assert.True(host.Until(() => !Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 3f));
+        string enemy = Object.FindObjectsOfType<Character>().First(c => c.gameObject != Singleton.GameManager.battleInspector.Player1).name;
+
+        host.Command("contact Hammer(Clone) " + enemy);
+        Assert.True(host.Until(() => Tutorial() == Status.AFTER_FIGHT, 3f));
+        Assert.True(host.Until(() => Framed("LotteryButton"), 10f));
+        Assert.False(Singleton.GuiManager.RewardPopup.gameObject.activeSelf);
+        Assert.NotEqual(DataManager.ProfileDataManager.MissionStatusEnum.COMPLETED,
+            Singleton.DataManager.ProfileManager.Viewer.GetMissionStatus("Tutorial"));
+    }
+
+    [Fact]
+    public void TheLotteryGivesTheConfigsTutorialPrizeOnlyDuringTheLotteryStep()
+    {
+        GameHost host = GameRun.Menu();
+        string prize = Singleton.DataManager.ConfigManager.Viewer.GetTutorialLotteryPrize();
+        Singleton.DataManager.ProfileManager.Writer.AddItemToClaim("Osvin");
+
+        Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(Status.IN_LOTTERY);
+        Assert.Equal(prize, Singleton.ShopManager.GetLotteryWinItem().itemId);
+        Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(Status.TUTORIAL_DONE);
+        Assert.Equal("Osvin", Singleton.ShopManager.GetLotteryWinItem().itemId);
+
+        // The end of the tutorial is reached only from the lottery step.
+        Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(Status.AFTER_FIGHT);
+        Singleton.TutorialManager.EndTutorial();
+        Assert.Equal(Status.AFTER_FIGHT, Tutorial());
+    }
 }
