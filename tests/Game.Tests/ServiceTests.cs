@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameAnalyticsSDK;
 using Prime31;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The game's services through their own callers: rate us, the hero vote, reminders, analytics, stats,
@@ -190,5 +192,61 @@ public class ServiceTests
         // Error reports name this run's log file in the data folder.
         string body = Singleton.DataManager.GetEmailDescriptionForSoftAssert("check").body;
         Assert.Contains("Logfile: " + Application.persistentDataPath + "/Logs/log_", body);
+    }
+
+    // Parts a scene holds on their own: the mute button, the Android call-state message, the push on a
+    // fighter and the animation events' sounds.
+    [Fact]
+    public void MuteButtonCallStatePushAndAnimationSoundsDoTheirParts()
+    {
+        GameHost host = GameRun.Fresh(8f);
+
+        Sprite on = Sprite.Create(null, new Rect(), Vector2.zero, 100f);
+        Sprite off = Sprite.Create(null, new Rect(), Vector2.zero, 100f);
+        GameObject muteButton = new GameObject("MuteButton");
+        muteButton.AddComponent<Image>();
+        MuteButtonAction mute = muteButton.AddComponent<MuteButtonAction>();
+        mute.soundON = on;
+        mute.soundOFF = off;
+        host.Frame();
+        Assert.Same(on, muteButton.GetComponent<Image>().sprite);
+        mute.ChangeMuteState();
+        Assert.True(SoundManager.IsMuted());
+        Assert.Same(off, muteButton.GetComponent<Image>().sprite);
+        mute.ChangeMuteState();
+        Assert.False(SoundManager.IsMuted());
+
+        CallStateBridge bridge = new GameObject("CallStateBridge").AddComponent<CallStateBridge>();
+        host.Frame();
+        List<CallStateBridge.ECallState> states = new List<CallStateBridge.ECallState>();
+        CallStateBridge.Instance.OnCallStateChangeEvent += states.Add;
+        foreach (string state in new[] { "1", "2", "x", "0" })
+        {
+            UnityStub.Engine.SendMessageTo(bridge.gameObject, "OnCallStateChange", state);
+        }
+        Assert.Equal(new[] { CallStateBridge.ECallState.CALL_STATE_RINGING, CallStateBridge.ECallState.CALL_STATE_OFFHOOK, CallStateBridge.ECallState.CALL_STATE_IDLE }, states);
+
+        Character fighter = Object.FindObjectsOfType<Character>().First();
+        GameObject bumper = new GameObject("Bumper");
+        bumper.AddComponent<BoxCollider2D>();
+        bumper.AddComponent<PushTEST>().PushBackForce = 50f;
+        bumper.transform.position = fighter.transform.position - new Vector3(1f, 0f, 0f);
+        Rigidbody2D body = fighter.GetComponent<Rigidbody2D>();
+        Vector2 before = body.velocity;
+        UnityStub.Contacts.Contact(bumper, fighter.gameObject);
+        Assert.True(body.velocity.x - before.x > 1f);
+
+        // Effects play in a scene other than the main menu.
+        host.Command("press ShopButton");
+        Assert.True(host.Until(() => Singleton.ScenesManager.GetSceneType() == ScenesManager.ESceneType.SCENE_SHOP, 5f));
+        GameObject saber = new GameObject("Saber");
+        saber.AddComponent<AnimationSounds>();
+        AudioSource[] playing = Object.FindObjectsOfType<AudioSource>();
+        UnityStub.Engine.SendMessageTo(saber, "LightSaberLightMove", null);
+        AudioSource first = Assert.Single(Object.FindObjectsOfType<AudioSource>().Except(playing));
+        Assert.True(first.isPlaying);
+        UnityStub.Engine.SendMessageTo(saber, "SwordMove", null);
+        Assert.False(first.isPlaying);
+        Assert.True(Assert.Single(Object.FindObjectsOfType<AudioSource>().Except(playing).Except(new[] { first })).isPlaying);
     }
 }
