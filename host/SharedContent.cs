@@ -110,6 +110,8 @@ public static class SharedContent
         reward.noAdButton = Part(reward, "ButtonAdReward/BigButtonAdReward/NoAdIcon", typeof(Image));
         reward.PanelsGroup = Part(reward, "PanelsGroup", typeof(ResizeBehaviour));
         reward.Frame = Part(reward, "PanelsGroup/Frame", typeof(ResizeBehaviour));
+        // The icon ShopManager flies the rewarded likes to (the battle has no counter of its own).
+        Part(reward, "PlayersLikesSprite", typeof(Image));
 
         RewardDailyMissionPopup daily = Popup<RewardDailyMissionPopup>(canvas, "ButtonReward/BigButtonReward", "ButtonAdReward/BigButtonAdReward", "ButtonEveryplay", "ButtonClose");
         daily.ButtonReward = Part(daily, "ButtonReward");
@@ -118,6 +120,7 @@ public static class SharedContent
         daily.noAdButton = Part(daily, "ButtonAdReward/BigButtonAdReward/NoAdIcon", typeof(Image));
         daily.PanelsGroup = Part(daily, "PanelsGroup", typeof(ResizeBehaviour));
         daily.Frame = Part(daily, "PanelsGroup/Frame", typeof(ResizeBehaviour));
+        Part(daily, "PlayersSubsSprite", typeof(Image));
         daily.NormalChest = Part(daily, "NormalChest", typeof(Image));
         daily.AdRewardLid = Blink(daily, "AdRewardLid").gameObject;
         daily.ChestRay = Part(daily, "ChestRay", typeof(Image), typeof(BackgroundBlinker));
