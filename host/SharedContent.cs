@@ -110,8 +110,10 @@ public static class SharedContent
         reward.noAdButton = Part(reward, "ButtonAdReward/BigButtonAdReward/NoAdIcon", typeof(Image));
         reward.PanelsGroup = Part(reward, "PanelsGroup", typeof(ResizeBehaviour));
         reward.Frame = Part(reward, "PanelsGroup/Frame", typeof(ResizeBehaviour));
-        // The icon ShopManager flies the rewarded likes to (the battle has no counter of its own).
-        Part(reward, "PlayersLikesSprite", typeof(Image));
+        // The player's likes counter; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
+        PlayerLikesControl likesCounter = Part(reward, "PlayerLikes", typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
+        Part(reward, "PlayerLikes/PlayersLikesSprite", typeof(Image));
+        likesCounter.LikesCountLabel = Get<Text>(reward, "PlayerLikes/LikesCountLabel");
 
         RewardDailyMissionPopup daily = Popup<RewardDailyMissionPopup>(canvas, "ButtonReward/BigButtonReward", "ButtonAdReward/BigButtonAdReward", "ButtonEveryplay", "ButtonClose");
         daily.ButtonReward = Part(daily, "ButtonReward");
@@ -120,7 +122,10 @@ public static class SharedContent
         daily.noAdButton = Part(daily, "ButtonAdReward/BigButtonAdReward/NoAdIcon", typeof(Image));
         daily.PanelsGroup = Part(daily, "PanelsGroup", typeof(ResizeBehaviour));
         daily.Frame = Part(daily, "PanelsGroup/Frame", typeof(ResizeBehaviour));
-        Part(daily, "PlayersSubsSprite", typeof(Image));
+        // The player's subs counter, as above.
+        PlayerSubsControl subsCounter = Part(daily, "PlayerSubs", typeof(PlayerSubsControl)).GetComponent<PlayerSubsControl>();
+        Part(daily, "PlayerSubs/PlayersSubsSprite", typeof(Image));
+        subsCounter.SubsCountLabel = Get<Text>(daily, "PlayerSubs/SubsCountLabel");
         daily.NormalChest = Part(daily, "NormalChest", typeof(Image));
         daily.AdRewardLid = Blink(daily, "AdRewardLid").gameObject;
         daily.ChestRay = Part(daily, "ChestRay", typeof(Image), typeof(BackgroundBlinker));

@@ -19,10 +19,13 @@ public class MissionTests
         return Singleton.DataManager.ConfigManager.Viewer.GetMissionDescriptionByID(id);
     }
 
-    // The fight is on: the enemy stands, the player's weapon is out and the warm-up countdown is gone.
+    // The fight is on: the enemy stands armed (started), the player's weapon is out and the warm-up
+    // countdown is gone.
     private static bool Fighting(string enemy)
     {
-        return GameObject.Find(enemy) != null && GameObject.Find("Hammer(Clone)") != null && GameObject.Find("RoundStartTimer") == null;
+        GameObject go = GameObject.Find(enemy);
+        return go != null && go.GetComponent<Character>().AttachedWeapon != null && GameObject.Find("Hammer(Clone)") != null
+            && GameObject.Find("RoundStartTimer") == null;
     }
 
     private static bool Shown(BasePopup popup)
@@ -75,5 +78,118 @@ public class MissionTests
         // The carousel opens on the mission now to play; the won one offers its replay reward.
         Assert.Equal("s1_m2", Object.FindObjectOfType<MissionSelector>().GetCurrentlySelectedItemFromScrollView());
         Assert.Equal("10", GameObject.Find("Mission_0").GetComponent<MissionAvatarControl>().MissionPrize.text);
+    }
+
+    // A mission started as ChooseMissionButton starts it, against the one enemy (a swordsman, so that
+    // his sword can hit the player); true once the fight is on in the new battle scene.
+    private static void Play(GameHost host, string id)
+    {
+        ConfigDataManager.MissionDescription mission = Mission(id);
+        mission.enemyCharacters.idsList = new List<ConfigDataManager.MissionUnlockId> { new ConfigDataManager.MissionUnlockId { UnlockId = "Osvin" } };
+        BattleInspector before = Singleton.GameManager.battleInspector;
+        Singleton.GameManager.MissionSetup(id);
+        Assert.True(host.Until(() => Singleton.GameManager.battleInspector != before && Fighting("EnemyAI1_red"), 15f));
+    }
+
+    private static GameManager.BaseObjectiveDescription.MissionObjectiveStatus Status()
+    {
+        return Singleton.GameManager.CurrentObjective.CheckObjectiveStatus();
+    }
+
+    [Fact]
+    public void KillAndSurviveMissionsAreWonByTheirCountOrTimeAndLostOnThePlayersDeath()
+    {
+        GameHost host = GameRun.Menu();
+        RewardPopup reward = Singleton.GuiManager.RewardPopup.GetComponent<RewardPopup>();
+        // A player who has won the first mission.
+        Singleton.DataManager.ProfileManager.Writer.SetMissionStatus("s1_m1", "stage1", ProfileDataManager.MissionStatusEnum.COMPLETED);
+        Singleton.DataManager.ProfileManager.Writer.SetMissionStatus("s1_m2", "stage1", ProfileDataManager.MissionStatusEnum.UNLOCKED);
+
+        // Kill X enemies, lost: the player's death ends it at once, nothing recorded.
+        Play(host, "s1_m2");
+        host.Command("contact Sword(Clone) Player1");
+        Assert.True(host.Until(() => Shown(Singleton.GuiManager.SummaryPopup), 6f));
+        Assert.Equal(GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_FAILED, Status());
+        Assert.False(Shown(reward));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m2"));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.LOCKED, Profile.GetMissionStatus("s1_m3"));
+
+        // Kill X enemies, won at missionParameter kills; after a kill the next enemy comes.
+        Mission("s1_m2").missionParameter = 2;
+        Play(host, "s1_m2");
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        Assert.Equal(GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_IN_PROGRESS, Status());
+        Assert.True(host.Until(() => Fighting("EnemyAI2_red"), 10f));
+        Assert.False(Shown(reward));
+        host.Command("contact Hammer(Clone) EnemyAI2_red");
+        Assert.True(host.Until(() => Shown(reward), 6f));
+        Assert.Equal("35", reward.NormalPrize.text);
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.COMPLETED, Profile.GetMissionStatus("s1_m2"));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m3"));
+
+        // Survive X seconds (its mod: a shield that blinks on and off), lost on the player's death:
+        // a hit under the shield does nothing, one without it kills.
+        Play(host, "s1_m3");
+        Character player = GameObject.Find("Player1").GetComponent<Character>();
+        Assert.NotNull(player.GetComponentInChildren<ShieldBooster>());
+        Assert.True(player.shieldEnable);
+        host.Command("contact Sword(Clone) Player1");
+        Assert.False(player.IsPlayerDefeated());
+        Assert.True(host.Until(() => !player.shieldEnable, 5f));
+        host.Command("contact Sword(Clone) Player1");
+        Assert.True(host.Until(() => Shown(Singleton.GuiManager.SummaryPopup), 6f));
+        Assert.Equal(GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_FAILED, Status());
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m3"));
+
+        // Survive X seconds, won when the mission time runs out.
+        Mission("s1_m3").missionTime = 2;
+        Play(host, "s1_m3");
+        Assert.False(Shown(reward));
+        Assert.True(host.Until(() => Shown(reward), 4f));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.COMPLETED, Profile.GetMissionStatus("s1_m3"));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m4"));
+    }
+
+    // The next round: a new battle scene with the fight on again.
+    private static void NextRound(GameHost host)
+    {
+        BattleInspector before = Singleton.GameManager.battleInspector;
+        Assert.True(host.Until(() => Singleton.GameManager.battleInspector != before && Fighting("EnemyAI1_red"), 15f));
+    }
+
+    [Fact]
+    public void MatchMissionsAreWonAtTheScoreAndLostAtTheEnemysScoreOrWithoutDyingAtItsFirstPoint()
+    {
+        GameHost host = GameRun.Menu();
+        RewardPopup reward = Singleton.GuiManager.RewardPopup.GetComponent<RewardPopup>();
+        Singleton.DataManager.ProfileManager.Writer.SetMissionStatus("s1_m4", "stage1", ProfileDataManager.MissionStatusEnum.UNLOCKED);
+
+        // Win a game: the enemy's first point only ends the round; its missionParameter-th loses.
+        Mission("s1_m1").missionParameter = 2;
+        Play(host, "s1_m1");
+        host.Command("contact Sword(Clone) Player1");
+        NextRound(host);
+        Assert.Equal(1, Singleton.GameManager.CurrentObjective.Player2Score);
+        host.Command("contact Sword(Clone) Player1");
+        Assert.True(host.Until(() => Shown(Singleton.GuiManager.SummaryPopup), 6f));
+        Assert.Equal(GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_FAILED, Status());
+        Assert.False(Shown(reward));
+
+        // Win a game without dying (its mod: speed up on the fighter): the enemy's first point loses.
+        Play(host, "s1_m4");
+        Assert.NotNull(GameObject.Find("Player1").GetComponentInChildren<SpeedBooster>());
+        host.Command("contact Sword(Clone) Player1");
+        Assert.True(host.Until(() => Shown(Singleton.GuiManager.SummaryPopup), 6f));
+        Assert.Equal(GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_FAILED, Status());
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m4"));
+
+        // ... and is won at missionParameter (2) points, one a round.
+        Play(host, "s1_m4");
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        NextRound(host);
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        Assert.True(host.Until(() => Shown(reward), 6f));
+        Assert.Equal("45", reward.NormalPrize.text);
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.COMPLETED, Profile.GetMissionStatus("s1_m4"));
     }
 }
