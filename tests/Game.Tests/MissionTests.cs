@@ -192,4 +192,95 @@ public class MissionTests
         Assert.Equal("45", reward.NormalPrize.text);
         Assert.Equal(ProfileDataManager.MissionStatusEnum.COMPLETED, Profile.GetMissionStatus("s1_m4"));
     }
+
+    private static string Selected()
+    {
+        return Object.FindObjectOfType<MissionSelector>().GetCurrentlySelectedItemFromScrollView();
+    }
+
+    // Back to the game mode screen and into the missions screen again.
+    private static void ReopenMissions(GameHost host)
+    {
+        host.Command("press ReturnButton");
+        Assert.True(host.Until(() => GameObject.Find("MissionsSelectButton") != null, 5f));
+        host.Command("press MissionsSelectButton");
+        Assert.True(host.Until(() => GameObject.Find("Mission_0") != null, 5f));
+    }
+
+    [Fact]
+    public void ACategoryOpensWhenEnoughMissionsOfTheOneBeforeAreCompleted()
+    {
+        GameHost host = GameRun.Menu();
+        MissionCategoryUnlockPopup popup = Singleton.GuiManager.MissionCategoryUnlockPopup.GetComponent<MissionCategoryUnlockPopup>();
+        ProfileDataManager.ProfileDataWriter writer = Singleton.DataManager.ProfileManager.Writer;
+        writer.SetMissionStatus("s1_m1", "stage1", ProfileDataManager.MissionStatusEnum.COMPLETED);
+        writer.SetMissionStatus("s1_m2", "stage1", ProfileDataManager.MissionStatusEnum.COMPLETED);
+        writer.SetMissionStatus("s1_m3", "stage1", ProfileDataManager.MissionStatusEnum.UNLOCKED);
+
+        // Two of the three stage 1 missions stage 2 asks for: its tab shows the locked popup.
+        OpenMissions(host);
+        Assert.Equal("s1_m3", Selected());
+        host.Command("press Tab2Button");
+        Assert.True(Shown(popup));
+        Assert.Equal("Missions locked!", popup.PopupTitle.text);
+        Assert.Equal("Complete 1 more missions from Stage 1 to unlock new content.", popup.PopupMessage.text);
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.LOCKED, Profile.GetMissionStatus("s2_m1"));
+        host.Command("press ButtonOK");
+        Assert.True(host.Until(() => !Shown(popup), 2f));
+        Assert.Equal("s1_m3", Selected());
+
+        // The third one done: on the next visit stage 2 opens once, with its first mission and the popup.
+        writer.SetMissionStatus("s1_m3", "stage1", ProfileDataManager.MissionStatusEnum.COMPLETED);
+        ReopenMissions(host);
+        Assert.True(Shown(popup));
+        Assert.Equal("New content!", popup.PopupTitle.text);
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s2_m1"));
+        host.Command("press ButtonOK");
+        Assert.True(host.Until(() => !Shown(popup), 2f));
+        // The screen opens on the highest open category; the tabs switch between open ones.
+        Assert.Equal("s2_m1", Selected());
+        host.Command("press Tab1Button");
+        Assert.Equal("s1_m1", Selected());
+        host.Command("press Tab3Button");
+        Assert.True(Shown(popup));
+        Assert.Equal("Complete 3 more missions from Stage 2 to unlock new content.", popup.PopupMessage.text);
+        host.Command("press ButtonOK");
+
+        ReopenMissions(host);
+        Assert.False(Shown(popup));
+    }
+
+    [Fact]
+    public void SkipIsRefusedUnlessTheAdFinished()
+    {
+        GameHost host = GameRun.Menu();
+        SkipMissionConfirmPopup popup = Singleton.GuiManager.SkipMissionConfirmPopup.GetComponent<SkipMissionConfirmPopup>();
+        OpenMissions(host);
+        Assert.Equal("s1_m1", Selected());
+
+        // An ad skipped before its end: no skip.
+        Advertisement.StubResult = ShowResult.Skipped;
+        host.Command("press SkipMissionActiveButton");
+        Assert.True(Shown(popup));
+        host.Command("press ButtonSkip");
+        Assert.True(host.Until(() => !Shown(popup), 2f));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m1"));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.LOCKED, Profile.GetMissionStatus("s1_m2"));
+
+        // An ad watched to its end: the mission is skipped and the next one opens.
+        Advertisement.StubResult = ShowResult.Finished;
+        host.Command("press SkipMissionActiveButton");
+        host.Command("press ButtonSkip");
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.SKIPPED, Profile.GetMissionStatus("s1_m1"));
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m2"));
+        Assert.Equal("s1_m2", Selected());
+
+        // No ad ready: only the inactive skip button, which tells so.
+        Advertisement.StubReady = false;
+        ReopenMissions(host);
+        Assert.Null(GameObject.Find("SkipMissionActiveButton"));
+        host.Command("press SkipMissionInactiveButton");
+        Assert.Equal("NO VIDEO ADS!", Singleton.GuiManager.InfoPopup.GetComponent<InfoPopup>().PopupTitle.text);
+        Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m2"));
+    }
 }
