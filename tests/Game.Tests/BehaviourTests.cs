@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -298,5 +299,108 @@ public class BehaviourTests
         float top = floating.transform.localPosition.y;
         Assert.True(host.Until(() => floating.transform.localPosition.y < top - 0.02f, 1f));
         Assert.True(host.Until(() => balloon == null, 2f));
+    }
+
+    private static RectTransform Rect(string name, Transform parent, float x, float width, params System.Type[] others)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent, false);
+        foreach (System.Type type in others)
+        {
+            go.AddComponent(type);
+        }
+        RectTransform rect = go.GetComponent<RectTransform>();
+        rect.sizeDelta = new Vector2(width, 400f);
+        rect.localPosition = new Vector3(x, 0f, 0f);
+        return rect;
+    }
+
+    [Fact]
+    public void CarouselSnapsToTheNearestCardAndMiniLotterySpinsByItself()
+    {
+        UnityStub.Engine.Reset();
+
+        // A carousel as the shop holds it: a 1280 wide ScrollRect, a row of three 400 wide cards laid
+        // out by a HorizontalLayoutGroup, the anchor nodes at the view's and the centred card's edges.
+        GameObject canvas = new GameObject("Canvas");
+        canvas.AddComponent<RectTransform>();
+        canvas.SetActive(false);
+        RectTransform view = Rect("PurchaseScrollView", canvas.transform, 0f, 1280f, typeof(ScrollRect));
+        RectTransform row = Rect("Content", view, 0f, 880f + 3 * 400f, typeof(HorizontalLayoutGroup));
+        view.GetComponent<ScrollRect>().content = row;
+        RectTransform[] cards = Enumerable.Range(0, 3).Select(i => Rect("likepack" + i, row, 0f, 400f, typeof(Image))).ToArray();
+        HorizontalScrollSnap snap = view.gameObject.AddComponent<HorizontalScrollSnap>();
+        snap.AnchorNodeLeft = Rect("AnchorNodeLeft", view, -640f, 0f);
+        snap.AnchorPaddingNodeLeft = Rect("AnchorPaddingNodeLeft", view, -200f, 0f);
+        snap.AnchorPaddingNodeRight = Rect("AnchorPaddingNodeRight", view, 200f, 0f);
+        snap.AnchorNodeRight = Rect("AnchorNodeRight", view, 640f, 0f);
+        snap.NextButton = Rect("NextButton", view, 0f, 100f, typeof(Image), typeof(Button)).gameObject;
+        List<int> selected = new List<int>();
+        snap.OnItemSelectedByUser += i => selected.Add(i);
+
+        // Awake lays the row out and centres the second card, which the fish-eye enlarges.
+        canvas.SetActive(true);
+        UnityStub.Engine.Frame(DT);
+        System.Func<int, float> centre = i => row.localPosition.x + cards[i].localPosition.x;
+        Assert.Equal(1, snap.CurrentItem());
+        Assert.Equal(0f, centre(1), 2);
+        Assert.Equal(snap.FishEyeMagnitude.x, cards[1].localScale.x, 2);
+        Assert.Equal(1f, cards[0].localScale.x, 2);
+
+        // Next eases the row until the third card is centred.
+        snap.NextButton.GetComponent<Button>().onClick.Invoke();
+        Frames(0.1f);
+        Assert.InRange(centre(2), 1f, 399f);
+        Frames(1.5f);
+        Assert.Equal(new[] { 2 }, selected);
+        Assert.Equal(0f, centre(2), 1);
+        Assert.Equal(snap.FishEyeMagnitude.x, cards[2].localScale.x, 2);
+        Assert.Equal(1f, cards[1].localScale.x, 2);
+
+        // A slow drag of 250 px that stops between cards snaps back to the nearer one, the second.
+        PointerEventData drag = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(view.gameObject, drag, ExecuteEvents.beginDragHandler);
+        for (int i = 1; i <= 10; i++)
+        {
+            drag.position = new Vector2(25f * i, 0f);
+            ExecuteEvents.Execute(view.gameObject, drag, ExecuteEvents.dragHandler);
+            UnityStub.Engine.Frame(DT);
+        }
+        Frames(0.5f);
+        Assert.Equal(250f - 400f, centre(1), 1);
+        ExecuteEvents.Execute(view.gameObject, drag, ExecuteEvents.endDragHandler);
+        Frames(2.5f);
+        Assert.Equal(new[] { 2, 1 }, selected);
+        Assert.Equal(1, snap.CurrentItem());
+        Assert.Equal(0f, centre(1), 1);
+
+        // A decorative spinner: three items in its -110..110 band, a spin of 2 s at 400 a second.
+        MiniLottery lottery = Make<MiniLottery>("MiniLottery");
+        lottery.spinTime = 2f;
+        lottery.speedCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+        float[] starts = { -100f, 0f, 100f };
+        foreach (float x in starts)
+        {
+            GameObject item = new GameObject("Item");
+            item.transform.SetParent(lottery.transform, false);
+            item.transform.localPosition = new Vector3(x, 0f, 0f);
+            lottery.Items.Add(item);
+        }
+        System.Func<float[]> spun = () => lottery.Items.Select(i => i.transform.localPosition.x).ToArray();
+
+        // It spins by itself: still for its first second, then moving right, wrapping within its
+        // band; still again once the spin is over, until the next one 5 s after the first.
+        Frames(0.9f);
+        Assert.Equal(starts, spun());
+        Frames(0.5f);
+        Assert.NotEqual(starts, spun());
+        Assert.All(spun(), x => Assert.InRange(x, -110f, 110f));
+        Frames(1.8f);
+        float[] stopped = spun();
+        Frames(0.5f);
+        Assert.Equal(stopped, spun());
+        Frames(2.5f);
+        Assert.NotEqual(stopped, spun());
     }
 }
