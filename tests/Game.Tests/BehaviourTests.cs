@@ -27,6 +27,12 @@ public class BehaviourTests
         return go.AddComponent<T>();
     }
 
+    // The turn from angle a to angle b, in -180..180 degrees.
+    private static float Turn(float a, float b)
+    {
+        return ((b - a) % 360f + 540f) % 360f - 180f;
+    }
+
     private static float Angle(Transform t)
     {
         return t.localEulerAngles.z;
@@ -402,5 +408,89 @@ public class BehaviourTests
         Assert.Equal(stopped, spun());
         Frames(2.5f);
         Assert.NotEqual(stopped, spun());
+    }
+
+    // The main menu's map as the game loads it: its layout's pickups, its fighters, and a background
+    // layer of its own that the menu's load hands the camera to.
+    [Fact]
+    public void LayoutRespawnsPickupsHandFollowsTheWeaponAndParallaxLayerTrailsTheCamera()
+    {
+        GameHost host = GameRun.Fresh(0f);
+        Assert.True(host.Until(() => GameObject.Find("Walls") != null, 10f));
+        bool loaded = false;
+        Singleton.ScenesManager.OnSceneLoad += (type, phase) => loaded |= type == ScenesManager.ESceneType.SCENE_MAIN_MENU && phase == ScenesManager.LevelStatePhase.END;
+        ParallaxObject parallax = Make<ParallaxObject>("Parallax");
+        parallax.transform.SetParent(GameObject.Find("Walls").transform, false);
+        parallax.influenceY = 0.5f;
+        Assert.True(host.Until(() => loaded, 5f));
+        host.Frame();
+
+        // The layer follows the camera by a fraction of its move (0.12 of it at 60 fps, times its
+        // influence), so on screen it drifts back against the camera's move.
+        Transform cam = Camera.main.transform;
+        Vector3 camStart = cam.position, start = parallax.transform.position;
+        for (int i = 0; i < 30; i++)
+        {
+            cam.position += new Vector3(0.1f, 0.1f, 0f);
+            host.Frame();
+        }
+        Assert.Equal(0.12f * (cam.position.x - camStart.x), parallax.transform.position.x - start.x, 2);
+        Assert.Equal(0.06f * (cam.position.y - camStart.y), parallax.transform.position.y - start.y, 2);
+
+        // The layout put one pickup at most on a spot, 1 to 3 weapons and up to 2 boosters; spots
+        // freed are filled again, one of each kind a respawn period (none while it is long), up to
+        // those counts.
+        LayoutDescriptor layout = Object.FindObjectOfType<LayoutDescriptor>();
+        System.Func<ItemManager.GettableItemType, int> pickups = type => layout.SpawnPoints.Count(p => p.GetComponent<SpawnPoint>().itemType == type && !p.GetComponent<SpawnPoint>().IsFree());
+        Assert.All(layout.SpawnPoints, p => Assert.InRange(p.transform.childCount, 0, 1));
+        Assert.InRange(pickups(ItemManager.GettableItemType.ITEM_WEAPON), 1, 3);
+        Assert.InRange(pickups(ItemManager.GettableItemType.ITEM_BOOSTER), 0, 2);
+        System.Func<int, int, bool> counts = (weapons, boosters) => pickups(ItemManager.GettableItemType.ITEM_WEAPON) == weapons && pickups(ItemManager.GettableItemType.ITEM_BOOSTER) == boosters;
+        layout.weaponRespawnRate = layout.boosterRespawnRate = 1000f;
+        foreach (GameObject point in layout.SpawnPoints)
+        {
+            if (point.transform.childCount > 0)
+            {
+                Object.Destroy(point.transform.GetChild(0).gameObject);
+            }
+        }
+        host.Frame();
+        Assert.True(counts(0, 0));
+        layout.weaponRespawnRate = layout.boosterRespawnRate = 0.5f;
+        Assert.True(host.Until(() => counts(1, 1), 0.6f));
+        int frames = 0;
+        Assert.True(host.Until(() => ++frames > 0 && !counts(1, 1), 0.6f));
+        Assert.True(counts(2, 2));
+        Assert.InRange(frames, 29, 32);
+        Assert.True(host.Until(() => !counts(2, 2), 0.6f));
+        Assert.True(counts(3, 2));
+        host.Wait(0.6f);
+        Assert.True(counts(3, 2));
+
+        // A fighter's hand: its IK target sits on the held weapon's grip, the hand turned half
+        // round from it; without a weapon both follow the animation's target.
+        Character fighter = Object.FindObjectsOfType<Character>()[0];
+        PositionConstraint ik = Make<PositionConstraint>("HandIK");
+        ik.Player = fighter.gameObject;
+        ik.hand = new GameObject("Hand");
+        ik.animTarget = new GameObject("HandAnimTarget");
+        ik.weaponTarget = new GameObject("HandWeaponTarget");
+        foreach (GameObject part in new[] { ik.gameObject, ik.hand, ik.animTarget, ik.weaponTarget })
+        {
+            part.transform.SetParent(fighter.transform, false);
+        }
+        ik.animTarget.transform.localPosition = new Vector3(0.3f, -0.5f, 0f);
+        ik.animTarget.transform.localRotation = Quaternion.Euler(0f, 0f, 30f);
+        host.Frame();
+        GameObject weapon = fighter.AttachedWeapon;
+        GameObject grip = weapon.GetComponent<BaseChainWeapon>() != null ? weapon.GetComponent<BaseChainWeapon>().AnchorObject : weapon;
+        Assert.True(fighter.GetComponent<CharacterAnimation>().IKhandsActive);
+        Assert.Equal(0f, Vector3.Distance(grip.transform.position, ik.transform.position), 3);
+        Assert.Equal(180f, Mathf.Abs(Turn(grip.transform.eulerAngles.z, ik.hand.transform.eulerAngles.z)), 1);
+        fighter.DetachWeapon();
+        host.Frame();
+        host.Frame();
+        Assert.Equal(0f, Vector3.Distance(ik.animTarget.transform.position, ik.transform.position), 3);
+        Assert.Equal(180f, Mathf.Abs(Turn(ik.animTarget.transform.eulerAngles.z, ik.hand.transform.eulerAngles.z)), 1);
     }
 }
