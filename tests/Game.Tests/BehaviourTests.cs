@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -24,6 +25,12 @@ public class BehaviourTests
             go.AddComponent(type);
         }
         return go.AddComponent<T>();
+    }
+
+    // The turn from angle a to angle b, in -180..180 degrees.
+    private static float Turn(float a, float b)
+    {
+        return ((b - a) % 360f + 540f) % 360f - 180f;
     }
 
     private static float Angle(Transform t)
@@ -298,5 +305,192 @@ public class BehaviourTests
         float top = floating.transform.localPosition.y;
         Assert.True(host.Until(() => floating.transform.localPosition.y < top - 0.02f, 1f));
         Assert.True(host.Until(() => balloon == null, 2f));
+    }
+
+    private static RectTransform Rect(string name, Transform parent, float x, float width, params System.Type[] others)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent, false);
+        foreach (System.Type type in others)
+        {
+            go.AddComponent(type);
+        }
+        RectTransform rect = go.GetComponent<RectTransform>();
+        rect.sizeDelta = new Vector2(width, 400f);
+        rect.localPosition = new Vector3(x, 0f, 0f);
+        return rect;
+    }
+
+    [Fact]
+    public void CarouselSnapsToTheNearestCardAndMiniLotterySpinsByItself()
+    {
+        UnityStub.Engine.Reset();
+
+        // A carousel as the shop holds it: a 1280 wide ScrollRect, a row of three 400 wide cards laid
+        // out by a HorizontalLayoutGroup, the anchor nodes at the view's and the centred card's edges.
+        GameObject canvas = new GameObject("Canvas");
+        canvas.AddComponent<RectTransform>();
+        canvas.SetActive(false);
+        RectTransform view = Rect("PurchaseScrollView", canvas.transform, 0f, 1280f, typeof(ScrollRect));
+        RectTransform row = Rect("Content", view, 0f, 880f + 3 * 400f, typeof(HorizontalLayoutGroup));
+        view.GetComponent<ScrollRect>().content = row;
+        RectTransform[] cards = Enumerable.Range(0, 3).Select(i => Rect("likepack" + i, row, 0f, 400f, typeof(Image))).ToArray();
+        HorizontalScrollSnap snap = view.gameObject.AddComponent<HorizontalScrollSnap>();
+        snap.AnchorNodeLeft = Rect("AnchorNodeLeft", view, -640f, 0f);
+        snap.AnchorPaddingNodeLeft = Rect("AnchorPaddingNodeLeft", view, -200f, 0f);
+        snap.AnchorPaddingNodeRight = Rect("AnchorPaddingNodeRight", view, 200f, 0f);
+        snap.AnchorNodeRight = Rect("AnchorNodeRight", view, 640f, 0f);
+        snap.NextButton = Rect("NextButton", view, 0f, 100f, typeof(Image), typeof(Button)).gameObject;
+        List<int> selected = new List<int>();
+        snap.OnItemSelectedByUser += i => selected.Add(i);
+
+        // Awake lays the row out and centres the second card, which the fish-eye enlarges.
+        canvas.SetActive(true);
+        UnityStub.Engine.Frame(DT);
+        System.Func<int, float> centre = i => row.localPosition.x + cards[i].localPosition.x;
+        Assert.Equal(1, snap.CurrentItem());
+        Assert.Equal(0f, centre(1), 2);
+        Assert.Equal(snap.FishEyeMagnitude.x, cards[1].localScale.x, 2);
+        Assert.Equal(1f, cards[0].localScale.x, 2);
+
+        // Next eases the row until the third card is centred.
+        snap.NextButton.GetComponent<Button>().onClick.Invoke();
+        Frames(0.1f);
+        Assert.InRange(centre(2), 1f, 399f);
+        Frames(1.5f);
+        Assert.Equal(new[] { 2 }, selected);
+        Assert.Equal(0f, centre(2), 1);
+        Assert.Equal(snap.FishEyeMagnitude.x, cards[2].localScale.x, 2);
+        Assert.Equal(1f, cards[1].localScale.x, 2);
+
+        // A slow drag of 250 px that stops between cards snaps back to the nearer one, the second.
+        PointerEventData drag = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(view.gameObject, drag, ExecuteEvents.beginDragHandler);
+        for (int i = 1; i <= 10; i++)
+        {
+            drag.position = new Vector2(25f * i, 0f);
+            ExecuteEvents.Execute(view.gameObject, drag, ExecuteEvents.dragHandler);
+            UnityStub.Engine.Frame(DT);
+        }
+        Frames(0.5f);
+        Assert.Equal(250f - 400f, centre(1), 1);
+        ExecuteEvents.Execute(view.gameObject, drag, ExecuteEvents.endDragHandler);
+        Frames(2.5f);
+        Assert.Equal(new[] { 2, 1 }, selected);
+        Assert.Equal(1, snap.CurrentItem());
+        Assert.Equal(0f, centre(1), 1);
+
+        // A decorative spinner: three items in its -110..110 band, a spin of 2 s at 400 a second.
+        MiniLottery lottery = Make<MiniLottery>("MiniLottery");
+        lottery.spinTime = 2f;
+        lottery.speedCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+        float[] starts = { -100f, 0f, 100f };
+        foreach (float x in starts)
+        {
+            GameObject item = new GameObject("Item");
+            item.transform.SetParent(lottery.transform, false);
+            item.transform.localPosition = new Vector3(x, 0f, 0f);
+            lottery.Items.Add(item);
+        }
+        System.Func<float[]> spun = () => lottery.Items.Select(i => i.transform.localPosition.x).ToArray();
+
+        // It spins by itself: still for its first second, then moving right, wrapping within its
+        // band; still again once the spin is over, until the next one 5 s after the first.
+        Frames(0.9f);
+        Assert.Equal(starts, spun());
+        Frames(0.5f);
+        Assert.NotEqual(starts, spun());
+        Assert.All(spun(), x => Assert.InRange(x, -110f, 110f));
+        Frames(1.8f);
+        float[] stopped = spun();
+        Frames(0.5f);
+        Assert.Equal(stopped, spun());
+        Frames(2.5f);
+        Assert.NotEqual(stopped, spun());
+    }
+
+    // The main menu's map as the game loads it: its layout's pickups, its fighters, and a background
+    // layer of its own that the menu's load hands the camera to.
+    [Fact]
+    public void LayoutRespawnsPickupsHandFollowsTheWeaponAndParallaxLayerTrailsTheCamera()
+    {
+        GameHost host = GameRun.Fresh(0f);
+        Assert.True(host.Until(() => GameObject.Find("Walls") != null, 10f));
+        bool loaded = false;
+        Singleton.ScenesManager.OnSceneLoad += (type, phase) => loaded |= type == ScenesManager.ESceneType.SCENE_MAIN_MENU && phase == ScenesManager.LevelStatePhase.END;
+        ParallaxObject parallax = Make<ParallaxObject>("Parallax");
+        parallax.transform.SetParent(GameObject.Find("Walls").transform, false);
+        parallax.influenceY = 0.5f;
+        Assert.True(host.Until(() => loaded, 5f));
+        host.Frame();
+
+        // The layer follows the camera by a fraction of its move (0.12 of it at 60 fps, times its
+        // influence), so on screen it drifts back against the camera's move.
+        Transform cam = Camera.main.transform;
+        Vector3 camStart = cam.position, start = parallax.transform.position;
+        for (int i = 0; i < 30; i++)
+        {
+            cam.position += new Vector3(0.1f, 0.1f, 0f);
+            host.Frame();
+        }
+        Assert.Equal(0.12f * (cam.position.x - camStart.x), parallax.transform.position.x - start.x, 2);
+        Assert.Equal(0.06f * (cam.position.y - camStart.y), parallax.transform.position.y - start.y, 2);
+
+        // The layout put one pickup at most on a spot, 1 to 3 weapons and up to 2 boosters; spots
+        // freed are filled again, one of each kind a respawn period (none while it is long), up to
+        // those counts.
+        LayoutDescriptor layout = Object.FindObjectOfType<LayoutDescriptor>();
+        System.Func<ItemManager.GettableItemType, int> pickups = type => layout.SpawnPoints.Count(p => p.GetComponent<SpawnPoint>().itemType == type && !p.GetComponent<SpawnPoint>().IsFree());
+        Assert.All(layout.SpawnPoints, p => Assert.InRange(p.transform.childCount, 0, 1));
+        Assert.InRange(pickups(ItemManager.GettableItemType.ITEM_WEAPON), 1, 3);
+        Assert.InRange(pickups(ItemManager.GettableItemType.ITEM_BOOSTER), 0, 2);
+        System.Func<int, int, bool> counts = (weapons, boosters) => pickups(ItemManager.GettableItemType.ITEM_WEAPON) == weapons && pickups(ItemManager.GettableItemType.ITEM_BOOSTER) == boosters;
+        layout.weaponRespawnRate = layout.boosterRespawnRate = 1000f;
+        foreach (GameObject point in layout.SpawnPoints)
+        {
+            if (point.transform.childCount > 0)
+            {
+                Object.Destroy(point.transform.GetChild(0).gameObject);
+            }
+        }
+        host.Frame();
+        Assert.True(counts(0, 0));
+        layout.weaponRespawnRate = layout.boosterRespawnRate = 0.5f;
+        Assert.True(host.Until(() => counts(1, 1), 0.6f));
+        int frames = 0;
+        Assert.True(host.Until(() => ++frames > 0 && !counts(1, 1), 0.6f));
+        Assert.True(counts(2, 2));
+        Assert.InRange(frames, 29, 32);
+        Assert.True(host.Until(() => !counts(2, 2), 0.6f));
+        Assert.True(counts(3, 2));
+        host.Wait(0.6f);
+        Assert.True(counts(3, 2));
+
+        // A fighter's hand: its IK target sits on the held weapon's grip, the hand turned half
+        // round from it; without a weapon both follow the animation's target.
+        Character fighter = Object.FindObjectsOfType<Character>()[0];
+        PositionConstraint ik = Make<PositionConstraint>("HandIK");
+        ik.Player = fighter.gameObject;
+        ik.hand = new GameObject("Hand");
+        ik.animTarget = new GameObject("HandAnimTarget");
+        ik.weaponTarget = new GameObject("HandWeaponTarget");
+        foreach (GameObject part in new[] { ik.gameObject, ik.hand, ik.animTarget, ik.weaponTarget })
+        {
+            part.transform.SetParent(fighter.transform, false);
+        }
+        ik.animTarget.transform.localPosition = new Vector3(0.3f, -0.5f, 0f);
+        ik.animTarget.transform.localRotation = Quaternion.Euler(0f, 0f, 30f);
+        host.Frame();
+        GameObject weapon = fighter.AttachedWeapon;
+        GameObject grip = weapon.GetComponent<BaseChainWeapon>() != null ? weapon.GetComponent<BaseChainWeapon>().AnchorObject : weapon;
+        Assert.True(fighter.GetComponent<CharacterAnimation>().IKhandsActive);
+        Assert.Equal(0f, Vector3.Distance(grip.transform.position, ik.transform.position), 3);
+        Assert.Equal(180f, Mathf.Abs(Turn(grip.transform.eulerAngles.z, ik.hand.transform.eulerAngles.z)), 1);
+        fighter.DetachWeapon();
+        host.Frame();
+        host.Frame();
+        Assert.Equal(0f, Vector3.Distance(ik.animTarget.transform.position, ik.transform.position), 3);
+        Assert.Equal(180f, Mathf.Abs(Turn(ik.animTarget.transform.eulerAngles.z, ik.hand.transform.eulerAngles.z)), 1);
     }
 }
