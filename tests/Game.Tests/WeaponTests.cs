@@ -1,0 +1,103 @@
+using UnityEngine;
+using Xunit;
+
+// Each weapon family in a quick match: the fighters get their weapons from the config (the hero picked) or as a
+// pickup gives them (Character.AttachWeapon); a contact as the engine reports it hits the other fighter.
+public class WeaponTests
+{
+    // Heroes and maps by their place in the carousels (0 is "random"): the config's weapon of each hero.
+    private const int REY = 1, TILDA = 2, BRISA = 4, VESNA = 5, ILKA = 7, ZORAN = 8;
+
+    [Fact]
+    public void MeleeAndChainWeaponsKillTheOtherFighterOnContact()
+    {
+        GameHost host = QuickMatch(BRISA, VESNA);
+        Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
+        Assert.IsType<PikeWeapon>(player.AttachedWeapon.GetComponent<BaseWeaponControl>());
+        Assert.IsType<BaseChainWeapon>(enemy.AttachedWeapon.GetComponent<BaseWeaponControl>());
+
+        // The pike swings into the enemy: killed and pushed; the player scores.
+        Vector2 before = enemy.GetComponent<Rigidbody2D>().velocity;
+        host.Command("contact Pike(Clone) EnemyAI1_red");
+        Assert.True(enemy.IsPlayerDefeated());
+        Assert.NotEqual(before, enemy.GetComponent<Rigidbody2D>().velocity);
+        Assert.Equal(1, Singleton.GameManager.CurrentObjective.Player1Score);
+
+        // Next round: the end of the enemy's chain (not the weapon itself) hits the player.
+        player = NextRound(host, player);
+        host.Command("contact ChainEnd Player1");
+        Assert.True(player.IsPlayerDefeated());
+        Assert.Equal(1, Singleton.GameManager.CurrentObjective.Player2Score);
+    }
+
+    [Fact]
+    public void TimerShootersFireOnTheirClockAndTheirShotsKill()
+    {
+        GameHost host = QuickMatch(TILDA, ILKA);
+        Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
+
+        // The pistol fires on its own timer, along the player's facing (right).
+        Assert.True(host.Until(() => GameObject.Find("PISTOL_BULLET(Clone)") != null, 5f));
+        Assert.True(GameObject.Find("PISTOL_BULLET(Clone)").GetComponent<Rigidbody2D>().velocity.x > 0f);
+        host.Command("contact PISTOL_BULLET(Clone) EnemyAI1_red");
+        Assert.True(enemy.IsPlayerDefeated());
+        Assert.Null(GameObject.Find("PISTOL_BULLET(Clone)"));
+
+        // The enemy's bow: the arrow's blast area takes in the player, then the arrow strikes and bursts.
+        player = NextRound(host, player);
+        Assert.True(host.Until(() => GameObject.Find("EXPLODING_ARROW(Clone)") != null, 5f));
+        Assert.True(GameObject.Find("EXPLODING_ARROW(Clone)").GetComponent<Rigidbody2D>().velocity.x < 0f);
+        host.Command("contact Blast Player1");
+        Assert.False(player.IsPlayerDefeated());
+        host.Command("contact EXPLODING_ARROW(Clone) Player1");
+        Assert.True(player.IsPlayerDefeated());
+        Assert.Equal(new Color(0.3f, 0.3f, 0.3f), player.GetComponentInChildren<SpriteRenderer>().color);
+    }
+
+    // A quick match from the main menu with the heroes at those carousel places, on the first map.
+    internal static GameHost QuickMatch(int hero1, int hero2)
+    {
+        GameHost host = GameRun.Menu();
+        Singleton.DataManager.ProfileManager.Writer.DebugUnlockAllItems();
+        host.Command("press PlayButton");
+        host.Wait(1f);
+        host.Command("press ClassicSelectButton");
+        host.Wait(1f);
+        Press(host, "Player1NextButton", hero1);
+        Press(host, "Player2NextButton", hero2);
+        Press(host, "MapNextButton", 1);
+        host.Command("press FightButton");
+        NextRound(host, null);
+        return host;
+    }
+
+    private static void Press(GameHost host, string button, int times)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            host.Command("press " + button);
+            host.Wait(0.2f);
+        }
+    }
+
+    internal static Character Fighter(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        return go != null ? go.GetComponent<Character>() : null;
+    }
+
+    private static bool Armed(string name)
+    {
+        return Fighter(name) != null && Fighter(name).AttachedWeapon != null;
+    }
+
+    // Waits for the next round's fighters (the map reloads after the slow motion) with their weapons, and
+    // for its warm-up to count down; the new player 1.
+    internal static Character NextRound(GameHost host, Character player)
+    {
+        Timer warmUp = Singleton.GameManager.RoundWarmUpTimer;
+        Assert.True(host.Until(() => Fighter("Player1") != player && Armed("Player1") && Armed("EnemyAI1_red") && warmUp.IsTimerRunning, 12f));
+        Assert.True(host.Until(() => !warmUp.IsTimerRunning, 3f));
+        return Fighter("Player1");
+    }
+}
