@@ -7,9 +7,20 @@ namespace UnityStub
     public static class Contacts
     {
         // A contact begins between a and b: OnTriggerEnter2D when either collider is a trigger,
-        // else OnCollisionEnter2D, to both sides.
+        // else OnCollisionEnter2D, to both sides. A particle system with no collider of its own
+        // touches with its particles: OnParticleCollision.
         public static void Contact(GameObject a, GameObject b)
         {
+            if (FindCollider(a) == null && a.GetComponent<ParticleSystem>() != null)
+            {
+                Particle(a, b);
+                return;
+            }
+            if (FindCollider(b) == null && b.GetComponent<ParticleSystem>() != null)
+            {
+                Particle(b, a);
+                return;
+            }
             Deliver(a, b, true);
         }
 

@@ -54,6 +54,69 @@ public class WeaponTests
         Assert.Equal(new Color(0.3f, 0.3f, 0.3f), player.GetComponentInChildren<SpriteRenderer>().color);
     }
 
+    [Fact]
+    public void CycleShootersFireInTheirStatesTheLaserAndUziKillTheMinigunDoesNot()
+    {
+        GameHost host = QuickMatch(ZORAN, REY);
+        Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
+        Give(enemy, ItemManager.Weapon.MINIGUN);
+
+        // The minigun spins up, then fires: its bullet hits the player, who lives on.
+        Assert.True(host.Until(() => GameObject.Find("MINIGUN_BULLET(Clone)") != null, 4f));
+        GameObject bullet = GameObject.Find("MINIGUN_BULLET(Clone)");
+        host.Command("contact MINIGUN_BULLET(Clone) Player1");
+        Assert.True(bullet == null);
+        Assert.False(player.IsPlayerDefeated());
+
+        // The laser charges, then its ray (a trigger growing on the gun) burns through the enemy.
+        Assert.True(host.Until(() => GameObject.Find("LASER_RAY(Clone)") != null, 4f));
+        Assert.Same(player.AttachedWeapon.transform, GameObject.Find("LASER_RAY(Clone)").transform.parent);
+        host.Command("contact LASER_RAY(Clone) EnemyAI1_red");
+        Assert.True(enemy.IsPlayerDefeated());
+
+        // Next round the enemy holds an Uzi: one of its burst kills the player.
+        player = NextRound(host, player);
+        Give(Fighter("EnemyAI1_red"), ItemManager.Weapon.UZI);
+        Assert.True(host.Until(() => GameObject.Find("UZI_BULLET(Clone)") != null, 4f));
+        host.Command("contact UZI_BULLET(Clone) Player1");
+        Assert.True(player.IsPlayerDefeated());
+        Assert.Equal(1, Singleton.GameManager.CurrentObjective.Player2Score);
+    }
+
+    [Fact]
+    public void BatarangBouncesOffAWallAndKillsTheIgniFireBurns()
+    {
+        GameHost host = QuickMatch(REY, REY);
+        Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
+        Give(player, ItemManager.Weapon.BATARANG_LAUNCHER);
+
+        // A volley of batarangs; the first one bounces back off the wall, then strikes the enemy.
+        Assert.True(host.Until(() => GameObject.Find("BATARANG(Clone)") != null, 4f));
+        Rigidbody2D batarang = GameObject.Find("BATARANG(Clone)").GetComponent<Rigidbody2D>();
+        host.Wait(0.1f);
+        Assert.True(batarang.velocity.x > 0f);
+        host.Command("contact BATARANG(Clone) RightWall");
+        Assert.True(batarang.velocity.x < 0f);
+        Assert.False(enemy.IsPlayerDefeated());
+        host.Command("contact BATARANG(Clone) EnemyAI1_red");
+        Assert.True(enemy.IsPlayerDefeated());
+
+        // Next round the enemy casts the igni sign: after its delay the fire's particles reach the player.
+        player = NextRound(host, player);
+        Give(Fighter("EnemyAI1_red"), ItemManager.Weapon.IGNI_SPAWN);
+        Assert.True(host.Until(() => GameObject.Find("IGNI_FIRE(Clone)") != null, 5f));
+        host.Command("contact IGNI_FIRE(Clone) Player1");
+        Assert.True(player.IsPlayerDefeated());
+    }
+
+    // The weapon a pickup gives: loaded by its name, on the holder's weapon layer, attached (SpawnPoint).
+    internal static void Give(Character fighter, ItemManager.Weapon type)
+    {
+        GameObject weapon = Object.Instantiate(Resources.Load("Prefabs/Weapons/" + Singleton.ItemManager.GetWeaponName(type))) as GameObject;
+        Usefull.LayerUtils.SetLayerRecursively(weapon, LayerMask.NameToLayer(LayerMask.LayerToName(fighter.gameObject.layer) + "Weapon"));
+        fighter.AttachWeapon(weapon);
+    }
+
     // A quick match from the main menu with the heroes at those carousel places, on the first map.
     internal static GameHost QuickMatch(int hero1, int hero2)
     {
