@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,8 +24,15 @@ public class WeaponTests
         Assert.NotEqual(before, enemy.GetComponent<Rigidbody2D>().velocity);
         Assert.Equal(1, Singleton.GameManager.CurrentObjective.Player1Score);
 
-        // Next round: the end of the enemy's chain (not the weapon itself) hits the player.
+        // Next round: the player flies through a weapon pickup and holds that weapon; then the end of the
+        // enemy's chain (not the weapon itself) hits the player.
         player = NextRound(host, player);
+        SpawnPoint spot = Object.FindObjectsOfType<SpawnPoint>().First(p => p.itemType == ItemManager.GettableItemType.ITEM_WEAPON && !p.IsFree());
+        string pickup = spot.transform.GetChild(0).name;
+        host.Command("contact Player1 " + spot.name);
+        Assert.True(spot.IsFree());
+        Assert.Equal(pickup.Substring(pickup.LastIndexOf('/') + 1) + "(Clone)", player.AttachedWeapon.name);
+        Assert.Equal(LayerMask.NameToLayer("Player1Weapon"), player.AttachedWeapon.layer);
         host.Command("contact ChainEnd Player1");
         Assert.True(player.IsPlayerDefeated());
         Assert.Equal(1, Singleton.GameManager.CurrentObjective.Player2Score);
@@ -107,6 +115,52 @@ public class WeaponTests
         Assert.True(host.Until(() => GameObject.Find("IGNI_FIRE(Clone)") != null, 5f));
         host.Command("contact IGNI_FIRE(Clone) Player1");
         Assert.True(player.IsPlayerDefeated());
+    }
+
+    [Fact]
+    public void BoostersTakeEffectAndEndTheShieldStopsAHitReversedSteeringSwapsTheSidesADefeatedOwnerHitsNothing()
+    {
+        GameHost host = QuickMatch(REY, BRISA);
+        Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
+        CharacterInputControl steering = player.GetComponent<CharacterInputControl>();
+        Boost(player, ItemManager.Booster.SHIELD);
+        Boost(player, ItemManager.Booster.SPEED_UP);
+        Boost(player, ItemManager.Booster.INVERT_STEER);
+
+        // Shielded, the pike's hit does nothing; the drag is lower; left flies right and right flies left.
+        host.Command("contact Pike(Clone) Player1");
+        Assert.False(player.IsPlayerDefeated());
+        Assert.True(player.GetComponent<Rigidbody2D>().drag < 1f);
+        host.Command("hold Player1MoveLeft");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_RIGHT, steering.CurrentCharacterMove);
+        host.Command("release Player1MoveLeft");
+        host.Command("hold Player1MoveRight");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
+        host.Command("release Player1MoveRight");
+
+        // After their time the boosters are gone and all is as before.
+        Assert.True(host.Until(() => player.GetComponentsInChildren<BaseBoosterEffect>().Length == 0, 6f));
+        Assert.False(player.shieldEnable);
+        Assert.Equal(1f, player.GetComponent<Rigidbody2D>().drag);
+        host.Command("hold Player1MoveLeft");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
+        host.Command("release Player1MoveLeft");
+
+        // The enemy's deadly touch kills the player at a touch; the defeated player's hammer then hits nothing.
+        Boost(enemy, ItemManager.Booster.DEADLY_TOUCH);
+        host.Command("contact DeadlyTouchBooster(Clone) Player1");
+        Assert.True(player.IsPlayerDefeated());
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        Assert.False(enemy.IsPlayerDefeated());
+    }
+
+    // A booster as a pickup starts it: loaded by its name under the fighter, started on it (SpawnPoint).
+    internal static void Boost(Character fighter, ItemManager.Booster type)
+    {
+        GameObject booster = Object.Instantiate(Resources.Load("Prefabs/Boosters/" + Singleton.ItemManager.GetBoosterName(type))) as GameObject;
+        booster.transform.parent = fighter.transform;
+        booster.transform.localPosition = Vector3.zero;
+        booster.GetComponent<BaseBoosterEffect>().SetAffectedPlayerAndStartBooster(fighter);
     }
 
     // The weapon a pickup gives: loaded by its name, on the holder's weapon layer, attached (SpawnPoint).
