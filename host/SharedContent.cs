@@ -56,6 +56,11 @@ public static class SharedContent
         {
             root.AddComponent<IgniSignControl>();
         }
+        if (type == ParticleManager.ParticleType.FLAME_THROWER_FULL)
+        {
+            // The vent's big fire: its particles burn a fighter they reach (Character.OnParticleCollision).
+            Content.Make("Flame_colider", root, typeof(ParticleSystem));
+        }
         root.GetComponent<ParticleControl>().particleType = type;
         ParticleSystem.MainModule main = root.GetComponent<ParticleSystem>().main;
         main.loop = Array.IndexOf(Looping, type) >= 0;

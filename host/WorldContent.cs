@@ -22,7 +22,8 @@ public static class WorldContent
         UnityStub.Engine.RegisterScene("mainMenuScene", MainMenuScene);
         foreach (string map in ConfigIds("maps"))
         {
-            UnityStub.Engine.RegisterScene(map, Arena);
+            string id = map;
+            UnityStub.Engine.RegisterScene(map, () => { Arena(); Hazards(id); });
         }
         foreach (string hero in ConfigIds("characters"))
         {
@@ -201,6 +202,102 @@ public static class WorldContent
         Wall("LeftWall", walls, new Vector2(BoundsMin.x, 0f), new Vector2(1f, size.y));
         Wall("RightWall", walls, new Vector2(BoundsMax.x, 0f), new Vector2(1f, size.y));
         Content.Activate(walls);
+    }
+
+    // The hazards a map's config description names: the foundry's fire vents, saw and rolling spikes,
+    // the skyport's trains and the harbour's crate hanging from a crane.
+    private static void Hazards(string map)
+    {
+        GameObject hazards = Content.Root("Hazards");
+        hazards.layer = LayerMask.NameToLayer("Obstacles");
+        switch (map)
+        {
+            case "Map_02_01":
+                FlameVent(hazards, -6f);
+                GameObject vents = Point("FlameThrower_3head", hazards, 6f, -12.5f);
+                vents.AddComponent<ShakeBehaviour>();
+                vents.AddComponent<PulseBehaviour>();
+                FlameThrower_3head three = vents.AddComponent<FlameThrower_3head>();
+                three.head1 = FlameHead("Head1", vents, -1f);
+                three.head2 = FlameHead("Head2", vents, 0f);
+                three.head3 = FlameHead("Head3", vents, 1f);
+                Killer("Saw", hazards, new Vector2(-16f, -11f), new Vector2(2f, 2f), Obstacle.ObstacleType.SAW).AddComponent<RotateBehaviour>().speed = 360f;
+                GameObject spikes = Killer("SpikeRoll", hazards, new Vector2(16f, -12f), new Vector2(4f, 1f), Obstacle.ObstacleType.SPIKE_BOX);
+                spikes.AddComponent<Animator>();
+                spikes.AddComponent<SpikeRoll>().randomStart = true;
+                break;
+            case "Map_02_02":
+                // The killing train crosses the deck low, a harmless cargo car high; both start off the left edge.
+                TrainDriveThrough train = Killer("Train", hazards, new Vector2(-36f, -11f), new Vector2(8f, 2f), Obstacle.ObstacleType.TRAIN).AddComponent<TrainDriveThrough>();
+                train.isKillingTrain = true;
+                train.deltaX = 72f;
+                train.breakTime = 3f;
+                ObjectDriveThrough cargo = Point("CargoCar", hazards, -36f, 10f).AddComponent<ObjectDriveThrough>();
+                cargo.gameObject.AddComponent<SpriteRenderer>();
+                cargo.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(6f, 2f);
+                cargo.deltaX = 72f;
+                cargo.speed = 20f;
+                cargo.firstDelay = 1f;
+                break;
+            case "Map_01_02":
+                // The crate hangs from the crane by a rope whose line a hit cuts (RopeCollider removes the rope).
+                Rigidbody2D crate = Point("Crate", hazards, 0f, 4f).AddComponent<Rigidbody2D>();
+                crate.bodyType = RigidbodyType2D.Kinematic;
+                crate.gameObject.AddComponent<SpriteRenderer>();
+                crate.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
+                GameObject rope = Point("Rope", hazards, 0f, 12f);
+                rope.AddComponent<DistanceJoint2D>();
+                Rope joint = rope.AddComponent<Rope>();
+                joint.actualRope = rope;
+                joint.connectedBody = crate;
+                joint.distance = 8f;
+                GameObject line = Content.Make("RopeLine", rope, typeof(LineRenderer), typeof(BoxCollider2D), typeof(RopeCollider));
+                line.GetComponent<LineRenderer>().startWidth = 0.2f;
+                line.GetComponent<BoxCollider2D>().isTrigger = true;
+                break;
+        }
+        foreach (Transform child in hazards.GetComponentsInChildren<Transform>(true))
+        {
+            child.gameObject.layer = hazards.layer;
+        }
+        Content.Activate(hazards);
+    }
+
+    // A fire vent on the floor: its lid (a body the burst throws off) and the anchor the fires start at.
+    private static void FlameVent(GameObject parent, float x)
+    {
+        GameObject vent = Point("FlameThrower", parent, x, -12.5f);
+        vent.AddComponent<SpriteRenderer>();
+        vent.AddComponent<ShakeBehaviour>();
+        vent.AddComponent<PulseBehaviour>();
+        FlameThrower flame = vent.AddComponent<FlameThrower>();
+        flame.ParticleAnchor = Point("ParticleAnchor", vent, x, -11.7f).transform;
+        flame.CapGameObject = Point("Cap", vent, x, -12f);
+        flame.CapGameObject.AddComponent<SpriteRenderer>();
+        flame.CapGameObject.AddComponent<ShakeBehaviour>();
+        flame.CapGameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 0.4f);
+        flame.CapGameObject.AddComponent<Rigidbody2D>().simulated = false;
+    }
+
+    // One head of a three-headed vent: its fire.
+    private static ParticleControl FlameHead(string name, GameObject vents, float dx)
+    {
+        GameObject head = Point(name, vents, vents.transform.position.x + dx, vents.transform.position.y + 0.8f);
+        head.AddComponent<ParticleSystem>();
+        head.AddComponent<ParticleControl>().particleType = ParticleManager.ParticleType.FLAME_THROWER_BURST;
+        return head.GetComponent<ParticleControl>();
+    }
+
+    // A trigger that kills the fighter entering it.
+    private static GameObject Killer(string name, GameObject parent, Vector2 position, Vector2 size, Obstacle.ObstacleType type)
+    {
+        GameObject go = Point(name, parent, position.x, position.y);
+        go.AddComponent<SpriteRenderer>();
+        BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
+        trigger.isTrigger = true;
+        trigger.size = size;
+        go.AddComponent<KillingObject>().obstacleType = type;
+        return go;
     }
 
     private static AnimationCurve Curve(params Keyframe[] keys)

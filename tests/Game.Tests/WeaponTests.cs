@@ -171,8 +171,8 @@ public class WeaponTests
         fighter.AttachWeapon(weapon);
     }
 
-    // A quick match from the main menu with the heroes at those carousel places, on the first map.
-    internal static GameHost QuickMatch(int hero1, int hero2)
+    // A quick match from the main menu with the heroes and the map at those carousel places.
+    internal static GameHost QuickMatch(int hero1, int hero2, int map = 1)
     {
         GameHost host = GameRun.Menu();
         Singleton.DataManager.ProfileManager.Writer.DebugUnlockAllItems();
@@ -182,7 +182,7 @@ public class WeaponTests
         host.Wait(1f);
         Press(host, "Player1NextButton", hero1);
         Press(host, "Player2NextButton", hero2);
-        Press(host, "MapNextButton", 1);
+        Press(host, "MapNextButton", map);
         host.Command("press FightButton");
         NextRound(host, null);
         return host;
