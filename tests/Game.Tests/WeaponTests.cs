@@ -118,21 +118,25 @@ public class WeaponTests
     }
 
     [Fact]
-    public void BoostersTakeEffectAndEndTheShieldStopsAHitReversedSteeringSwapsTheSidesADefeatedOwnerHitsNothing()
+    public void BoostersTakeEffectAndEndShieldStopsAHitReversedSteeringSwapsTheSidesADefeatedOwnerHitsNothing()
     {
         GameHost host = QuickMatch(REY, BRISA);
         Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
         CharacterInputControl steering = player.GetComponent<CharacterInputControl>();
+        Give(player, ItemManager.Weapon.NUNCHAKU);
+        HingeJoint2D spin = player.AttachedWeapon.GetComponent<NunchakuMovement>().rotatingPart;
         Boost(player, ItemManager.Booster.SHIELD);
         Boost(player, ItemManager.Booster.SPEED_UP);
         Boost(player, ItemManager.Booster.INVERT_STEER);
 
-        // Shielded, the pike's hit does nothing; the drag is lower; left flies right and right flies left.
+        // Shielded, the pike's hit does nothing; the drag is lower; left flies right (the nunchaku spins
+        // clockwise on the turn) and right flies left.
         host.Command("contact Pike(Clone) Player1");
         Assert.False(player.IsPlayerDefeated());
         Assert.True(player.GetComponent<Rigidbody2D>().drag < 1f);
         host.Command("hold Player1MoveLeft");
         Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_RIGHT, steering.CurrentCharacterMove);
+        Assert.True(host.Until(() => spin.useMotor && spin.motor.motorSpeed < 0f, 0.5f));
         host.Command("release Player1MoveLeft");
         host.Command("hold Player1MoveRight");
         Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
@@ -146,11 +150,11 @@ public class WeaponTests
         Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
         host.Command("release Player1MoveLeft");
 
-        // The enemy's deadly touch kills the player at a touch; the defeated player's hammer then hits nothing.
+        // The enemy's deadly touch kills the player at a touch; the defeated player's nunchaku then hits nothing.
         Boost(enemy, ItemManager.Booster.DEADLY_TOUCH);
         host.Command("contact DeadlyTouchBooster(Clone) Player1");
         Assert.True(player.IsPlayerDefeated());
-        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        host.Command("contact ChainEnd EnemyAI1_red");
         Assert.False(enemy.IsPlayerDefeated());
     }
 
