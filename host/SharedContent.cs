@@ -130,6 +130,10 @@ public static class SharedContent
         summary.Likes = Get<Text>(summary, "LikesGroup/Likes");
         summary.PanelsGroup = Part(summary, "PanelsGroup", typeof(ResizeBehaviour));
         summary.Frame = Part(summary, "PanelsGroup/Frame", typeof(ResizeBehaviour));
+        // The player's likes counter; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
+        PlayerLikesControl counter = Part(summary, "PlayerLikes", typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
+        Part(summary, "PlayerLikes/PlayersLikesSprite", typeof(Image));
+        counter.LikesCountLabel = Get<Text>(summary, "PlayerLikes/LikesCountLabel");
         summary.winColor = Color.green;
         summary.looseColor = Color.red;
 

@@ -157,7 +157,7 @@ public class SummaryPopup : BasePopup
         if (Singleton.AdsManager.HasRewardedVideo && _iWithAdReward > 0)
         {
             additionalRewardContainer.SetActive(true);
-            adButton.GetComponentInChildren<Text>().text = "+" + _iWithAdReward.ToString();
+            adButton.GetComponentInChildren<Text>(true).text = "+" + _iWithAdReward.ToString();
         }
         else
         {

@@ -1,0 +1,85 @@
+// Issue 4: quick match and versus, typed from the main menu; pause, summary, and the hit rules a match rests on.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MatchTests
+{
+    private static GameManager.BaseObjectiveDescription Objective
+    {
+        get { return Singleton.GameManager.CurrentObjective; }
+    }
+
+    // Main menu -> game mode choose -> classic -> match prepare -> fight, until the first round's warm-up is over.
+    private static GameHost QuickMatch()
+    {
+        GameHost host = GameRun.Menu();
+        host.Command("press PlayButton");
+        Assert.True(host.Until(() => GameObject.Find("ClassicSelectButton") != null, 5f));
+        host.Command("press ClassicSelectButton");
+        Picks(host);
+        host.Command("press FightButton");
+        NextRound(host, "EnemyAI1_red");
+        return host;
+    }
+
+    // Until the match prepare screen shows its starting picks: "random" hero for both sides and map.
+    private static MatchPrepareInputController Picks(GameHost host)
+    {
+        MatchPrepareInputController screen = null;
+        Assert.True(host.Until(() => (screen = Object.FindObjectOfType<MatchPrepareInputController>()) != null
+            && screen.CharactersSelectorScript.GetCurrentlySelectedItemFromScrollView() == "random"
+            && screen.Characters2SelectorScript.GetCurrentlySelectedItemFromScrollView() == "random"
+            && screen.MapsSelectorScript.GetCurrentlySelectedItemFromScrollView() == "random", 5f));
+        return screen;
+    }
+
+    // Until the round's fighters are there and the warm-up (time stopped) is over.
+    private static void NextRound(GameHost host, string enemy)
+    {
+        Assert.True(host.Until(() => GameObject.Find(enemy) != null && Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(host.Until(() => !Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 3f));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    private static SummaryPopup Summary
+    {
+        get { return (SummaryPopup)Singleton.GuiManager.SummaryPopup; }
+    }
+
+    [Fact]
+    public void QuickMatchFromTheMenuEndsInTheSummaryWithTheLikesInTheProfile()
+    {
+        GameHost host = QuickMatch();
+        Assert.Equal(GameManager.GameMode.PLAYER_VS_AI, Singleton.GameManager.currentGameMode);
+        Assert.Contains("battleGUIScene", UnityStub.Engine.LoadedScenes);
+        Assert.Equal(CharacterInputControl.ControlType.PLAYER, GameObject.Find("Player1").GetComponent<CharacterInputControl>().controlType);
+        Assert.NotNull(GameObject.Find("EnemyAI1_red").GetComponent<AIinputControl>());
+        int likes = Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount();
+
+        // Player1's hammer (the first one spawned) meets the enemy: a point, slow motion, then the next round on the same map.
+        for (int round = 1; round <= 5; round++)
+        {
+            if (round > 1)
+            {
+                NextRound(host, "EnemyAI1_red");
+            }
+            host.Command("contact Hammer(Clone) EnemyAI1_red");
+            Assert.Equal(round, Objective.Player1Score);
+            Assert.Equal(0, Objective.Player2Score);
+            Assert.NotNull(GameObject.Find("EnemyAI1_red_corpse"));
+            Assert.Equal(0.15f, Time.timeScale, 3);
+        }
+
+        // At the winning score the summary comes instead of a new round, and its likes reach the profile.
+        int reward = 5 * Singleton.DataManager.ConfigManager.Viewer.GetObjectivePointsBonusSoft();
+        Assert.True(host.Until(() => Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount() == likes + reward, 8f));
+        Assert.True(Summary.gameObject.activeInHierarchy);
+        Assert.Equal("YOU WIN", Summary.PopupTitle.text);
+        Assert.Equal("+" + reward, Summary.Likes.text);
+        Assert.Contains("Map_01_01", UnityStub.Engine.LoadedScenes);
+        Assert.Empty(UnityStub.Engine.LoggedExceptions);
+    }
+}
