@@ -82,4 +82,59 @@ public class MatchTests
         Assert.Contains("Map_01_01", UnityStub.Engine.LoadedScenes);
         Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
+
+    [Fact]
+    public void PauseStopsTheFightKeepsTheSoundChoicesAndLeavesForTheMenu()
+    {
+        GameHost host = QuickMatch();
+        BasePopup pause = Singleton.GuiManager.PausePopup;
+        Transform enemy = GameObject.Find("EnemyAI1_red").transform;
+
+        // ButtonPause: the popup, time stopped, the fighters still.
+        host.Command("press ButtonPause");
+        Assert.True(host.Until(() => pause.gameObject.activeSelf, 1f));
+        Assert.Equal(0f, Time.timeScale);
+        Vector3 at = enemy.position;
+        host.Wait(0.5f);
+        Assert.Equal(at, enemy.position);
+
+        // Music and SFX toggles, saved in the profile.
+        host.Command("press ButtonMusic");
+        host.Command("press ButtonSFX");
+        Assert.True(Singleton.DataManager.ProfileManager.Viewer.IsMusicMuted());
+        Assert.True(Singleton.DataManager.ProfileManager.Viewer.IsSFXMuted());
+        Assert.Equal("OFF", ((PausePopup)pause).musicToggle.text);
+        host.Command("press ButtonMusic");
+        Assert.False(Singleton.DataManager.ProfileManager.Viewer.IsMusicMuted());
+        Assert.Equal("ON", ((PausePopup)pause).musicToggle.text);
+
+        // Closing resumes the fight once the popup is gone.
+        host.Command("press ButtonClose");
+        Assert.True(host.Until(() => !pause.gameObject.activeSelf, 1f));
+        Assert.Equal(1f, Time.timeScale);
+
+        // Replay from the pause popup: the match starts again from 0:0 on the same map.
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        NextRound(host, "EnemyAI1_red");
+        Assert.Equal(1, Objective.Player1Score);
+        host.Command("press ButtonPause");
+        Assert.True(host.Until(() => pause.gameObject.activeSelf, 1f));
+        host.Command("press ButtonReplayLevel");
+        NextRound(host, "EnemyAI1_red");
+        Assert.Equal(0, Objective.Player1Score + Objective.Player2Score);
+        Assert.Contains("Map_01_01", UnityStub.Engine.LoadedScenes);
+        Assert.False(pause.gameObject.activeSelf);
+
+        // The app to background in a battle brings the pause popup up; back to the main menu from it.
+        host.Command("pause");
+        host.Command("resume");
+        Assert.True(host.Until(() => pause.gameObject.activeSelf, 1f));
+        Assert.Equal(0f, Time.timeScale);
+        host.Command("press ButtonBack");
+        Assert.True(host.Until(() => Singleton.ScenesManager.GetSceneType() == ScenesManager.ESceneType.SCENE_MAIN_MENU && GameObject.Find("PlayButton") != null, 8f));
+        Assert.DoesNotContain("battleGUIScene", UnityStub.Engine.LoadedScenes);
+        Assert.False(pause.gameObject.activeSelf);
+        Assert.True(Time.timeScale > 0f);
+        Assert.Empty(UnityStub.Engine.LoggedExceptions);
+    }
 }
