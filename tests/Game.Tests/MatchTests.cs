@@ -137,4 +137,42 @@ public class MatchTests
         Assert.True(Time.timeScale > 0f);
         Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
+
+    [Fact]
+    public void HitsOnAShieldedOrDefeatedFighterTheMinigunAndGodModeKillNobody()
+    {
+        GameHost host = QuickMatch();
+        GameObject enemy = GameObject.Find("EnemyAI1_red");
+        GameObject player = GameObject.Find("Player1");
+        GameObject enemyWeapon = enemy.GetComponent<Character>().AttachedWeapon;
+
+        // A shielded fighter takes no hit.
+        enemy.GetComponent<Character>().shieldEnable = true;
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        Assert.False(enemy.GetComponent<Character>().IsPlayerDefeated());
+        enemy.GetComponent<Character>().shieldEnable = false;
+
+        // A minigun bullet never kills.
+        GameObject bullet = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Projectiles/" + BaseProjectileControl.ProjectileType.MINIGUN_BULLET));
+        host.Frame();
+        UnityStub.Contacts.Contact(bullet, enemy);
+        host.Frame();
+        Assert.False(enemy.GetComponent<Character>().IsPlayerDefeated());
+
+        // God mode spares the player's fighter, not the AI.
+        Singleton.DebugManager.SetGodMode(true);
+        UnityStub.Contacts.Contact(enemyWeapon, player);
+        host.Frame();
+        Assert.False(player.GetComponent<Character>().IsPlayerDefeated());
+        Assert.Equal(0, Objective.Player1Score + Objective.Player2Score);
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        Assert.True(enemy.GetComponent<Character>().IsPlayerDefeated());
+        Assert.Equal(1, Objective.Player1Score);
+
+        // A defeated fighter's death is not registered again.
+        host.Command("contact Hammer(Clone) EnemyAI1_red_corpse");
+        Assert.Equal("EnemyAI1_red_corpse", enemy.name);
+        Assert.Equal(1, Objective.Player1Score);
+        Assert.Empty(UnityStub.Engine.LoggedExceptions);
+    }
 }
