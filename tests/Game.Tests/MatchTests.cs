@@ -175,4 +175,58 @@ public class MatchTests
         Assert.Equal(1, Objective.Player1Score);
         Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
+
+    // One point, then the match is called won (the debug panel's way), until the summary has paid its likes.
+    private static void WinWithOnePoint(GameHost host, int likesBefore)
+    {
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        NextRound(host, "EnemyAI1_red");
+        Singleton.GameManager.DebugWinMatch();
+        int reward = Singleton.DataManager.ConfigManager.Viewer.GetObjectivePointsBonusSoft();
+        Assert.True(host.Until(() => Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount() == likesBefore + reward, 5f));
+        Assert.True(Summary.gameObject.activeInHierarchy);
+    }
+
+    private static int Likes()
+    {
+        return Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount();
+    }
+
+    [Fact]
+    public void SummaryButtonsReplayWithTheDueInterstitialAdBonusBackWithoutAdAndPrizes()
+    {
+        GameHost host = QuickMatch();
+        WinWithOnePoint(host, Likes());
+
+        // Replay: the interstitial is due (no ad seen yet), then the match starts over.
+        host.Command("press ButtonReplayLevel");
+        Assert.Equal(new[] { "video" }, UnityEngine.Advertisements.Advertisement.StubShown);
+        NextRound(host, "EnemyAI1_red");
+        Assert.Equal(0, Objective.Player1Score);
+        Assert.False(Summary.gameObject.activeSelf);
+
+        // The ad bonus, offered while a rewarded video is ready, is credited when the video closes.
+        int likes = Likes();
+        WinWithOnePoint(host, likes);
+        likes = Likes();
+        int bonus = Singleton.DataManager.ConfigManager.Viewer.GetVideoAdBonusSoft();
+        Assert.True(Summary.additionalRewardContainer.activeSelf);
+        host.Command("press ButtonAD");
+        Assert.True(host.Until(() => Likes() == likes + bonus, 3f));
+        Assert.False(Summary.additionalRewardContainer.activeSelf);
+
+        // Back: an ad was just seen, so no interstitial; back to the match prepare screen.
+        host.Command("press ButtonBack");
+        Assert.True(host.Until(() => Singleton.ScenesManager.GetSceneType() == ScenesManager.ESceneType.SCENE_MATCH_PREPARE, 5f));
+        Assert.Equal(new[] { "video", "rewardedVideo" }, UnityEngine.Advertisements.Advertisement.StubShown);
+
+        // Win prizes: to the lottery.
+        Picks(host);
+        host.Command("press FightButton");
+        NextRound(host, "EnemyAI1_red");
+        WinWithOnePoint(host, Likes());
+        host.Command("press ButtonWinPrizes");
+        Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("lotteryScene"), 5f));
+        Assert.Empty(UnityStub.Engine.LoggedExceptions);
+    }
 }
