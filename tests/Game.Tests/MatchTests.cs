@@ -229,4 +229,55 @@ public class MatchTests
         Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("lotteryScene"), 5f));
         Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
+
+    [Fact]
+    public void VersusSteersBothFightersFromKeysAndButtonsAndScoresForPlayerTwo()
+    {
+        GameHost host = GameRun.Menu();
+        host.Command("press PvPButton");
+        MatchPrepareInputController screen = Picks(host);
+        Assert.Equal("PLAYER 2", screen.Player2Label.text);
+        host.Command("press FightButton");
+        NextRound(host, "Player2");
+        Assert.Equal(GameManager.GameMode.PLAYER_VS_PLAYER, Singleton.GameManager.currentGameMode);
+        CharacterInputControl one = GameObject.Find("Player1").GetComponent<CharacterInputControl>();
+        CharacterInputControl two = GameObject.Find("Player2").GetComponent<CharacterInputControl>();
+        Assert.IsType<CharacterInputControlNew>(two);
+        Assert.True(GameObject.Find("SplitScreenControls") != null && GameObject.Find("SinglePlayerControls") == null);
+
+        // A/D steer Player1, the arrows Player2; one side turns, both fly forward.
+        host.Command("key A down");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, one.CurrentCharacterMove);
+        Assert.Equal(CharacterInputControl.CharacterMovementType.NO_MOVE, two.CurrentCharacterMove);
+        host.Wait(0.3f);
+        Assert.True(one.GetComponent<Rigidbody2D>().angularVelocity > 0f);
+        host.Command("key A up");
+        host.Command("key RightArrow down");
+        host.Command("hold Player2MoveLeft");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_UP, two.CurrentCharacterMove);
+        Assert.Equal(CharacterInputControl.CharacterMovementType.NO_MOVE, one.CurrentCharacterMove);
+        host.Command("release Player2MoveLeft");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_RIGHT, two.CurrentCharacterMove);
+        host.Command("key RightArrow up");
+        host.Command("hold Player1MoveRight");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_RIGHT, one.CurrentCharacterMove);
+        host.Wait(0.3f);
+        Assert.True(one.GetComponent<Rigidbody2D>().angularVelocity < 0f);
+        host.Command("release Player1MoveRight");
+        Assert.Equal(CharacterInputControl.CharacterMovementType.NO_MOVE, one.CurrentCharacterMove);
+
+        // Player2's weapon reaches Player1: Player2 scores.
+        UnityStub.Contacts.Contact(two.GetComponent<Character>().AttachedWeapon, one.gameObject);
+        host.Frame();
+        Assert.Equal(1, Objective.Player2Score);
+        Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Player 2 Scores!");
+
+        // Called won there: the versus summary pays for both sides' points.
+        NextRound(host, "Player2");
+        int likes = Likes();
+        Singleton.GameManager.DebugWinMatch();
+        Assert.True(host.Until(() => Likes() == likes + Singleton.DataManager.ConfigManager.Viewer.GetObjectivePointsBonusSoft(), 5f));
+        Assert.Equal("PLAYER2 WINS", Summary.PopupTitle.text);
+        Assert.Empty(UnityStub.Engine.LoggedExceptions);
+    }
 }
