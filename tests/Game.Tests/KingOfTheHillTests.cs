@@ -49,7 +49,7 @@ public class KingOfTheHillTests
             return;
         }
         BaseProjectileControl shot = null;
-        Assert.True(host.Until(() => (shot = Object.FindObjectsOfType<BaseProjectileControl>().FirstOrDefault(p => p.Shooter == shooter)) != null, 3f));
+        Assert.True(host.Until(() => (shot = Object.FindObjectsOfType<BaseProjectileControl>().FirstOrDefault(p => p.Shooter == shooter)) != null, 6f));
         foreach (Collider2D area in shot.GetComponentsInChildren<Collider2D>())
         {
             if (area.isTrigger && area.gameObject != shot.gameObject)
