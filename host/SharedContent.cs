@@ -51,10 +51,15 @@ public static class SharedContent
     // A ParticleControl of the type on its ParticleSystem; the Igni fire also carries IgniSignControl.
     private static GameObject Particle(ParticleManager.ParticleType type)
     {
-        GameObject root = Prefab(type.ToString(), typeof(ParticleSystem), typeof(ParticleControl));
+        // The negative booster's trail flies the booster to the enemy (FollowingBoosterParticleControl).
+        GameObject root = Prefab(type.ToString(), typeof(ParticleSystem), type == ParticleManager.ParticleType.TRAIL_NEGATIVE_BOOSTER ? typeof(FollowingBoosterParticleControl) : typeof(ParticleControl));
         if (type == ParticleManager.ParticleType.IGNI_FIRE)
         {
             root.AddComponent<IgniSignControl>();
+        }
+        if (type == ParticleManager.ParticleType.TRAIL_NEGATIVE_BOOSTER)
+        {
+            root.GetComponent<FollowingBoosterParticleControl>().Speed = 20f;
         }
         if (type == ParticleManager.ParticleType.FLAME_THROWER_FULL)
         {

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A pickup spot of the arena layout. It holds at most one pickup, a weapon or a booster by its
 /// itemType; a fighter entering its trigger takes it: a weapon is attached to the fighter, a
-/// booster starts on the fighter, or on its living enemies for boosters that hit the enemy. The
+/// booster starts on the fighter, or flies to its living enemies for boosters that hit the enemy. The
 /// spot is free again once its pickup is taken or destroyed.
 /// </summary>
 public class SpawnPoint : MonoBehaviour
@@ -89,11 +89,13 @@ public class SpawnPoint : MonoBehaviour
         {
             if (Singleton.ItemManager.IsBoosterAffectingEnemy(_booster))
             {
+                // It flies to each enemy as a trail, which starts it there on arrival.
                 foreach (GameObject enemy in character.enemyTeam.ToArray())
                 {
                     if (enemy != null && !enemy.GetComponent<Character>().IsPlayerDefeated())
                     {
-                        StartBooster(enemy.GetComponent<Character>());
+                        FollowingBoosterParticleControl trail = (FollowingBoosterParticleControl)Singleton.ParticleManager.SpawnParticleControl(ParticleManager.ParticleType.TRAIL_NEGATIVE_BOOSTER, transform.position);
+                        trail.PlayParticleAndFollowBoosterToTargetTransform(enemy.transform, "Prefabs/Boosters/" + _sItemName);
                     }
                 }
             }

@@ -158,6 +158,28 @@ public class WeaponTests
         Assert.False(enemy.IsPlayerDefeated());
     }
 
+    [Fact]
+    public void ABoosterPickupForTheEnemyFliesToItAndStartsOnArrival()
+    {
+        GameHost host = QuickMatch(REY, BRISA);
+        Rigidbody2D enemy = Fighter("EnemyAI1_red").GetComponent<Rigidbody2D>();
+        float drag = enemy.drag;
+        SpawnPoint spot = Object.FindObjectsOfType<SpawnPoint>().First(p => p.itemType == ItemManager.GettableItemType.ITEM_BOOSTER);
+        for (int draw = 0; draw < 100 && (spot.IsFree() || spot.transform.GetChild(0).name != "Pickup SlowDownBooster"); draw++)
+        {
+            spot.SpawnBooster();
+            host.Frame();
+        }
+
+        // The slow-down leaves the spot as a trail; the enemy slows only when it arrives.
+        host.Command("contact Player1 " + spot.name);
+        Assert.True(spot.IsFree());
+        Assert.NotNull(Object.FindObjectOfType<FollowingBoosterParticleControl>());
+        Assert.Equal(drag, enemy.drag);
+        Assert.True(host.Until(() => enemy.drag > drag, 10f));
+        Assert.Equal(Fighter("Player1").GetComponent<Rigidbody2D>().drag, drag);
+    }
+
     // A booster as a pickup starts it: loaded by its name under the fighter, started on it (SpawnPoint).
     internal static void Boost(Character fighter, ItemManager.Booster type)
     {
