@@ -205,7 +205,7 @@ public static class WorldContent
     }
 
     // The hazards a map's config description names: the foundry's fire vents, saw and rolling spikes,
-    // the skyport's trains and the harbour's crate hanging from a crane.
+    // the skyport's trains and the harbour's cranes (a crate on a rope, a crate carried along a jib, a chain).
     private static void Hazards(string map)
     {
         GameObject hazards = Content.Root("Hazards");
@@ -242,7 +242,6 @@ public static class WorldContent
             case "Map_01_02":
                 // The crate hangs from the crane by a rope whose line a hit cuts (RopeCollider removes the rope).
                 Rigidbody2D crate = Point("Crate", hazards, 0f, 4f).AddComponent<Rigidbody2D>();
-                crate.bodyType = RigidbodyType2D.Kinematic;
                 crate.gameObject.AddComponent<SpriteRenderer>();
                 crate.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
                 GameObject rope = Point("Rope", hazards, 0f, 12f);
@@ -254,6 +253,22 @@ public static class WorldContent
                 GameObject line = Content.Make("RopeLine", rope, typeof(LineRenderer), typeof(BoxCollider2D), typeof(RopeCollider));
                 line.GetComponent<LineRenderer>().startWidth = 0.2f;
                 line.GetComponent<BoxCollider2D>().isTrigger = true;
+                // A crane carries a crate to and fro along its jib; its path is built as the editor saved it.
+                WaypointPathGenerator jib = Point("CraneJib", hazards, -18f, 9f).AddComponent<WaypointPathGenerator>();
+                jib.walker = Point("CarriedCrate", hazards, -18f, 9f);
+                jib.walker.AddComponent<SpriteRenderer>();
+                jib.walker.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
+                jib.pathType = WaypointPathGenerator.PathType.PING_PONG;
+                jib.PathList.Add(new WaypointPathGenerator.PathDefinition { moveType = WaypointPathGenerator.MoveType.LINE, pathDirection = WaypointPathGenerator.PathDirection.RIGHT, length = 8f });
+                jib.PointList = new List<GameObject>();
+                jib.GeneratePath();
+                // Another crane's chain hangs free, built as the editor saved it.
+                Chain2DGenerator chain = Point("CraneChain", hazards, 14f, 12f).AddComponent<Chain2DGenerator>();
+                chain.SizeA = chain.SizeB = new Vector2(0.3f, 0.6f);
+                chain.numberOfLinks = 6;
+                chain.linksOverlap = 20;
+                chain.GenerateAnchors();
+                chain.GenerateChain();
                 break;
         }
         foreach (Transform child in hazards.GetComponentsInChildren<Transform>(true))
@@ -279,12 +294,16 @@ public static class WorldContent
         flame.CapGameObject.AddComponent<Rigidbody2D>().simulated = false;
     }
 
-    // One head of a three-headed vent: its fire.
+    // One head of a three-headed vent: its fire, a burst.
     private static ParticleControl FlameHead(string name, GameObject vents, float dx)
     {
         GameObject head = Point(name, vents, vents.transform.position.x + dx, vents.transform.position.y + 0.8f);
-        head.AddComponent<ParticleSystem>();
+        ParticleSystem.MainModule burst = head.AddComponent<ParticleSystem>().main;
+        burst.loop = false;
+        burst.duration = 1f;
         head.AddComponent<ParticleControl>().particleType = ParticleManager.ParticleType.FLAME_THROWER_BURST;
+        // Its fire's particles burn a fighter they reach (Character.OnParticleCollision).
+        Content.Make("Flame_colider", head, typeof(ParticleSystem));
         return head.GetComponent<ParticleControl>();
     }
 

@@ -4,7 +4,7 @@ using Xunit;
 // The hazards of the maps that hold them, in a quick match: contacts as the engine reports them.
 public class HazardTests
 {
-    private const int REY = 1, FOUNDRY = 3, SKYPORT = 4;
+    private const int REY = 1, HARBOUR = 2, FOUNDRY = 3, SKYPORT = 4;
 
     [Fact]
     public void TheFireVentCyclesItsBurstThrowsTheLidAndBurnsTheSawKills()
@@ -24,9 +24,75 @@ public class HazardTests
         // Next round the vent's fire reaches the player with its particles: burned and killed.
         player = WeaponTests.NextRound(host, player);
         Assert.True(host.Until(() => GameObject.Find("FLAME_THROWER_FULL(Clone)") != null, 8f));
-        host.Command("contact Flame_colider Player1");
+        host.Command("contact FLAME_THROWER_FULL(Clone)/Flame_colider Player1");
         Assert.True(player.IsPlayerDefeated());
         Assert.Equal(new Color(0.3f, 0.3f, 0.3f), player.GetComponentInChildren<SpriteRenderer>().color);
+    }
+
+    [Fact]
+    public void TheThreeHeadedVentFiresItsHeadsInTurnAndTheirFireBurns()
+    {
+        GameHost host = WeaponTests.QuickMatch(REY, REY, FOUNDRY);
+        Character player = WeaponTests.Fighter("Player1");
+        FlameThrower_3head vents = Object.FindObjectOfType<FlameThrower_3head>();
+        ParticleSystem head1 = vents.head1.GetComponent<ParticleSystem>(), head2 = vents.head2.GetComponent<ParticleSystem>();
+        ParticleSystem head3 = vents.head3.GetComponent<ParticleSystem>();
+
+        // After its idle time and its rattle the heads fire one after another; the last one's fire burns the player.
+        Assert.True(host.Until(() => head1.isPlaying, 8f));
+        Assert.False(head2.isPlaying || head3.isPlaying);
+        Assert.True(host.Until(() => head2.isPlaying, 2f));
+        Assert.False(head3.isPlaying);
+        Assert.True(host.Until(() => head3.isPlaying, 2f));
+        host.Command("contact Head3/Flame_colider Player1");
+        Assert.True(player.IsPlayerDefeated());
+        Assert.Equal(new Color(0.3f, 0.3f, 0.3f), player.GetComponentInChildren<SpriteRenderer>().color);
+    }
+
+    [Fact]
+    public void TheHarbourCranesCarryACrateAndHangAChainAFighterCutsTheRopeTheGravityBallKills()
+    {
+        GameHost host = WeaponTests.QuickMatch(REY, REY, HARBOUR);
+        Character player = WeaponTests.Fighter("Player1"), enemy = WeaponTests.Fighter("EnemyAI1_red");
+
+        // The crane carries its crate along the jib to the path's end and back, turned round (PING_PONG).
+        WaypointPathGenerator jib = Object.FindObjectOfType<WaypointPathGenerator>();
+        Transform carried = jib.walker.transform;
+        float end = jib.PointList[1].transform.position.x;
+        Assert.Equal(jib.transform.position.x + 8f, end);
+        Assert.True(host.Until(() => carried.position.x > end - 0.3f, 4f));
+        bool flipped = carried.GetComponent<SpriteRenderer>().flipX;
+        Assert.True(host.Until(() => carried.position.x < end - 1f, 1f));
+        Assert.True(carried.position.x > end - 1.5f);
+        Assert.NotEqual(flipped, carried.GetComponent<SpriteRenderer>().flipX);
+
+        // The chain built from its anchor: each link hinged on the one above (the first on the anchor), hanging below it.
+        Chain2DGenerator chain = Object.FindObjectOfType<Chain2DGenerator>();
+        Assert.Equal(6, chain.linksList.Count);
+        Rigidbody2D above = chain.PointA.GetComponent<Rigidbody2D>();
+        foreach (GameObject link in chain.linksList)
+        {
+            Assert.Same(above, link.GetComponent<HingeJoint2D>().connectedBody);
+            Assert.InRange(link.transform.position.y, chain.transform.position.y - 6f, above.position.y - 0.1f);
+            above = link.GetComponent<Rigidbody2D>();
+        }
+
+        // The crate hangs on its rope until the player flies into the rope: cut, the crate falls.
+        Rigidbody2D crate = GameObject.Find("Crate").GetComponent<Rigidbody2D>();
+        float y = crate.position.y;
+        host.Wait(0.2f);
+        Assert.Equal(y, crate.position.y, 2);
+        host.Command("contact Player1 RopeLine");
+        Assert.Null(GameObject.Find("Rope"));
+        Assert.True(host.Until(() => crate.position.y < y - 2f, 2f));
+
+        // The enemy takes a gravity ball: its line runs to the ball, and the ball kills the player.
+        WeaponTests.Give(enemy, ItemManager.Weapon.GRAVITYBALL);
+        host.Frame();
+        GravityBallWeapon ball = enemy.AttachedWeapon.GetComponent<GravityBallWeapon>();
+        Assert.Equal(ball.ChainWeaponEndObject.transform.localPosition, ball.GetComponent<LineRenderer>().GetPosition(1));
+        host.Command("contact ChainEnd Player1");
+        Assert.True(player.IsPlayerDefeated());
     }
 
     [Fact]
