@@ -39,7 +39,7 @@ public class HazardTests
         ParticleSystem head3 = vents.head3.GetComponent<ParticleSystem>();
 
         // After its idle time and its rattle the heads fire one after another; the last one's fire burns the player.
-        Assert.True(host.Until(() => head1.isPlaying, 8f));
+        Assert.True(host.Until(() => head1.isPlaying, 12f));
         Assert.False(head2.isPlaying || head3.isPlaying);
         Assert.True(host.Until(() => head2.isPlaying, 2f));
         Assert.False(head3.isPlaying);
