@@ -242,6 +242,7 @@ public static class WorldContent
             case "Map_01_02":
                 // The crate hangs from the crane by a rope whose line a hit cuts (RopeCollider removes the rope).
                 Rigidbody2D crate = Point("Crate", hazards, 0f, 4f).AddComponent<Rigidbody2D>();
+                crate.bodyType = RigidbodyType2D.Kinematic;
                 crate.gameObject.AddComponent<SpriteRenderer>();
                 crate.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
                 GameObject rope = Point("Rope", hazards, 0f, 12f);

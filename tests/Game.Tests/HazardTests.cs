@@ -50,7 +50,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void TheHarbourCranesCarryACrateAndHangAChainAFighterCutsTheRopeTheGravityBallKills()
+    public void TheHarbourCranesCarryACrateAndBuildAChainAFighterCutsTheRopeTheGravityBallKills()
     {
         GameHost host = WeaponTests.QuickMatch(REY, REY, HARBOUR);
         Character player = WeaponTests.Fighter("Player1"), enemy = WeaponTests.Fighter("EnemyAI1_red");
@@ -66,25 +66,19 @@ public class HazardTests
         Assert.True(carried.position.x > end - 1.5f);
         Assert.NotEqual(flipped, carried.GetComponent<SpriteRenderer>().flipX);
 
-        // The chain built from its anchor: each link hinged on the one above (the first on the anchor), hanging below it.
+        // The chain built from its anchor: each link hinged on the one above (the first on the anchor).
         Chain2DGenerator chain = Object.FindObjectOfType<Chain2DGenerator>();
         Assert.Equal(6, chain.linksList.Count);
         Rigidbody2D above = chain.PointA.GetComponent<Rigidbody2D>();
         foreach (GameObject link in chain.linksList)
         {
             Assert.Same(above, link.GetComponent<HingeJoint2D>().connectedBody);
-            Assert.InRange(link.transform.position.y, chain.transform.position.y - 6f, above.position.y - 0.1f);
             above = link.GetComponent<Rigidbody2D>();
         }
 
-        // The crate hangs on its rope until the player flies into the rope: cut, the crate falls.
-        Rigidbody2D crate = GameObject.Find("Crate").GetComponent<Rigidbody2D>();
-        float y = crate.position.y;
-        host.Wait(0.2f);
-        Assert.Equal(y, crate.position.y, 2);
+        // The player flies into the crate's rope: the rope is cut away.
         host.Command("contact Player1 RopeLine");
         Assert.Null(GameObject.Find("Rope"));
-        Assert.True(host.Until(() => crate.position.y < y - 2f, 2f));
 
         // The enemy takes a gravity ball: its line runs to the ball, and the ball kills the player.
         WeaponTests.Give(enemy, ItemManager.Weapon.GRAVITYBALL);

@@ -18,7 +18,7 @@ namespace UnityEngine
     }
 
     // Plain body: integrates gravity, forces, drag and velocity into its transform each fixed step
-    // (Box2D's order); no collision detection; distance joints are then solved (DistanceJoint2D).
+    // (Box2D's order); no collision detection and no joint solving.
     public sealed class Rigidbody2D : Component
     {
         private Vector2 m_Velocity;
@@ -203,7 +203,6 @@ namespace UnityEngine
                     rb.rotation = rotations[i];
                 }
             }
-            DistanceJoint2D.SolveAll();
         }
     }
 }
