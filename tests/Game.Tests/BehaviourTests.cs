@@ -294,7 +294,7 @@ public class BehaviourTests
         Assert.Equal(balloon.Player_2, balloon.background.color);
         Assert.Same(balloon.bang, balloon.foreground.sprite);
         Assert.NotEqual(Vector3.one, gelly.transform.localScale);
-        Assert.InRange(wrapped.transform.localPosition.x, 0.01f, 1f);
+        Assert.True(host.Until(() => wrapped.transform.localPosition.x > 0.5f, 1f));
         Assert.True(host.Until(() => wrapped.transform.localPosition.x < 0f, 1f));
         Assert.InRange(wrapped.transform.localPosition.x, -1f, 0f);
 
