@@ -120,10 +120,7 @@ public static class SharedContent
         reward.noAdButton = Part(reward, "ButtonAdReward/BigButtonAdReward/NoAdIcon", typeof(Image));
         reward.PanelsGroup = Part(reward, "PanelsGroup", typeof(ResizeBehaviour));
         reward.Frame = Part(reward, "PanelsGroup/Frame", typeof(ResizeBehaviour));
-        // The player's likes counter; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
-        PlayerLikesControl likesCounter = Part(reward, "PlayerLikes", typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
-        Part(reward, "PlayerLikes/PlayersLikesSprite", typeof(Image));
-        likesCounter.LikesCountLabel = Get<Text>(reward, "PlayerLikes/LikesCountLabel");
+        LikesCounter(reward);
 
         RewardDailyMissionPopup daily = Popup<RewardDailyMissionPopup>(canvas, "ButtonReward/BigButtonReward", "ButtonAdReward/BigButtonAdReward", "ButtonEveryplay", "ButtonClose");
         daily.ButtonReward = Part(daily, "ButtonReward");
@@ -132,7 +129,7 @@ public static class SharedContent
         daily.noAdButton = Part(daily, "ButtonAdReward/BigButtonAdReward/NoAdIcon", typeof(Image));
         daily.PanelsGroup = Part(daily, "PanelsGroup", typeof(ResizeBehaviour));
         daily.Frame = Part(daily, "PanelsGroup/Frame", typeof(ResizeBehaviour));
-        // The player's subs counter, as above.
+        // The player's subs counter; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
         PlayerSubsControl subsCounter = Part(daily, "PlayerSubs", typeof(PlayerSubsControl)).GetComponent<PlayerSubsControl>();
         Part(daily, "PlayerSubs/PlayersSubsSprite", typeof(Image));
         subsCounter.SubsCountLabel = Get<Text>(daily, "PlayerSubs/SubsCountLabel");
@@ -148,10 +145,7 @@ public static class SharedContent
         summary.Likes = Get<Text>(summary, "LikesGroup/Likes");
         summary.PanelsGroup = Part(summary, "PanelsGroup", typeof(ResizeBehaviour));
         summary.Frame = Part(summary, "PanelsGroup/Frame", typeof(ResizeBehaviour));
-        // The player's likes counter; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
-        PlayerLikesControl counter = Part(summary, "PlayerLikes", typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
-        Part(summary, "PlayerLikes/PlayersLikesSprite", typeof(Image));
-        counter.LikesCountLabel = Get<Text>(summary, "PlayerLikes/LikesCountLabel");
+        LikesCounter(summary);
         summary.winColor = Color.green;
         summary.looseColor = Color.red;
 
@@ -205,6 +199,14 @@ public static class SharedContent
             popup.myButtons[i] = Content.Buttons(parent, buttons[i].Substring(slash + 1))[0];
         }
         return popup;
+    }
+
+    // The player's likes counter in a popup; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
+    private static void LikesCounter(BasePopup popup)
+    {
+        PlayerLikesControl counter = Part(popup, "PlayerLikes", typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
+        Part(popup, "PlayerLikes/PlayersLikesSprite", typeof(Image));
+        counter.LikesCountLabel = Get<Text>(popup, "PlayerLikes/LikesCountLabel");
     }
 
     // The object at path under owner (made, with its missing parents, when absent), carrying the types.
