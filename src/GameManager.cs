@@ -542,12 +542,12 @@ public partial class GameManager : BaseSingletonObject
     #endregion
 
     /// <summary>
-    /// Spawn timers stop when a battle or menu scene begins closing. The result handlers come off
+    /// Spawn timers stop when a battle, menu or tutorial scene begins closing. The result handlers come off
     /// too, so a late result cannot open a popup in the next scene.
     /// </summary>
     private void OnSceneClose(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase)
     {
-        if (scene == ScenesManager.ESceneType.SCENE_BATTLE || scene == ScenesManager.ESceneType.SCENE_MAIN_MENU)
+        if (scene == ScenesManager.ESceneType.SCENE_BATTLE || scene == ScenesManager.ESceneType.SCENE_MAIN_MENU || scene == ScenesManager.ESceneType.SCENE_TUTORIAL)
         {
             if (phase == ScenesManager.LevelStatePhase.BEGIN)
             {

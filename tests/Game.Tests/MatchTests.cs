@@ -36,7 +36,7 @@ public class MatchTests
     }
 
     // Until the round's fighters are there and the warm-up (time stopped) is over.
-    private static void NextRound(GameHost host, string enemy)
+    internal static void NextRound(GameHost host, string enemy)
     {
         Assert.True(host.Until(() => GameObject.Find(enemy) != null && Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
         Assert.Equal(0f, Time.timeScale);

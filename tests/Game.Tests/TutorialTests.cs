@@ -82,6 +82,36 @@ public class TutorialTests
         host.Wait(1f);
         Assert.False(Shown("Swipe lottery left or right.") || Shown("Come back for daily free spin!"));
         Assert.False(Singleton.GuiManager.ClickBlocker.gameObject.activeSelf);
+
+        // The first match after the tutorial, won: its likes are paid once, its summary shown once.
+        host.Command("press ButtonClose");
+        host.Command("press ReturnButton");
+        Assert.True(host.Until(() => GameObject.Find("PlayButton") != null, 8f));
+        host.Command("press PlayButton");
+        host.Wait(1f);
+        host.Command("press ClassicSelectButton");
+        host.Wait(1f);
+        host.Command("press Player1NextButton");
+        host.Wait(0.2f);
+        host.Command("press FightButton");
+        MatchTests.NextRound(host, "EnemyAI1_red");
+        Assert.Equal("Rey", Singleton.GameManager.battleInspector.Player1.GetComponent<Character>().CharacterId);
+        int summaries = 0;
+        Singleton.GuiManager.SummaryPopup.OnPopupShowed += () => summaries++;
+        int likes = Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount();
+        for (int round = 1; round <= 5; round++)
+        {
+            if (round > 1)
+            {
+                MatchTests.NextRound(host, "EnemyAI1_red");
+            }
+            host.Command("contact Hammer(Clone) EnemyAI1_red");
+        }
+        int reward = 5 * Singleton.DataManager.ConfigManager.Viewer.GetObjectivePointsBonusSoft();
+        Assert.True(host.Until(() => summaries > 0, 8f));
+        host.Wait(3f);
+        Assert.Equal(1, summaries);
+        Assert.Equal(likes + reward, Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount());
     }
 
     [Fact]
