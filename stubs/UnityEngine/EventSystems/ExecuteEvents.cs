@@ -1,4 +1,5 @@
 // Stand-in for Unity's ExecuteEvents (UnityEngine.EventSystems): how an event reaches its handlers.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -42,14 +43,22 @@ namespace UnityEngine.EventSystems
             get { return (h, d) => h.OnEndDrag((PointerEventData)d); }
         }
 
-        // Calls the handler on every active and enabled component of target that implements T.
+        // Calls the handler on every active and enabled component of target that implements T; a
+        // handler's exception is logged and the next handler goes on.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)
             where T : IEventSystemHandler
         {
             List<T> handlers = GetHandlers<T>(target);
             foreach (T handler in handlers)
             {
-                functor(handler, eventData);
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             return handlers.Count > 0;
         }
