@@ -105,6 +105,21 @@ public static class WorldContent
         vote.infoPanel_AlreadyVoted = Ui("infoPanel_AlreadyVoted", vote.infoPanel);
         vote.votedForHeroName = Ui("votedForHeroName", vote.infoPanel_AlreadyVoted, typeof(Text)).GetComponent<Text>();
         vote.votedForHeroHead = Ui("votedForHeroHead", vote.infoPanel_AlreadyVoted, typeof(Image)).GetComponent<Image>();
+        // What the panel's animation does (both panels start hidden): VotePanelVisible shows or hides the vote,
+        // InfoPanelVisible shows the info panel.
+        vote.votePanel.SetActive(false);
+        vote.infoPanel.SetActive(false);
+        vote.VoteAnimator.parameterSet = (name, value) =>
+        {
+            if (name == "VotePanelVisible")
+            {
+                vote.votePanel.SetActive((bool)value);
+            }
+            else if (name == "InfoPanelVisible")
+            {
+                vote.infoPanel.SetActive(true);
+            }
+        };
         menu.myButtons = buttons.ToArray();
 
         // The counters; their icons are where ShopManager flies collected currency to.

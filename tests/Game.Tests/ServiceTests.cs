@@ -114,8 +114,13 @@ public class ServiceTests
         Assert.True(host.Until(() => vote.leftHeroHead.sprite != null && vote.rightHeroHead.sprite != null, 2f));
         Assert.True(File.Exists(DataManager.PathData.VoteHeadLocalPath + "/Zoran"));
         Assert.True(host.Until(() => Object.FindObjectsOfType<MoveingCloud>().Length == Object.FindObjectOfType<CloudManager>().cloudCount, 2f));
+        Assert.True(vote.votePanel.activeSelf);
+        Assert.False(vote.infoPanel.activeSelf);
 
+        // The panel goes with the vote: no second vote that day.
         host.Command("press HeroItemLeft");
+        Assert.False(vote.votePanel.activeSelf);
+        Assert.Throws<System.ArgumentException>(() => host.Command("press HeroItemRight"));
         Assert.Equal("Vesna", Profile.GetWhatPlayerVotedFor());
         Assert.False(Profile.CanVoteToday());
         Assert.Contains("VOTE {heroName=Vesna}", FlurryAnalytics.StubEvents);
@@ -127,6 +132,8 @@ public class ServiceTests
         host.Command("press ReturnButton");
         Assert.True(host.Until(() => (vote = Object.FindObjectOfType<VotePanelControl>()) != null && vote.votedForHeroName.text == "Vesna", 5f));
         Assert.Equal(vote.leftColor, vote.votedForHeroName.color);
+        Assert.True(vote.infoPanel.activeSelf);
+        Assert.False(vote.votePanel.activeSelf);
         Assert.NotEqual("Vesna", vote.leftHeroName.text);
     }
 
