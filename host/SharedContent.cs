@@ -63,8 +63,10 @@ public static class SharedContent
         }
         if (type == ParticleManager.ParticleType.FLAME_THROWER_FULL)
         {
-            // The vent's big fire: its particles burn a fighter they reach (Character.OnParticleCollision).
-            Content.Make("Flame_colider", root, typeof(ParticleSystem));
+            // The vent's big fire: its particles burn a fighter they reach (Character.OnParticleCollision); they stop with it.
+            ParticleSystem.MainModule fire = Content.Make("Flame_colider", root, typeof(ParticleSystem)).GetComponent<ParticleSystem>().main;
+            fire.loop = false;
+            fire.duration = 1f;
         }
         root.GetComponent<ParticleControl>().particleType = type;
         ParticleSystem.MainModule main = root.GetComponent<ParticleSystem>().main;

@@ -318,8 +318,10 @@ public static class WorldContent
         burst.loop = false;
         burst.duration = 1f;
         head.AddComponent<ParticleControl>().particleType = ParticleManager.ParticleType.FLAME_THROWER_BURST;
-        // Its fire's particles burn a fighter they reach (Character.OnParticleCollision).
-        Content.Make("Flame_colider", head, typeof(ParticleSystem));
+        // Its fire's particles burn a fighter they reach (Character.OnParticleCollision); they stop with the burst.
+        ParticleSystem.MainModule fire = Content.Make("Flame_colider", head, typeof(ParticleSystem)).GetComponent<ParticleSystem>().main;
+        fire.loop = false;
+        fire.duration = burst.duration;
         return head.GetComponent<ParticleControl>();
     }
 

@@ -8,17 +8,23 @@ namespace UnityStub
     {
         // A contact begins between a and b: OnTriggerEnter2D when either collider is a trigger,
         // else OnCollisionEnter2D, to both sides. A particle system with no collider of its own
-        // touches with its particles: OnParticleCollision.
+        // touches with its particles (OnParticleCollision), and has none while it is not playing.
         public static void Contact(GameObject a, GameObject b)
         {
             if (FindCollider(a) == null && a.GetComponent<ParticleSystem>() != null)
             {
-                Particle(a, b);
+                if (a.GetComponent<ParticleSystem>().isPlaying)
+                {
+                    Particle(a, b);
+                }
                 return;
             }
             if (FindCollider(b) == null && b.GetComponent<ParticleSystem>() != null)
             {
-                Particle(b, a);
+                if (b.GetComponent<ParticleSystem>().isPlaying)
+                {
+                    Particle(b, a);
+                }
                 return;
             }
             Deliver(a, b, true);
