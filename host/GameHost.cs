@@ -18,6 +18,7 @@ public class GameHost
     private readonly Stopwatch _clock = Stopwatch.StartNew();
     private long _frames;
     private readonly Dictionary<string, GameObject> _held = new Dictionary<string, GameObject>();
+    private readonly HashSet<int> _fingers = new HashSet<int>();
 
     // Starts the game from startScene, as the player does. A dataPath gives the game its own data folder.
     public static GameHost Boot(string dataPath = null)
@@ -95,6 +96,30 @@ public class GameHost
                 break;
             case "key":
                 UnityStub.InputState.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down");
+                Frame();
+                break;
+            case "mouse":
+                UnityStub.InputState.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+                Frame();
+                break;
+            case "touch":
+                // A finger goes down, or moves if it is down.
+                int finger = int.Parse(words[1], CultureInfo.InvariantCulture);
+                Vector2 at = new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
+                if (_fingers.Add(finger))
+                {
+                    UnityStub.InputState.BeginTouch(finger, at);
+                }
+                else
+                {
+                    UnityStub.InputState.MoveTouch(finger, at);
+                }
+                Frame();
+                break;
+            case "untouch":
+                finger = int.Parse(words[1], CultureInfo.InvariantCulture);
+                _fingers.Remove(finger);
+                UnityStub.InputState.EndTouch(finger);
                 Frame();
                 break;
             case "drag":
@@ -176,10 +201,18 @@ public class GameHost
         Frame();
     }
 
-    // The loaded scenes, the popups shown and the texts on screen.
+    // The loaded scenes, the main camera, the fighters, the popups shown and the texts on screen.
     private static void Show()
     {
         Console.WriteLine("scenes: " + string.Join(", ", UnityStub.Engine.LoadedScenes));
+        if (Camera.main != null)
+        {
+            Console.WriteLine("camera: " + Camera.main.transform.position + " size " + Camera.main.orthographicSize.ToString("F2", CultureInfo.InvariantCulture));
+        }
+        foreach (Character fighter in UnityEngine.Object.FindObjectsOfType<Character>())
+        {
+            Console.WriteLine("fighter: " + fighter.name + " at " + fighter.transform.position + " holding " + (fighter.AttachedWeapon != null ? fighter.AttachedWeapon.name : "nothing"));
+        }
         foreach (BasePopup popup in UnityEngine.Object.FindObjectsOfType<BasePopup>())
         {
             Console.WriteLine("popup: " + popup.name);

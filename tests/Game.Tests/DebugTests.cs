@@ -154,21 +154,18 @@ public class DebugTests
         float ortho = cam.orthographicSize;
 
         // A mouse drag 100 px to the left pans the camera right by as much world.
-        UnityStub.InputState.mousePosition = new Vector3(640f, 360f);
-        UnityStub.InputState.SetMouseButton(0, true);
-        host.Frame();
-        UnityStub.InputState.mousePosition = new Vector3(540f, 360f);
-        host.Frame();
+        host.Command("mouse 640 360");
+        host.Command("key Mouse0 down");
+        host.Command("mouse 540 360");
         Assert.Equal(start.x + 100f * 2f * ortho / Screen.height, cam.transform.position.x, 3);
-        for (int i = 0; i < 20; i++)
+        for (int i = 1; i <= 20; i++)
         {
-            UnityStub.InputState.mousePosition += new Vector3(-100f, -100f);
-            host.Frame();
+            host.Command("mouse " + (540 - 100 * i) + " " + (360 - 100 * i));
             inside();
         }
         Assert.Equal(max.x - ortho * cam.aspect, cam.transform.position.x, 2);
         Assert.Equal(max.y - ortho, cam.transform.position.y, 2);
-        UnityStub.InputState.SetMouseButton(0, false);
+        host.Command("key Mouse0 up");
         for (int i = 0; i < 30; i++)
         {
             host.Frame();
@@ -176,29 +173,25 @@ public class DebugTests
         }
 
         // Two fingers spreading zoom in down to the least size, closing zoom out to the largest.
-        UnityStub.InputState.BeginTouch(0, new Vector2(600f, 360f));
-        UnityStub.InputState.BeginTouch(1, new Vector2(680f, 360f));
-        host.Frame();
+        host.Command("touch 0 600 360");
+        host.Command("touch 1 680 360");
         for (int i = 1; i <= 10; i++)
         {
-            UnityStub.InputState.MoveTouch(0, new Vector2(600f - 30f * i, 360f));
-            UnityStub.InputState.MoveTouch(1, new Vector2(680f + 30f * i, 360f));
-            host.Frame();
+            host.Command("touch 0 " + (600 - 30 * i) + " 360");
+            host.Command("touch 1 " + (680 + 30 * i) + " 360");
             Assert.True(cam.orthographicSize < ortho);
             inside();
         }
         Assert.Equal(op.zoomMin, cam.orthographicSize, 3);
         for (int i = 9; i >= 0; i--)
         {
-            UnityStub.InputState.MoveTouch(0, new Vector2(600f - 30f * i, 360f));
-            UnityStub.InputState.MoveTouch(1, new Vector2(680f + 30f * i, 360f));
-            host.Frame();
+            host.Command("touch 0 " + (600 - 30 * i) + " 360");
+            host.Command("touch 1 " + (680 + 30 * i) + " 360");
             inside();
         }
         Assert.Equal(op.zoomMax, cam.orthographicSize, 3);
-        UnityStub.InputState.EndTouch(0);
-        UnityStub.InputState.EndTouch(1);
-        host.Frame();
+        host.Command("untouch 0");
+        host.Command("untouch 1");
         inside();
     }
 }
