@@ -19,10 +19,10 @@ public static class ScreenContent
         UnityStub.Engine.RegisterScene("collectionScene", CollectionScene);
         UnityStub.Engine.RegisterScene("shopScene", ShopScene);
         UnityStub.Engine.RegisterScene("tutorialKnowHow", TutorialScene);
-        UnityStub.Engine.RegisterPrefab(PREFABS + "DailyMissionAvatar", () => Prefab(Card("DailyMissionAvatar", typeof(DailyMissionAvatarControl))));
+        UnityStub.Engine.RegisterPrefab(PREFABS + "DailyMissionAvatar", () => Content.Prefab(Content.Card("DailyMissionAvatar", CARD, CARD, typeof(Image), typeof(DailyMissionAvatarControl))));
         UnityStub.Engine.RegisterPrefab(PREFABS + "PurchaseAvatar", PurchaseAvatar);
         UnityStub.Engine.RegisterPrefab(PREFABS + "LotteryItem", LotteryItem);
-        UnityStub.Engine.RegisterPrefab(PREFABS + "HelperTrail", () => Prefab(Content.Make("HelperTrail", null)));
+        UnityStub.Engine.RegisterPrefab(PREFABS + "HelperTrail", () => Content.Prefab(Content.Make("HelperTrail", null)));
     }
 
     // ---- dailyMissionsScene: the mission carousel, play / inactive play, the countdown ----
@@ -30,7 +30,7 @@ public static class ScreenContent
     {
         GameObject canvas;
         DailyMissionsInputController controller = ScreenRoot<DailyMissionsInputController>(out canvas, "ChooseMissionButton", "ReturnButton");
-        HorizontalScrollSnap snap = Carousel(canvas, "MissionsScrollView", DAILY_CARDS);
+        HorizontalScrollSnap snap = Content.Carousel(canvas, "MissionsScrollView", "", DAILY_CARDS, Screen.width, CARD, CARD);
         DailyMissionSelector selector = Content.Make("MissionSelector", canvas, typeof(DailyMissionSelector)).GetComponent<DailyMissionSelector>();
         selector.ScrollSnapViewReference = snap;
         selector.ItemAvatarPrefab = Resources.Load<GameObject>(PREFABS + "DailyMissionAvatar");
@@ -50,7 +50,7 @@ public static class ScreenContent
     {
         GameObject canvas;
         LotteryInputController controller = ScreenRoot<LotteryInputController>(out canvas, "MaskButton", "ReturnButton");
-        Counters(canvas);
+        Content.Counters(canvas);
         controller.Canvas = canvas;
         controller.InputMask = controller.myButtons[0];
         controller.InputMask.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
@@ -98,7 +98,7 @@ public static class ScreenContent
         item.bottomStripe = Content.Make("bottomStripe", card, typeof(RectTransform), typeof(Image));
         item.bottomGlow = Content.Make("bottomGlow", card, typeof(RectTransform), typeof(Image));
         item.backgroundItemSprites = Sprites("lotteryCityBack1", "lotteryCityBack2");
-        return Prefab(card);
+        return Content.Prefab(card);
     }
 
     // ---- collectionScene: hero and arena tabs, paging, eight hero and eight map slots ----
@@ -107,7 +107,7 @@ public static class ScreenContent
         GameObject canvas;
         CollectionsInputController controller = ScreenRoot<CollectionsInputController>(out canvas,
             "HeroesTabButton", "ArenaTabButton", "ReturnButton", "LeftButton", "RightButton");
-        Counters(canvas);
+        Content.Counters(canvas);
         controller.HeroesTabButton = controller.myButtons[0];
         controller.ArenaTabButton = controller.myButtons[1];
         controller.LeftButton = controller.myButtons[3].GetComponent<Button>();
@@ -151,8 +151,8 @@ public static class ScreenContent
     {
         GameObject canvas;
         ShopInputController controller = ScreenRoot<ShopInputController>(out canvas, "BuyButton", "AdButton", "InactiveAdButton", "ReturnButton");
-        Counters(canvas);
-        HorizontalScrollSnap snap = Carousel(canvas, "PurchaseScrollView", Singleton.DataManager.ConfigManager.Viewer.GetShopList().Count);
+        Content.Counters(canvas);
+        HorizontalScrollSnap snap = Content.Carousel(canvas, "PurchaseScrollView", "", Singleton.DataManager.ConfigManager.Viewer.GetShopList().Count, Screen.width, CARD, CARD);
         PurchaseSelector selector = Content.Make("PurchaseSelector", canvas, typeof(PurchaseSelector)).GetComponent<PurchaseSelector>();
         selector.ScrollSnapViewReference = snap;
         selector.ItemAvatarPrefab = Resources.Load<GameObject>(PREFABS + "PurchaseAvatar");
@@ -171,7 +171,7 @@ public static class ScreenContent
     // A like-pack card: price, watch-ad badge, the value text in its layout row, and one icon per shop id.
     private static GameObject PurchaseAvatar()
     {
-        GameObject card = Card("PurchaseAvatar", typeof(PurchaseAvatarControl));
+        GameObject card = Content.Card("PurchaseAvatar", CARD, CARD, typeof(Image), typeof(PurchaseAvatarControl));
         PurchaseAvatarControl control = card.GetComponent<PurchaseAvatarControl>();
         GameObject row = Content.Make("PurchaseValueRow", card, typeof(RectTransform), typeof(HorizontalLayoutGroup));
         control.PurchaseValue = Content.Make("PurchaseValue", row, typeof(RectTransform), typeof(Text), typeof(ContentSizeFitter)).GetComponent<Text>();
@@ -179,7 +179,7 @@ public static class ScreenContent
         control.WatchAd.SetActive(false);
         string[] ids = Singleton.DataManager.ConfigManager.Viewer.GetShopList().ConvertAll(iap => iap.shopId).ToArray();
         control.InAppSprites = Sprites(ids);
-        return Prefab(card);
+        return Content.Prefab(card);
     }
 
     // ---- tutorialKnowHow: a map (WorldContent.Arena) with the tutorial's gate at its top ----
@@ -219,64 +219,10 @@ public static class ScreenContent
     // A screen: the root canvas (screen sized) carrying its input controller, and the controller's buttons.
     private static T ScreenRoot<T>(out GameObject canvas, params string[] buttons) where T : BaseInputController
     {
-        canvas = Content.Root("Canvas", typeof(RectTransform), typeof(Canvas), typeof(T));
-        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
+        canvas = Content.Canvas("Canvas", typeof(T));
         T controller = canvas.GetComponent<T>();
         controller.myButtons = Content.Buttons(canvas, buttons);
         return controller;
-    }
-
-    // The likes and subs counters; ShopManager flies collected currency to their icons.
-    private static void Counters(GameObject canvas)
-    {
-        PlayerLikesControl likes = Content.Make("PlayerLikes", canvas, typeof(RectTransform), typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
-        Content.Make("PlayersLikesSprite", likes.gameObject, typeof(RectTransform), typeof(Image));
-        likes.LikesCountLabel = Content.Make("LikesCountLabel", likes.gameObject, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
-        PlayerSubsControl subs = Content.Make("PlayerSubs", canvas, typeof(RectTransform), typeof(PlayerSubsControl)).GetComponent<PlayerSubsControl>();
-        Content.Make("PlayersSubsSprite", subs.gameObject, typeof(RectTransform), typeof(Image));
-        subs.SubsCountLabel = Content.Make("SubsCountLabel", subs.gameObject, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
-    }
-
-    // A snapping carousel: a screen-wide ScrollRect with HorizontalScrollSnap over a row laid out by a
-    // HorizontalLayoutGroup and sized (as a content size fitter would) to centre each of count cards in turn;
-    // the anchor nodes mark the view's edges and the centred card's edges.
-    private static HorizontalScrollSnap Carousel(GameObject parent, string name, int count)
-    {
-        GameObject view = Content.Make(name, parent, typeof(RectTransform), typeof(ScrollRect));
-        view.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, CARD);
-        GameObject row = Content.Make("Content", view, typeof(RectTransform), typeof(HorizontalLayoutGroup));
-        row.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width - CARD + Math.Max(count, 1) * CARD, CARD);
-        view.GetComponent<ScrollRect>().content = row.GetComponent<RectTransform>();
-        HorizontalScrollSnap snap = view.AddComponent<HorizontalScrollSnap>();
-        snap.AnchorNodeLeft = Node(view, "AnchorNodeLeft", -Screen.width / 2f);
-        snap.AnchorPaddingNodeLeft = Node(view, "AnchorPaddingNodeLeft", -CARD / 2f);
-        snap.AnchorPaddingNodeRight = Node(view, "AnchorPaddingNodeRight", CARD / 2f);
-        snap.AnchorNodeRight = Node(view, "AnchorNodeRight", Screen.width / 2f);
-        snap.PrevButton = Content.Make("PrevButton", view, typeof(RectTransform), typeof(Image), typeof(Button));
-        snap.NextButton = Content.Make("NextButton", view, typeof(RectTransform), typeof(Image), typeof(Button));
-        return snap;
-    }
-
-    private static RectTransform Node(GameObject parent, string name, float x)
-    {
-        RectTransform node = Content.Make(name, parent, typeof(RectTransform)).GetComponent<RectTransform>();
-        node.localPosition = new Vector3(x, 0f, 0f);
-        return node;
-    }
-
-    // A carousel card (an ItemAvatarControl) of the carousel's card size.
-    private static GameObject Card(string name, Type control)
-    {
-        GameObject card = Content.Make(name, null, typeof(RectTransform), typeof(Image), control);
-        card.GetComponent<RectTransform>().sizeDelta = new Vector2(CARD, CARD);
-        return card;
-    }
-
-    // A prefab asset: its remaining references filled; the engine keeps it inactive in no scene.
-    private static GameObject Prefab(GameObject root)
-    {
-        Content.FillNulls(root, 0);
-        return root;
     }
 
     // Blank sprites with the given names.

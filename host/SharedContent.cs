@@ -11,7 +11,7 @@ public static class SharedContent
     public const string MESSAGE = "Prefabs/UI/Controls/MessageText";
 
     // Effects that run until stopped (trails, auras, the pilot flame); every other one plays once.
-    private static readonly ParticleManager.ParticleType[] Looping =
+    private static readonly ParticleManager.ParticleType[] LOOPING =
     {
         ParticleManager.ParticleType.UNDEFINED, ParticleManager.ParticleType.FLAME_THROWER_SMALL,
         ParticleManager.ParticleType.STUN_MACE_GLOW, ParticleManager.ParticleType.STAR_BOOM_TRAIL,
@@ -25,11 +25,11 @@ public static class SharedContent
     public static void Register()
     {
         UnityStub.Engine.RegisterScene("sharedScene", SharedScene);
-        UnityStub.Engine.RegisterPrefab("Prefabs/UI/Controls/CollectLikesControl", () => Prefab("CollectLikesControl", typeof(RectTransform), typeof(Image), typeof(CollectCurrencyControl)));
-        UnityStub.Engine.RegisterPrefab("Prefabs/UI/Controls/CollectSubsControl", () => Prefab("CollectSubsControl", typeof(RectTransform), typeof(Image), typeof(CollectCurrencyControl)));
+        UnityStub.Engine.RegisterPrefab("Prefabs/UI/Controls/CollectLikesControl", () => Content.Prefab("CollectLikesControl", typeof(RectTransform), typeof(Image), typeof(CollectCurrencyControl)));
+        UnityStub.Engine.RegisterPrefab("Prefabs/UI/Controls/CollectSubsControl", () => Content.Prefab("CollectSubsControl", typeof(RectTransform), typeof(Image), typeof(CollectCurrencyControl)));
         UnityStub.Engine.RegisterPrefab(MESSAGE, () =>
         {
-            GameObject message = Prefab("MessageText", typeof(RectTransform), typeof(Text), typeof(CanvasGroup), typeof(CanvasFader), typeof(MessageTextControl));
+            GameObject message = Content.Prefab("MessageText", typeof(RectTransform), typeof(Text), typeof(CanvasGroup), typeof(CanvasFader), typeof(MessageTextControl));
             message.GetComponent<RectTransform>().sizeDelta = new Vector2(800f, 60f);
             return message;
         });
@@ -40,19 +40,11 @@ public static class SharedContent
         }
     }
 
-    // A prefab asset: built active (the engine keeps it as an asset that gets no messages), nulls filled.
-    private static GameObject Prefab(string name, params Type[] components)
-    {
-        GameObject root = Content.Make(name, null, components);
-        Content.FillNulls(root, 0);
-        return root;
-    }
-
     // A ParticleControl of the type on its ParticleSystem; the Igni fire also carries IgniSignControl.
     private static GameObject Particle(ParticleManager.ParticleType type)
     {
         // The negative booster's trail flies the booster to the enemy (FollowingBoosterParticleControl).
-        GameObject root = Prefab(type.ToString(), typeof(ParticleSystem), type == ParticleManager.ParticleType.TRAIL_NEGATIVE_BOOSTER ? typeof(FollowingBoosterParticleControl) : typeof(ParticleControl));
+        GameObject root = Content.Prefab(type.ToString(), typeof(ParticleSystem), type == ParticleManager.ParticleType.TRAIL_NEGATIVE_BOOSTER ? typeof(FollowingBoosterParticleControl) : typeof(ParticleControl));
         if (type == ParticleManager.ParticleType.IGNI_FIRE)
         {
             root.AddComponent<IgniSignControl>();
@@ -68,7 +60,7 @@ public static class SharedContent
         }
         root.GetComponent<ParticleControl>().particleType = type;
         ParticleSystem.MainModule main = root.GetComponent<ParticleSystem>().main;
-        main.loop = Array.IndexOf(Looping, type) >= 0;
+        main.loop = Array.IndexOf(LOOPING, type) >= 0;
         main.duration = 1f;
         return root;
     }
@@ -77,8 +69,7 @@ public static class SharedContent
     // (active, so that FindObjectOfType finds them; GuiManager hides them), the messages and a debug button.
     private static void SharedScene()
     {
-        GameObject canvas = Content.Root("SharedCanvas", typeof(RectTransform), typeof(Canvas));
-        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
+        GameObject canvas = Content.Canvas("SharedCanvas");
         BaseCurtainControl curtain = Content.Make("CurtainControl", canvas, typeof(RectTransform), typeof(BaseCurtainControl)).GetComponent<BaseCurtainControl>();
         curtain.curtain = Get<CanvasGroup>(curtain, "Curtain", typeof(Image));
         Content.Make("SharedScene", canvas, typeof(SharedScene));
@@ -120,7 +111,7 @@ public static class SharedContent
         reward.noAdButton = Part(reward, "ButtonAdReward/BigButtonAdReward/NoAdIcon", typeof(Image));
         reward.PanelsGroup = Part(reward, "PanelsGroup", typeof(ResizeBehaviour));
         reward.Frame = Part(reward, "PanelsGroup/Frame", typeof(ResizeBehaviour));
-        LikesCounter(reward);
+        Content.LikesCounter(reward.gameObject);
 
         RewardDailyMissionPopup daily = Popup<RewardDailyMissionPopup>(canvas, "ButtonReward/BigButtonReward", "ButtonAdReward/BigButtonAdReward", "ButtonEveryplay", "ButtonClose");
         daily.ButtonReward = Part(daily, "ButtonReward");
@@ -130,9 +121,7 @@ public static class SharedContent
         daily.PanelsGroup = Part(daily, "PanelsGroup", typeof(ResizeBehaviour));
         daily.Frame = Part(daily, "PanelsGroup/Frame", typeof(ResizeBehaviour));
         // The player's subs counter; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
-        PlayerSubsControl subsCounter = Part(daily, "PlayerSubs", typeof(PlayerSubsControl)).GetComponent<PlayerSubsControl>();
-        Part(daily, "PlayerSubs/PlayersSubsSprite", typeof(Image));
-        subsCounter.SubsCountLabel = Get<Text>(daily, "PlayerSubs/SubsCountLabel");
+        Content.SubsCounter(daily.gameObject);
         daily.NormalChest = Part(daily, "NormalChest", typeof(Image));
         daily.AdRewardLid = Blink(daily, "AdRewardLid").gameObject;
         daily.ChestRay = Part(daily, "ChestRay", typeof(Image), typeof(BackgroundBlinker));
@@ -145,7 +134,7 @@ public static class SharedContent
         summary.Likes = Get<Text>(summary, "LikesGroup/Likes");
         summary.PanelsGroup = Part(summary, "PanelsGroup", typeof(ResizeBehaviour));
         summary.Frame = Part(summary, "PanelsGroup/Frame", typeof(ResizeBehaviour));
-        LikesCounter(summary);
+        Content.LikesCounter(summary.gameObject);
         summary.winColor = Color.green;
         summary.looseColor = Color.red;
 
@@ -199,14 +188,6 @@ public static class SharedContent
             popup.myButtons[i] = Content.Buttons(parent, buttons[i].Substring(slash + 1))[0];
         }
         return popup;
-    }
-
-    // The player's likes counter in a popup; the reward flies to its icon (ShopManager.AddCurrencyWithEffect).
-    private static void LikesCounter(BasePopup popup)
-    {
-        PlayerLikesControl counter = Part(popup, "PlayerLikes", typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
-        Part(popup, "PlayerLikes/PlayersLikesSprite", typeof(Image));
-        counter.LikesCountLabel = Get<Text>(popup, "PlayerLikes/LikesCountLabel");
     }
 
     // The object at path under owner (made, with its missing parents, when absent), carrying the types.

@@ -10,12 +10,12 @@ using UnityEngine.UI;
 public static class WorldContent
 {
     // Assets that prefabs and scenes reference directly (not loaded by the game's code by path).
-    private const string ProjectilePath = "Prefabs/Projectiles/";
-    private const string CloudPath = "Prefabs/Effects/Cloud";
+    private const string PROJECTILES = "Prefabs/Projectiles/";
+    private const string CLOUD = "Prefabs/Effects/Cloud";
 
     // The arena every map shares: the camera keeps to these world bounds; walls stand on them.
-    private static readonly Vector2 BoundsMin = new Vector2(-24f, -13.5f);
-    private static readonly Vector2 BoundsMax = new Vector2(24f, 13.5f);
+    private static readonly Vector2 BOUNDS_MIN = new Vector2(-24f, -13.5f);
+    private static readonly Vector2 BOUNDS_MAX = new Vector2(24f, 13.5f);
 
     public static void Register()
     {
@@ -48,9 +48,9 @@ public static class WorldContent
         foreach (BaseProjectileControl.ProjectileType p in Enum.GetValues(typeof(BaseProjectileControl.ProjectileType)))
         {
             BaseProjectileControl.ProjectileType type = p;
-            UnityStub.Engine.RegisterPrefab(ProjectilePath + p, () => Projectile(type));
+            UnityStub.Engine.RegisterPrefab(PROJECTILES + p, () => Projectile(type));
         }
-        UnityStub.Engine.RegisterPrefab(CloudPath, () => Prefab(Content.Make("Cloud", null, typeof(SpriteRenderer), typeof(MoveingCloud))));
+        UnityStub.Engine.RegisterPrefab(CLOUD, () => Content.Prefab(Content.Make("Cloud", null, typeof(SpriteRenderer), typeof(MoveingCloud))));
         UnityStub.Engine.RegisterPrefab("Prefabs/Effects/ComicSpeechBalloon", ComicBalloon);
         UnityStub.Engine.RegisterPrefab("Prefabs/Debug/Benchmark", Benchmark);
     }
@@ -74,69 +74,53 @@ public static class WorldContent
     // and the drifting clouds. The background fight is the "mainMenu" mission's map, loaded beside it.
     private static void MainMenuScene()
     {
-        GameObject canvas = Content.Root("MainMenuCanvas", typeof(RectTransform), typeof(Canvas), typeof(DeviceScaller));
-        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
-        MenuInputController menu = Ui("MenuInputController", canvas, typeof(MenuInputController)).GetComponent<MenuInputController>();
+        GameObject canvas = Content.Canvas("MainMenuCanvas", typeof(DeviceScaller));
+        MenuInputController menu = Content.Ui("MenuInputController", canvas, typeof(MenuInputController)).GetComponent<MenuInputController>();
         string[] names = { "PlayButton", "PvPButton", "CollectionButton", "DailyMissionsButton", "LotteryButton", "EveryplayButton", "SettingButton", "ShopButton" };
         List<GameObject> buttons = new List<GameObject>(Content.Buttons(menu.gameObject, names));
         for (int i = 0; i < buttons.Count; i++)
         {
             Place(buttons[i], new Vector2(-500f + (i % 4) * 330f, i < 4 ? -150f : -300f), new Vector2(300f, 120f));
         }
-        menu.DailyMissionNotificationIco = Ui("DailyMissionNotificationIco", buttons[3], typeof(Image));
-        menu.FreeSpinNotificationIco = Ui("FreeSpinNotificationIco", buttons[4], typeof(Image));
+        menu.DailyMissionNotificationIco = Content.Ui("DailyMissionNotificationIco", buttons[3], typeof(Image));
+        menu.FreeSpinNotificationIco = Content.Ui("FreeSpinNotificationIco", buttons[4], typeof(Image));
 
         // The vote: two hero cards (the switch's HeroItemLeft/Right) and the panels shown after a vote.
-        VotePanelControl vote = Ui("VotePanel", canvas, typeof(Animator), typeof(VotePanelControl)).GetComponent<VotePanelControl>();
+        VotePanelControl vote = Content.Ui("VotePanel", canvas, typeof(Animator), typeof(VotePanelControl)).GetComponent<VotePanelControl>();
         menu.votePanel = vote;
         vote.VoteAnimator = vote.GetComponent<Animator>();
         vote.leftColor = Color.blue;
         vote.rightColor = Color.red;
-        vote.votePanel = Ui("votePanel", vote.gameObject);
+        vote.votePanel = Content.Ui("votePanel", vote.gameObject);
         GameObject[] heroes = Content.Buttons(vote.votePanel, "HeroItemLeft", "HeroItemRight");
         buttons.AddRange(heroes);
         vote.leftHeroHead = heroes[0].GetComponent<Image>();
         vote.rightHeroHead = heroes[1].GetComponent<Image>();
         vote.leftHeroName = heroes[0].GetComponentInChildren<Text>(true);
         vote.rightHeroName = heroes[1].GetComponentInChildren<Text>(true);
-        vote.infoPanel = Ui("infoPanel", vote.gameObject);
-        vote.infoPanel_VoteEnded = Ui("infoPanel_VoteEnded", vote.infoPanel);
-        vote.votedEndedText = Ui("votedEndedText", vote.infoPanel_VoteEnded, typeof(Text)).GetComponent<Text>();
-        vote.infoPanel_AlreadyVoted = Ui("infoPanel_AlreadyVoted", vote.infoPanel);
-        vote.votedForHeroName = Ui("votedForHeroName", vote.infoPanel_AlreadyVoted, typeof(Text)).GetComponent<Text>();
-        vote.votedForHeroHead = Ui("votedForHeroHead", vote.infoPanel_AlreadyVoted, typeof(Image)).GetComponent<Image>();
+        vote.infoPanel = Content.Ui("infoPanel", vote.gameObject);
+        vote.infoPanel_VoteEnded = Content.Ui("infoPanel_VoteEnded", vote.infoPanel);
+        vote.votedEndedText = Content.Ui("votedEndedText", vote.infoPanel_VoteEnded, typeof(Text)).GetComponent<Text>();
+        vote.infoPanel_AlreadyVoted = Content.Ui("infoPanel_AlreadyVoted", vote.infoPanel);
+        vote.votedForHeroName = Content.Ui("votedForHeroName", vote.infoPanel_AlreadyVoted, typeof(Text)).GetComponent<Text>();
+        vote.votedForHeroHead = Content.Ui("votedForHeroHead", vote.infoPanel_AlreadyVoted, typeof(Image)).GetComponent<Image>();
         menu.myButtons = buttons.ToArray();
 
         // The counters; their icons are where ShopManager flies collected currency to.
-        PlayerLikesControl likes = Ui("PlayerLikes", canvas, typeof(PlayerLikesControl)).GetComponent<PlayerLikesControl>();
-        Ui("PlayersLikesSprite", likes.gameObject, typeof(Image));
-        likes.LikesCountLabel = Ui("LikesCountLabel", likes.gameObject, typeof(Text)).GetComponent<Text>();
-        PlayerSubsControl subs = Ui("PlayerSubs", canvas, typeof(PlayerSubsControl)).GetComponent<PlayerSubsControl>();
-        Ui("PlayersSubsSprite", subs.gameObject, typeof(Image));
-        subs.SubsCountLabel = Ui("SubsCountLabel", subs.gameObject, typeof(Text)).GetComponent<Text>();
+        Content.Counters(canvas);
         Content.Activate(canvas);
 
         CloudManager clouds = Content.Root("Clouds", typeof(CloudManager)).GetComponent<CloudManager>();
-        clouds.cloudPrefab = Resources.Load<GameObject>(CloudPath);
+        clouds.cloudPrefab = Resources.Load<GameObject>(CLOUD);
         clouds.startPositionHelper = Content.Make("startPositionHelper", clouds.gameObject);
-        clouds.startPositionHelper.transform.position = new Vector3(BoundsMax.x + 4f, BoundsMax.y);
+        clouds.startPositionHelper.transform.position = new Vector3(BOUNDS_MAX.x + 4f, BOUNDS_MAX.y);
         clouds.endPositionHelper = Content.Make("endPositionHelper", clouds.gameObject);
-        clouds.endPositionHelper.transform.position = new Vector3(BoundsMin.x - 4f, 2f);
+        clouds.endPositionHelper.transform.position = new Vector3(BOUNDS_MIN.x - 4f, 2f);
         clouds.spritesList.Add(Resources.Load<Sprite>("Sprites/Clouds/Cloud"));
         clouds.colorsList.Add(Color.white);
         clouds.waitTime = new Vector2(0f, 3f);
         clouds.speed = new Vector2(0.5f, 1.5f);
         Content.Activate(clouds.gameObject);
-    }
-
-    private static GameObject Ui(string name, GameObject parent, params Type[] types)
-    {
-        GameObject go = Content.Make(name, parent, typeof(RectTransform));
-        foreach (Type type in types)
-        {
-            go.AddComponent(type);
-        }
-        return go;
     }
 
     private static void Place(GameObject go, Vector2 position, Vector2 size)
@@ -164,8 +148,8 @@ public static class WorldContent
         camera.shakeCurve = Curve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
         BaseCameraOperator op = cam.GetComponent<BaseCameraOperator>();
         op.MainCamera = camera;
-        op.cameraBoundsMinXY = BoundsMin;
-        op.cameraBoundsMaxXY = BoundsMax;
+        op.cameraBoundsMinXY = BOUNDS_MIN;
+        op.cameraBoundsMaxXY = BOUNDS_MAX;
         op.zoomMin = 6f;
         op.zoomMax = 12f;
         Content.Activate(cam);
@@ -196,11 +180,11 @@ public static class WorldContent
 
         GameObject walls = Content.Root("Walls");
         walls.layer = LayerMask.NameToLayer("Obstacles");
-        Vector2 size = BoundsMax - BoundsMin;
-        Wall("Ground", walls, new Vector2(0f, BoundsMin.y), new Vector2(size.x, 1f));
-        Wall("Ceiling", walls, new Vector2(0f, BoundsMax.y), new Vector2(size.x, 1f));
-        Wall("LeftWall", walls, new Vector2(BoundsMin.x, 0f), new Vector2(1f, size.y));
-        Wall("RightWall", walls, new Vector2(BoundsMax.x, 0f), new Vector2(1f, size.y));
+        Vector2 size = BOUNDS_MAX - BOUNDS_MIN;
+        Wall("Ground", walls, new Vector2(0f, BOUNDS_MIN.y), new Vector2(size.x, 1f));
+        Wall("Ceiling", walls, new Vector2(0f, BOUNDS_MAX.y), new Vector2(size.x, 1f));
+        Wall("LeftWall", walls, new Vector2(BOUNDS_MIN.x, 0f), new Vector2(1f, size.y));
+        Wall("RightWall", walls, new Vector2(BOUNDS_MAX.x, 0f), new Vector2(1f, size.y));
         Content.Activate(walls);
     }
 
@@ -341,14 +325,6 @@ public static class WorldContent
 
     // ---- prefabs ----
 
-    // A prefab asset: the root is returned active (the engine keeps it as an asset that gets no messages);
-    // null serialized references get their placeholders first.
-    private static GameObject Prefab(GameObject root)
-    {
-        Content.FillNulls(root, 0);
-        return root;
-    }
-
     // Clears references FillNulls gave a placeholder though the game sets them at run time.
     private static void Unfill(Component component, params string[] fields)
     {
@@ -385,7 +361,7 @@ public static class WorldContent
         CharacterInputControl input = root.GetComponent<CharacterInputControl>();
         input.leftDragTransform = Point("LeftDrag", root, -0.4f, -0.6f).transform;
         input.rightDragTransform = Point("RightDrag", root, 0.4f, -0.6f).transform;
-        Prefab(root);
+        Content.Prefab(root);
         Unfill(root.GetComponent<Character>(), "trailParticle");
         return root;
     }
@@ -409,12 +385,12 @@ public static class WorldContent
             gun.ProjectileVelocity = 15f;
             if (type != ItemManager.Weapon.IGNI_SPAWN)
             {
-                gun.ProjectilePrefab = Resources.Load<GameObject>(ProjectilePath + ProjectileOf(type));
+                gun.ProjectilePrefab = Resources.Load<GameObject>(PROJECTILES + ProjectileOf(type));
             }
-            SetField(gun, "AnimController", animator);
+            Content.SetField(gun, "AnimController", animator);
             if (type == ItemManager.Weapon.MINIGUN || type == ItemManager.Weapon.UZI)
             {
-                SetField(gun, "WeaponSprite", Content.Make("WeaponSprite", root, typeof(SpriteRenderer), typeof(Animator)));
+                Content.SetField(gun, "WeaponSprite", Content.Make("WeaponSprite", root, typeof(SpriteRenderer), typeof(Animator)));
                 gun.ShootingInterval = 0.15f;
             }
         }
@@ -443,7 +419,7 @@ public static class WorldContent
                 spin.antiClockwiseSpeed = 600f;
             }
         }
-        return Prefab(root);
+        return Content.Prefab(root);
     }
 
     private static Type WeaponClass(ItemManager.Weapon type)
@@ -477,16 +453,6 @@ public static class WorldContent
             case ItemManager.Weapon.BOW: return BaseProjectileControl.ProjectileType.EXPLODING_ARROW;
             case ItemManager.Weapon.UZI: return BaseProjectileControl.ProjectileType.UZI_BULLET;
             default: return BaseProjectileControl.ProjectileType.PISTOL_BULLET;
-        }
-    }
-
-    // Sets a public field the object's class declares (not every gun has an AnimController).
-    private static void SetField(object target, string name, object value)
-    {
-        FieldInfo field = target.GetType().GetField(name);
-        if (field != null)
-        {
-            field.SetValue(target, value);
         }
     }
 
@@ -527,7 +493,7 @@ public static class WorldContent
             blast.isTrigger = true;
             blast.size = new Vector2(4f, 4f);
         }
-        Prefab(root);
+        Content.Prefab(root);
         Unfill(projectile, "Shooter");
         return root;
     }
@@ -556,7 +522,7 @@ public static class WorldContent
             root.GetComponent<BoxCollider2D>().size = new Vector2(1.6f, 2f);
             root.AddComponent<KillingObject>().obstacleType = Obstacle.ObstacleType.DEADLY_TOUCH;
         }
-        return Prefab(root);
+        return Content.Prefab(root);
     }
 
     // The comic balloon a hit shows: background and foreground sprites, the four words, each side's colour.
@@ -573,7 +539,7 @@ public static class WorldContent
         balloon.Player_1 = Color.blue;
         balloon.Player_2 = Color.red;
         balloon.startScale = 0.1f;
-        return Prefab(root);
+        return Content.Prefab(root);
     }
 
     // The benchmark charts: "Background" and "Labels" areas, the canvas showing them, their own camera.
@@ -585,8 +551,8 @@ public static class WorldContent
         Content.Make("Background", root, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().size = new Vector2(12f, 6f);
         Content.Make("Labels", root, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().size = new Vector2(4f, 6f);
         Component benchmark = root.GetComponent(cls);
-        SetField(benchmark, "benchmarkCanvas", Content.Make("BenchmarkCanvas", root, typeof(RectTransform), typeof(Canvas), typeof(RawImage)).GetComponent<Canvas>());
-        SetField(benchmark, "benchmarkCamera", Content.Make("BenchmarkCamera", root, typeof(Camera)).GetComponent<Camera>());
-        return Prefab(root);
+        Content.SetField(benchmark, "benchmarkCanvas", Content.Make("BenchmarkCanvas", root, typeof(RectTransform), typeof(Canvas), typeof(RawImage)).GetComponent<Canvas>());
+        Content.SetField(benchmark, "benchmarkCamera", Content.Make("BenchmarkCamera", root, typeof(Camera)).GetComponent<Camera>());
+        return Content.Prefab(root);
     }
 }
