@@ -167,6 +167,8 @@ public static class WorldContent
         {
             GameObject spot = Point("SpawnPoint" + (i + 1), layout, spots[i, 0], spots[i, 1]);
             spot.AddComponent<SpawnPoint>().itemType = i < 3 ? ItemManager.GettableItemType.ITEM_WEAPON : ItemManager.GettableItemType.ITEM_BOOSTER;
+            // A fighter takes the spot's pickup by entering its trigger.
+            spot.AddComponent<BoxCollider2D>().isTrigger = true;
         }
 
         GameObject inspector = Content.Root("BattleInspector", typeof(BattleInspector));
@@ -358,6 +360,8 @@ public static class WorldContent
         anim.weaponNodeRight = Point("WeaponNodeRight", root, 0.7f, 0f).transform;
         anim.weaponTargetTransform = anim.weaponNodeLeft;
         root.GetComponent<Character>().WeaponAttachTransform = anim.weaponAttach.transform;
+        // The bump strength against other fighters: the prefab's Weight (CharacterInputControl.Weight 1).
+        root.GetComponent<Character>().pushBackForce = 1f;
         CharacterInputControl input = root.GetComponent<CharacterInputControl>();
         input.leftDragTransform = Point("LeftDrag", root, -0.4f, -0.6f).transform;
         input.rightDragTransform = Point("RightDrag", root, 0.4f, -0.6f).transform;
