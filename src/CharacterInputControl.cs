@@ -90,12 +90,6 @@ public class CharacterInputControl : MonoBehaviour
         CurrentCharacterMove = CharacterMovementType.NO_MOVE;
     }
 
-    protected virtual void Start()
-    {
-        // Tuning is read here, after BattleInspector.ChangeSteering has copied it.
-        GetComponent<Character>().pushBackForce = Weight > 0.0f ? Weight : 1.0f;
-    }
-
     protected virtual void FixedUpdate()
     {
         if (_fStunTime > 0.0f)

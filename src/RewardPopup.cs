@@ -40,11 +40,6 @@ public class RewardPopup : BasePopup
 
     //----------------------------------//
 
-    protected override void Start()
-    {
-        base.Start();
-    }
-
     protected override void Update()
     {
         base.Update();

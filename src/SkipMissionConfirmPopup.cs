@@ -11,16 +11,6 @@ public class SkipMissionConfirmPopup : BasePopup
     public delegate void SkipMissionResult(bool result);
     public event SkipMissionResult OnSkipMissionResult = delegate { };
 
-    protected override void Start()
-    {
-        base.Start();
-    }
-
-    protected override void Update()
-    {
-        base.Update();
-    }
-
     private void OnVideoSkipClosed(ShowResult result)
     {
         Singleton.DataManager.ProfileManager.Writer.SetAdvertWatchTimestamp();

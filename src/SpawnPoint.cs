@@ -17,17 +17,6 @@ public class SpawnPoint : MonoBehaviour
     private string _sItemName = string.Empty;
     private ItemManager.Booster _booster;
 
-    void Awake()
-    {
-        // The spot is taken by a trigger contact, so it needs a trigger collider.
-        Collider2D trigger = GetComponent<Collider2D>();
-        if (trigger == null)
-        {
-            trigger = gameObject.AddComponent<BoxCollider2D>();
-        }
-        trigger.isTrigger = true;
-    }
-
     public bool IsFree()
     {
         return _pickup == null;
