@@ -178,7 +178,7 @@ public class BehaviourTests
     [Fact]
     public void PointerWidgetsTutorialFrameAndGameTimedBehavioursInTheRunningGame()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
 
         // The tutorial's frame sits on the button it leaves reachable.
         ClickBlocker blocker = Singleton.GuiManager.ClickBlocker.GetComponent<ClickBlocker>();
@@ -415,7 +415,7 @@ public class BehaviourTests
     [Fact]
     public void LayoutRespawnsPickupsHandFollowsTheWeaponAndParallaxLayerTrailsTheCamera()
     {
-        GameHost host = GameRun.Fresh(0f);
+        GameHost host = GameRun.Boot(true);
         Assert.True(host.Until(() => GameObject.Find("Walls") != null, 10f));
         bool loaded = false;
         Singleton.ScenesManager.OnSceneLoad += (type, phase) => loaded |= type == ScenesManager.ESceneType.SCENE_MAIN_MENU && phase == ScenesManager.LevelStatePhase.END;

@@ -5,14 +5,10 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 using static DataManager;
+using static GameRun;
 
 public class DailyMissionTests
 {
-    private static ProfileDataManager.ProfileDataViewer Profile
-    {
-        get { return Singleton.DataManager.ProfileManager.Viewer; }
-    }
-
     // The current daily slot as the profile stores it: the latest 14:00, local, in ms from year 1.
     private static long CurrentSlot()
     {

@@ -43,7 +43,7 @@ public class DebugTests
         Assert.True(Directory.Exists(Path.Combine(GameRun.DataPath, "Profile")));
         host.Command("press ButtonClear");
         Assert.False(Directory.Exists(Path.Combine(GameRun.DataPath, "Profile")));
-        GameRun.Again(4.5f);
+        GameRun.Again();
         Assert.Equal(DataManager.ProfileDataManager.TutorialStatusEnum.NOT_STARTED, Singleton.DataManager.ProfileManager.Viewer.GetTutorialStatus());
         Assert.Contains(config.GetItemListFromCategoryByName("characters"), c => !Singleton.DataManager.ProfileManager.Viewer.IsItemAlreadyInPlayersCollection(c.collectibleId, "characters"));
     }
@@ -75,7 +75,7 @@ public class DebugTests
     [Fact]
     public void BenchmarkRunsAnAiFightOfTheFirstTwoCharactersInGodModeAndChartsIt()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
         host.Command("press DebugButton");
         host.Command("press ButtonBenchmark");
         Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("Map_01_01") && Object.FindObjectsOfType<Character>().Length == 2, 8f));
@@ -104,7 +104,7 @@ public class DebugTests
     [Fact]
     public void ResolutionIsHalvedOnlyWhenTheThirdSlowPeriodInARowIsMeasured()
     {
-        GameHost host = GameRun.Fresh(4.5f);
+        GameHost host = GameRun.Fresh();
         List<float> fps = new List<float>();
         List<int> widths = new List<int>();
         Singleton.PerformanceManager.onCurrentFPS += f => { fps.Add(f); widths.Add(Screen.width); };
@@ -135,7 +135,7 @@ public class DebugTests
     [Fact]
     public void MouseSlideAndPinchPanAndZoomTheCameraWithinItsBounds()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
         Camera cam = GameObject.Find("MainCamera").GetComponent<Camera>();
         BaseCameraOperator op = cam.GetComponent<BaseCameraOperator>();
         Vector2 min = op.cameraBoundsMinXY, max = op.cameraBoundsMaxXY;

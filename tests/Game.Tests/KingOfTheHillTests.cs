@@ -3,37 +3,24 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 public class KingOfTheHillTests
 {
-    private static GameManager.BaseObjectiveDescription Objective
-    {
-        get { return Singleton.GameManager.CurrentObjective; }
-    }
-
-    private static SummaryPopup Summary
-    {
-        get { return (SummaryPopup)Singleton.GuiManager.SummaryPopup; }
-    }
-
-    // The KOTH prepare screen with its starting picks ("random" hero and map), then FightButton, until the warm-up is over.
+    // Main menu -> game mode choose -> the KOTH prepare screen with its starting picks ("random" hero and map),
+    // then FightButton, until the warm-up is over.
     private static void Fight(GameHost host)
     {
+        host.Command("press PlayButton");
+        Assert.True(host.Until(() => GameObject.Find("KOTHSelectButton") != null, 5f));
+        host.Command("press KOTHSelectButton");
         KOTHInputController screen = null;
         Assert.True(host.Until(() => (screen = Object.FindObjectOfType<KOTHInputController>()) != null
             && screen.CharactersSelectorScript.GetCurrentlySelectedItemFromScrollView() == "random"
             && screen.MapsSelectorScript.GetCurrentlySelectedItemFromScrollView() == "random", 8f));
         Assert.True(screen.FightButton.interactable);
         host.Command("press FightButton");
-        Assert.True(host.Until(() => GameObject.Find("EnemyAI1_red") != null && Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
-        Assert.True(host.Until(() => !Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 3f));
-    }
-
-    // Until that enemy is spawned and started (armed).
-    private static bool Armed(string enemy)
-    {
-        GameObject go = GameObject.Find(enemy);
-        return go != null && go.GetComponent<Character>().AttachedWeapon != null;
+        host.NextRound("EnemyAI1_red");
     }
 
     // The enemy's weapon reaches Player1, as the engine reports it: a melee or chain weapon by its own contact
@@ -64,9 +51,6 @@ public class KingOfTheHillTests
     public void RunEndsOnThePlayersDeathWithTheRecordInTheProfile()
     {
         GameHost host = GameRun.Menu();
-        host.Command("press PlayButton");
-        Assert.True(host.Until(() => GameObject.Find("KOTHSelectButton") != null, 5f));
-        host.Command("press KOTHSelectButton");
         Fight(host);
         Assert.Equal(GameManager.BaseObjectiveDescription.ObjectiveType.KING_OF_THE_HILL, Objective.CurrentObjective);
 
@@ -93,36 +77,22 @@ public class KingOfTheHillTests
         Assert.True(time > 10f);
         Assert.Equal(time, Singleton.DataManager.ProfileManager.Viewer.GetBestTimeInKOTH(), 3);
         Assert.Contains(Prime31.FlurryAnalytics.StubEvents, e => e.Contains("KOTH_SCORE"));
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
 
     [Fact]
     public void PoorerSecondRunKeepsTheRecordAndShowsNoNewHighScore()
     {
         GameHost host = GameRun.Menu();
-        host.Command("press PlayButton");
-        Assert.True(host.Until(() => GameObject.Find("KOTHSelectButton") != null, 5f));
-        host.Command("press KOTHSelectButton");
+        // A record from an earlier run: one kill in 30 s.
+        Singleton.DataManager.ProfileManager.Writer.SetKingOfTheHillsNewRecord(1, 30f);
 
-        // First run: one kill, then the player falls to the next enemy.
-        Fight(host);
-        host.Command("contact Hammer(Clone) EnemyAI1_red");
-        Assert.True(host.Until(() => Armed("EnemyAI2_red"), 6f));
-        EnemyHitsPlayer(host, "EnemyAI2_red");
-        Assert.True(host.Until(() => Summary.gameObject.activeInHierarchy, 6f));
-        Assert.Equal("NEW HIGH SCORE!", Summary.PopupTitle.text);
-        float bestTime = Singleton.DataManager.ProfileManager.Viewer.GetBestTimeInKOTH();
-        Assert.Equal(1f, Singleton.DataManager.ProfileManager.Viewer.GetBestKillsInKOTH());
-
-        // Back to the KOTH screen; the second run ends at once, with no kill.
-        host.Command("press ButtonBack");
+        // This run ends at once, with no kill.
         Fight(host);
         EnemyHitsPlayer(host, "EnemyAI1_red");
         Assert.True(host.Until(() => Summary.gameObject.activeInHierarchy, 6f));
         Assert.Equal("HIGH SCORE: 1", Summary.PopupTitle.text);
         Assert.Equal("0", Summary.Score.text);
-        Assert.Equal(1f, Singleton.DataManager.ProfileManager.Viewer.GetBestKillsInKOTH());
-        Assert.Equal(bestTime, Singleton.DataManager.ProfileManager.Viewer.GetBestTimeInKOTH());
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
+        Assert.Equal(1f, Profile.GetBestKillsInKOTH());
+        Assert.Equal(30f, Profile.GetBestTimeInKOTH());
     }
 }

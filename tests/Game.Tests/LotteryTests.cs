@@ -4,14 +4,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 public class LotteryTests
 {
-    private static DataManager.ProfileDataManager.ProfileDataViewer Profile
-    {
-        get { return Singleton.DataManager.ProfileManager.Viewer; }
-    }
-
     // A time in the profile's free-spin encoding (milliseconds since DateTime's year-1 origin).
     private static long Stamp(DateTime time)
     {
@@ -112,7 +108,7 @@ public class LotteryTests
         ShopManager.CollectibleItemDescription drawn = Singleton.ShopManager.GetLotteryWinItem();
         host.Wait(0.1f);
 
-        host = GameRun.Again(8f);
+        host = GameRun.Again();
         CollectionViewPopup popup = Singleton.GuiManager.CollectionViewPopup.GetComponent<CollectionViewPopup>();
         Assert.True(popup.gameObject.activeSelf);
         Assert.Equal(drawn.itemName, popup.ItemName.text);
@@ -127,7 +123,7 @@ public class LotteryTests
     [Fact]
     public void TheDrawFollowsTheCategoryAndTierWeights()
     {
-        GameRun.Fresh(4f);
+        GameRun.Fresh();
         DataManager.ConfigDataManager.ConfigData config = Singleton.DataManager.ConfigManager.Data;
         const int draws = 4000;
 

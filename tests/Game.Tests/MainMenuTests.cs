@@ -8,7 +8,7 @@ public class MainMenuTests
     [Fact]
     public void StartEndsInTheMainMenuWithItsBackgroundFightAndTheLikesCounter()
     {
-        GameHost host = GameRun.Fresh(10f);
+        GameHost host = GameRun.Fresh();
 
         var scenes = UnityStub.Engine.LoadedScenes;
         Assert.DoesNotContain("startScene", scenes);
@@ -29,7 +29,7 @@ public class MainMenuTests
     [Fact]
     public void PauseSchedulesTheRemindersAndResumeCancelsThem()
     {
-        GameHost host = GameRun.Fresh(10f);
+        GameHost host = GameRun.Fresh();
 
         host.Command("pause");
         Assert.NotEmpty(EtceteraAndroid.StubScheduled);

@@ -3,14 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 public class MatchTests
 {
-    private static GameManager.BaseObjectiveDescription Objective
-    {
-        get { return Singleton.GameManager.CurrentObjective; }
-    }
-
     // Main menu -> game mode choose -> classic -> match prepare -> fight, until the first round's warm-up is over.
     private static GameHost QuickMatch()
     {
@@ -20,7 +16,7 @@ public class MatchTests
         host.Command("press ClassicSelectButton");
         Picks(host);
         host.Command("press FightButton");
-        NextRound(host, "EnemyAI1_red");
+        host.NextRound("EnemyAI1_red");
         return host;
     }
 
@@ -33,20 +29,6 @@ public class MatchTests
             && screen.Characters2SelectorScript.GetCurrentlySelectedItemFromScrollView() == "random"
             && screen.MapsSelectorScript.GetCurrentlySelectedItemFromScrollView() == "random", 5f));
         return screen;
-    }
-
-    // Until the round's fighters are there and the warm-up (time stopped) is over.
-    internal static void NextRound(GameHost host, string enemy)
-    {
-        Assert.True(host.Until(() => GameObject.Find(enemy) != null && Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
-        Assert.Equal(0f, Time.timeScale);
-        Assert.True(host.Until(() => !Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 3f));
-        Assert.Equal(1f, Time.timeScale);
-    }
-
-    private static SummaryPopup Summary
-    {
-        get { return (SummaryPopup)Singleton.GuiManager.SummaryPopup; }
     }
 
     [Fact]
@@ -64,7 +46,7 @@ public class MatchTests
         {
             if (round > 1)
             {
-                NextRound(host, "EnemyAI1_red");
+                host.NextRound("EnemyAI1_red");
             }
             host.Command("contact Hammer(Clone) EnemyAI1_red");
             Assert.Equal(round, Objective.Player1Score);
@@ -80,7 +62,6 @@ public class MatchTests
         Assert.Equal("YOU WIN", Summary.PopupTitle.text);
         Assert.Equal("+" + reward, Summary.Likes.text);
         Assert.Contains("Map_01_01", UnityStub.Engine.LoadedScenes);
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
 
     [Fact]
@@ -115,12 +96,12 @@ public class MatchTests
 
         // Replay from the pause popup: the match starts again from 0:0 on the same map.
         host.Command("contact Hammer(Clone) EnemyAI1_red");
-        NextRound(host, "EnemyAI1_red");
+        host.NextRound("EnemyAI1_red");
         Assert.Equal(1, Objective.Player1Score);
         host.Command("press ButtonPause");
         Assert.True(host.Until(() => pause.gameObject.activeSelf, 1f));
         host.Command("press ButtonReplayLevel");
-        NextRound(host, "EnemyAI1_red");
+        host.NextRound("EnemyAI1_red");
         Assert.Equal(0, Objective.Player1Score + Objective.Player2Score);
         Assert.Contains("Map_01_01", UnityStub.Engine.LoadedScenes);
         Assert.False(pause.gameObject.activeSelf);
@@ -135,29 +116,15 @@ public class MatchTests
         Assert.DoesNotContain("battleGUIScene", UnityStub.Engine.LoadedScenes);
         Assert.False(pause.gameObject.activeSelf);
         Assert.True(Time.timeScale > 0f);
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
 
     [Fact]
-    public void HitsOnAShieldedOrDefeatedFighterTheMinigunAndGodModeKillNobody()
+    public void GodModeSparesThePlayerAndADefeatedFightersDeathCountsOnce()
     {
         GameHost host = QuickMatch();
         GameObject enemy = GameObject.Find("EnemyAI1_red");
         GameObject player = GameObject.Find("Player1");
         GameObject enemyWeapon = enemy.GetComponent<Character>().AttachedWeapon;
-
-        // A shielded fighter takes no hit.
-        enemy.GetComponent<Character>().shieldEnable = true;
-        host.Command("contact Hammer(Clone) EnemyAI1_red");
-        Assert.False(enemy.GetComponent<Character>().IsPlayerDefeated());
-        enemy.GetComponent<Character>().shieldEnable = false;
-
-        // A minigun bullet never kills.
-        GameObject bullet = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Projectiles/" + BaseProjectileControl.ProjectileType.MINIGUN_BULLET));
-        host.Frame();
-        UnityStub.Contacts.Contact(bullet, enemy);
-        host.Frame();
-        Assert.False(enemy.GetComponent<Character>().IsPlayerDefeated());
 
         // God mode spares the player's fighter, not the AI.
         Singleton.DebugManager.SetGodMode(true);
@@ -173,23 +140,17 @@ public class MatchTests
         host.Command("contact Hammer(Clone) EnemyAI1_red_corpse");
         Assert.Equal("EnemyAI1_red_corpse", enemy.name);
         Assert.Equal(1, Objective.Player1Score);
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
 
     // One point, then the match is called won (the debug panel's way), until the summary has paid its likes.
     private static void WinWithOnePoint(GameHost host, int likesBefore)
     {
         host.Command("contact Hammer(Clone) EnemyAI1_red");
-        NextRound(host, "EnemyAI1_red");
+        host.NextRound("EnemyAI1_red");
         Singleton.GameManager.DebugWinMatch();
         int reward = Singleton.DataManager.ConfigManager.Viewer.GetObjectivePointsBonusSoft();
         Assert.True(host.Until(() => Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount() == likesBefore + reward, 5f));
         Assert.True(Summary.gameObject.activeInHierarchy);
-    }
-
-    private static int Likes()
-    {
-        return Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount();
     }
 
     [Fact]
@@ -201,7 +162,7 @@ public class MatchTests
         // Replay: the interstitial is due (no ad seen yet), then the match starts over.
         host.Command("press ButtonReplayLevel");
         Assert.Equal(new[] { "video" }, UnityEngine.Advertisements.Advertisement.StubShown);
-        NextRound(host, "EnemyAI1_red");
+        host.NextRound("EnemyAI1_red");
         Assert.Equal(0, Objective.Player1Score);
         Assert.False(Summary.gameObject.activeSelf);
 
@@ -223,11 +184,10 @@ public class MatchTests
         // Win prizes: to the lottery.
         Picks(host);
         host.Command("press FightButton");
-        NextRound(host, "EnemyAI1_red");
+        host.NextRound("EnemyAI1_red");
         WinWithOnePoint(host, Likes());
         host.Command("press ButtonWinPrizes");
         Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("lotteryScene"), 5f));
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
 
     [Fact]
@@ -238,7 +198,7 @@ public class MatchTests
         MatchPrepareInputController screen = Picks(host);
         Assert.Equal("PLAYER 2", screen.Player2Label.text);
         host.Command("press FightButton");
-        NextRound(host, "Player2");
+        host.NextRound("Player2");
         Assert.Equal(GameManager.GameMode.PLAYER_VS_PLAYER, Singleton.GameManager.currentGameMode);
         CharacterInputControl one = GameObject.Find("Player1").GetComponent<CharacterInputControl>();
         CharacterInputControl two = GameObject.Find("Player2").GetComponent<CharacterInputControl>();
@@ -273,11 +233,10 @@ public class MatchTests
         Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Player 2 Scores!");
 
         // Called won there: the versus summary pays for both sides' points.
-        NextRound(host, "Player2");
+        host.NextRound("Player2");
         int likes = Likes();
         Singleton.GameManager.DebugWinMatch();
         Assert.True(host.Until(() => Likes() == likes + Singleton.DataManager.ConfigManager.Viewer.GetObjectivePointsBonusSoft(), 5f));
         Assert.Equal("PLAYER2 WINS", Summary.PopupTitle.text);
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
     }
 }

@@ -5,14 +5,10 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 using static DataManager;
+using static GameRun;
 
 public class MissionTests
 {
-    private static ProfileDataManager.ProfileDataViewer Profile
-    {
-        get { return Singleton.DataManager.ProfileManager.Viewer; }
-    }
-
     // A mission's config entry; a test may tune it (kept in memory only, reloaded at the next boot).
     private static ConfigDataManager.MissionDescription Mission(string id)
     {
@@ -26,11 +22,6 @@ public class MissionTests
         GameObject go = GameObject.Find(enemy);
         return go != null && go.GetComponent<Character>().AttachedWeapon != null && GameObject.Find("Hammer(Clone)") != null
             && GameObject.Find("RoundStartTimer") == null;
-    }
-
-    private static bool Shown(BasePopup popup)
-    {
-        return popup.gameObject.activeInHierarchy;
     }
 
     // Main menu -> game mode -> missions screen, the first-visit popup closed.
@@ -154,7 +145,7 @@ public class MissionTests
     private static void NextRound(GameHost host)
     {
         BattleInspector before = Singleton.GameManager.battleInspector;
-        Assert.True(host.Until(() => Singleton.GameManager.battleInspector != before && Fighting("EnemyAI1_red"), 15f));
+        host.NextRound(() => Singleton.GameManager.battleInspector != before && Armed("Player1") && Armed("EnemyAI1_red"));
     }
 
     [Fact]

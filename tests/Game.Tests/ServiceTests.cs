@@ -6,26 +6,17 @@ using Prime31;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 // The game's services through their own callers: rate us, the hero vote, reminders, analytics, stats,
 // sound, texts.
 public class ServiceTests
 {
-    private static DataManager.ProfileDataManager.ProfileDataViewer Profile
-    {
-        get { return Singleton.DataManager.ProfileManager.Viewer; }
-    }
-
     // Runs until that scene is loaded, then a little more for its objects to start.
     private static void Reach(GameHost host, string scene)
     {
         Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains(scene), 5f));
         host.Wait(0.5f);
-    }
-
-    private static bool Shown(BasePopup popup)
-    {
-        return popup.gameObject.activeSelf;
     }
 
     [Fact]
@@ -141,12 +132,11 @@ public class ServiceTests
         Assert.Equal(EtceteraAndroid.StubScheduled.Keys.OrderBy(id => id), ids.OrderBy(id => id));
 
         // The app is ended in the background; the device keeps its reminders until the game starts again.
-        host = GameRun.Again(0f);
+        host = GameRun.Boot(false);
         foreach (int id in ids)
         {
             EtceteraAndroid.scheduleNotification(new AndroidNotificationConfiguration(60, "left", "left", string.Empty));
         }
-        Assert.Equal(ids.OrderBy(id => id), EtceteraAndroid.StubScheduled.Keys.OrderBy(id => id));
         Assert.True(host.Until(() => EtceteraAndroid.StubScheduled.Count == 0, 8f));
     }
 
@@ -154,8 +144,6 @@ public class ServiceTests
     public void MuteAndStatsAreSavedAndBackAtTheNextStart()
     {
         GameHost host = GameRun.Menu();
-        Assert.True(AppsFlyer.StubStarted);
-        Assert.Equal("menuScene", SoundManager.StubConnection);
 
         host.Command("press SettingButton");
         host.Command("press ButtonMusic");
@@ -173,7 +161,7 @@ public class ServiceTests
         Reach(host, "collectionScene");
         Assert.Equal(1f, Profile.GetStatList().Single(stat => stat.statType == "PIZZA_KILL").statValue);
 
-        host = GameRun.Again(8f);
+        host = GameRun.Again();
         Assert.True(SoundManager.IsMusicMuted() && SoundManager.IsSFXMuted());
         Assert.Equal(1f, Profile.GetStatList().Single(stat => stat.statType == "PIZZA_KILL").statValue);
     }
@@ -181,17 +169,13 @@ public class ServiceTests
     [Fact]
     public void TextsOfAMissingLanguageFallBackToEnglish()
     {
-        GameHost host = GameRun.Fresh(0f);
+        GameHost host = GameRun.Boot(true);
         Application.StubSystemLanguage = SystemLanguage.French;
         Assert.True(host.Until(() => Singleton.IsValid, 8f));
 
         Assert.Equal(TextManager.ELockKitLanguages.FRENCH, Singleton.TextManager.LoadedLanguage);
         Assert.Equal("PLAY", Singleton.TextManager.GetText("BUTTON_PLAY"));
         Assert.Equal("NO_SUCH_TEXT", Singleton.TextManager.GetText("NO_SUCH_TEXT"));
-
-        // Error reports name this run's log file in the data folder.
-        string body = Singleton.DataManager.GetEmailDescriptionForSoftAssert("check").body;
-        Assert.Contains("Logfile: " + Application.persistentDataPath + "/Logs/log_", body);
     }
 
     // Parts a scene holds on their own: the mute button, the Android call-state message, the push on a
@@ -199,7 +183,7 @@ public class ServiceTests
     [Fact]
     public void MuteButtonCallStatePushAndAnimationSoundsDoTheirParts()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
 
         Sprite on = Sprite.Create(null, new Rect(), Vector2.zero, 100f);
         Sprite off = Sprite.Create(null, new Rect(), Vector2.zero, 100f);

@@ -1,24 +1,14 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using UnityStub;
 using Xunit;
+using static GameRun;
 
 public class ShopTests
 {
-    private static int Likes()
-    {
-        return Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount();
-    }
-
-    private static bool Shows(string text)
-    {
-        return Object.FindObjectsOfType<Text>().Any(t => t.text == text);
-    }
-
     private static string[] Prices()
     {
         return Object.FindObjectsOfType<PurchaseAvatarControl>().Where(card => card.PurchasePrice.gameObject.activeSelf).Select(card => card.PurchasePrice.text).ToArray();
@@ -27,7 +17,7 @@ public class ShopTests
     [Fact]
     public void UnpaidPurchaseIsRefusedAndRewardedVideoAddsTheLikes()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
         int likes = Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount();
 
         host.Command("press ShopButton");
@@ -72,7 +62,7 @@ public class ShopTests
 
         Singleton.DataManager.ProfileManager.Writer.ChangeMoney(0, 40);
         host.Wait(0.1f);
-        host = GameRun.Again(8f);
+        host = GameRun.Again();
         Assert.Equal(pack.ToString(), Object.FindObjectOfType<PlayerLikesControl>().LikesCountLabel.text);
         Assert.Equal("40", Object.FindObjectOfType<PlayerSubsControl>().SubsCountLabel.text);
         host.Command("press ShopButton");
@@ -85,13 +75,9 @@ public class ShopTests
     [Fact]
     public void TheShopIsClosedBeforeTheStoreIsReadyAndARefusedReceiptAddsNothing()
     {
-        if (Directory.Exists(GameRun.DataPath))
-        {
-            Directory.Delete(GameRun.DataPath, true);
-        }
-        GameHost host = GameHost.Boot(GameRun.DataPath);
+        GameHost host = GameRun.Boot(true);
         WebServers.Register(UnityStub.Servers.GameServer.Host, request => new WebResponse { Status = 503, Text = "{\"status\":\"error\",\"data\":\"maintenance\"}" });
-        host.Wait(8f);
+        host.UntilMenu();
         Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(DataManager.ProfileDataManager.TutorialStatusEnum.TUTORIAL_DONE);
 
         host.Command("press ShopButton");
@@ -105,13 +91,13 @@ public class ShopTests
         Assert.Equal(0, Likes());
         Assert.False(Singleton.DataManager.ProfileManager.Viewer.IsVerifiedUser());
 
-        host = GameRun.Again(8f);
+        host = GameRun.Again();
         WebServers.Register(UnityStub.Servers.GameServer.Host, request => new WebResponse { Text = "false" });
         host.Command("press ShopButton");
         Assert.True(host.Until(() => Prices().Length == 3 && Prices().All(price => price == "0.99 USD"), 3f));
         StubStore.ApproveNextPurchase();
         host.Command("press BuyButton");
-        Assert.True(host.Until(() => Shows("PURCHASE ERROR"), 2f));
+        Assert.True(host.Until(() => Shown("PURCHASE ERROR"), 2f));
         Assert.Equal("Invalid Receipt", Singleton.GuiManager.InfoPopup.GetComponent<InfoPopup>().PopupMessage.text);
         host.Wait(1f);
         Assert.Equal(0, Likes());

@@ -10,7 +10,7 @@ public class StartTests
     [Fact]
     public void StartInitialisesTheServicesAndKeepsTheEncryptedProfileAcrossStarts()
     {
-        GameHost host = GameRun.Fresh(4.5f);
+        GameHost host = GameRun.Fresh();
 
         Assert.True(Singleton.IsValid);
         DataManager.ConfigDataManager.ConfigDataViewer config = Singleton.DataManager.ConfigManager.Viewer;
@@ -28,11 +28,11 @@ public class StartTests
         int likes = Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount() + 250;
         Singleton.ShopManager.AddCurrency(ShopManager.CurrencyType.CURRENCY_LIKES, 250);
         host.Wait(0.1f);
-        GameRun.Again(4.5f);
+        GameRun.Again();
         Assert.Equal(likes, Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount());
 
         File.WriteAllText(profile, "damaged");
-        GameRun.Again(4.5f);
+        GameRun.Again();
         Assert.Equal(likes, Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount());
     }
 }

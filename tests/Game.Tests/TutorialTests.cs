@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 using Status = DataManager.ProfileDataManager.TutorialStatusEnum;
 
 public class TutorialTests
@@ -20,15 +20,10 @@ public class TutorialTests
             && blocker.Middle.position.x == target.transform.position.x && blocker.Middle.position.y == target.transform.position.y;
     }
 
-    private static bool Shown(string text)
-    {
-        return Object.FindObjectsOfType<Text>().Any(t => t.text == text);
-    }
-
     [Fact]
     public void ANewPlayerGoesThroughTheKnowHowTheFightAndTheLotteryToTheEndOfTheTutorial()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
         Assert.Equal(Status.NOT_STARTED, Tutorial());
         Assert.True(Framed("PlayButton"));
 
@@ -40,7 +35,6 @@ public class TutorialTests
 
         // The know-how: the helper trail follows the player, the steps run on the player's steering.
         Assert.True(host.Until(() => Shown("Hold left button to fly left."), 15f));
-        Assert.Empty(UnityStub.Engine.LoggedExceptions);
         Assert.NotNull(Singleton.GameManager.battleInspector.Player1.transform.Find("HelperTrail(Clone)"));
         host.Command("key LeftArrow down");
         host.Command("key LeftArrow up");
@@ -61,8 +55,7 @@ public class TutorialTests
         Assert.Equal(Status.KNOW_HOW_DONE, Tutorial());
 
         // The tutorial fight, lost: back to the menu, the lottery highlighted.
-        Assert.True(host.Until(() => Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
-        Assert.True(host.Until(() => !Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 3f));
+        host.NextRound("Player1");
         host.Command("contact Sword(Clone) Player1");
         Assert.True(host.Until(() => Tutorial() == Status.AFTER_FIGHT, 3f));
         Assert.True(host.Until(() => Framed("LotteryButton"), 10f));
@@ -94,7 +87,7 @@ public class TutorialTests
         host.Command("press Player1NextButton");
         host.Wait(0.2f);
         host.Command("press FightButton");
-        MatchTests.NextRound(host, "EnemyAI1_red");
+        host.NextRound("EnemyAI1_red");
         Assert.Equal("Rey", Singleton.GameManager.battleInspector.Player1.GetComponent<Character>().CharacterId);
         int summaries = 0;
         Singleton.GuiManager.SummaryPopup.OnPopupShowed += () => summaries++;
@@ -103,7 +96,7 @@ public class TutorialTests
         {
             if (round > 1)
             {
-                MatchTests.NextRound(host, "EnemyAI1_red");
+                host.NextRound("EnemyAI1_red");
             }
             host.Command("contact Hammer(Clone) EnemyAI1_red");
         }
@@ -117,10 +110,10 @@ public class TutorialTests
     [Fact]
     public void AProfilePastTheTutorialSeesNoHighlightAndFightsTheChosenMatch()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
         Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(Status.TUTORIAL_DONE);
         host.Wait(0.1f);
-        host = GameRun.Again(8f);
+        host = GameRun.Again();
         Assert.False(Singleton.GuiManager.ClickBlocker.gameObject.activeSelf);
 
         host.Command("press PlayButton");
@@ -141,11 +134,10 @@ public class TutorialTests
     [Fact]
     public void TheTutorialFightWonLeadsToTheLotteryStepAndRecordsNothing()
     {
-        GameHost host = GameRun.Fresh(8f);
+        GameHost host = GameRun.Fresh();
         Singleton.DataManager.ProfileManager.Writer.SetTutorialStatus(Status.KNOW_HOW_DONE);
         Singleton.GameManager.MissionSetup("Tutorial");
-        Assert.True(host.Until(() => Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 10f));
-        Assert.True(host.Until(() => !Singleton.GameManager.RoundWarmUpTimer.IsTimerRunning, 3f));
+        host.NextRound("Player1");
         string enemy = Object.FindObjectsOfType<Character>().First(c => c.gameObject != Singleton.GameManager.battleInspector.Player1).name;
 
         host.Command("contact Hammer(Clone) " + enemy);

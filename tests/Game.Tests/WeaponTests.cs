@@ -229,18 +229,11 @@ public class WeaponTests
         return go != null ? go.GetComponent<Character>() : null;
     }
 
-    private static bool Armed(string name)
-    {
-        return Fighter(name) != null && Fighter(name).AttachedWeapon != null;
-    }
-
     // Waits for the next round's fighters (the map reloads after the slow motion) with their weapons, and
     // for its warm-up to count down; the new player 1.
     internal static Character NextRound(GameHost host, Character player)
     {
-        Timer warmUp = Singleton.GameManager.RoundWarmUpTimer;
-        Assert.True(host.Until(() => Fighter("Player1") != player && Armed("Player1") && Armed("EnemyAI1_red") && warmUp.IsTimerRunning, 12f));
-        Assert.True(host.Until(() => !warmUp.IsTimerRunning, 3f));
+        host.NextRound(() => Fighter("Player1") != player && GameRun.Armed("Player1") && GameRun.Armed("EnemyAI1_red"));
         return Fighter("Player1");
     }
 }
