@@ -9,15 +9,11 @@ namespace Prime31
     {
         public long secondsFromNow;
         public string title;
-        public string subtitle;
-        public string tickerText;
 
         public AndroidNotificationConfiguration(long secondsFromNow, string title, string subtitle, string tickerText)
         {
             this.secondsFromNow = secondsFromNow;
             this.title = title;
-            this.subtitle = subtitle;
-            this.tickerText = tickerText;
         }
     }
 
@@ -55,12 +51,9 @@ namespace Prime31
         // Every event logged, its parameters folded in as "name {key=value, ...}".
         public static readonly List<string> StubEvents = new List<string>();
 
-        public static string StubSessionKey { get; private set; }
-
         public static void startSession(string apiKey, bool enableCrashReporting)
         {
             Debug.Log("[FlurryAnalytics] startSession");
-            StubSessionKey = apiKey;
         }
 
         public static void logEvent(string eventName, bool isTimed)
@@ -87,7 +80,6 @@ namespace Prime31
         public static void ResetStub()
         {
             StubEvents.Clear();
-            StubSessionKey = null;
         }
     }
 }

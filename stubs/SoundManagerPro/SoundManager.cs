@@ -1,5 +1,5 @@
-// Stand-in for SoundManagerPro's SoundManager: keeps the connection playing, volumes, mute and pause flags,
-// plays each effect on its own AudioSource with a placeholder clip named after the sound, and prints what it does.
+// Stand-in for SoundManagerPro's SoundManager: keeps volumes, mute and pause flags, plays the connection (a level's
+// music) and each effect on its own AudioSource with a placeholder clip named after it, and prints what it does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,27 +13,10 @@ public static class SoundManager
     private static bool _musicMuted;
     private static bool _sfxMuted;
     private static readonly HashSet<AudioSource> _paused = new HashSet<AudioSource>();
-    private static string _connection;
     private static AudioSource _music;
     private static Host _host;
     private static readonly List<AudioSource> _sfx = new List<AudioSource>();
     private static readonly Dictionary<string, AudioSource> _capped = new Dictionary<string, AudioSource>();
-
-    // The connection (the music of a level) playing now, or null.
-    public static string StubConnection
-    {
-        get { return _connection; }
-    }
-
-    public static float GetVolumeMusic()
-    {
-        return _volumeMusic;
-    }
-
-    public static float GetVolumeSFX()
-    {
-        return _volumeSFX;
-    }
 
     // Returns the effect's AudioSource, or null when nothing plays.
     public static AudioSource PlaySFX(string clipName, bool looping, float delay, float volume)
@@ -68,7 +51,6 @@ public static class SoundManager
     public static void PlayConnection(string levelName, bool immediately, int trackIndex)
     {
         Debug.Log("[SoundManager] PlayConnection " + levelName);
-        _connection = levelName;
         if (_music == null)
         {
             GameObject go = new GameObject("Music");
@@ -85,7 +67,6 @@ public static class SoundManager
     public static void StopMusic()
     {
         Debug.Log("[SoundManager] StopMusic");
-        _connection = null;
         if (_music != null)
         {
             _music.Stop();
@@ -197,7 +178,6 @@ public static class SoundManager
         _musicMuted = false;
         _sfxMuted = false;
         _paused.Clear();
-        _connection = null;
         _music = null;
         _host = null;
         _sfx.Clear();

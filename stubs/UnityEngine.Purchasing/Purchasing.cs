@@ -76,17 +76,14 @@ namespace UnityEngine.Purchasing
         {
             this.id = id;
             this.storeSpecificId = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; internal set; }
         public decimal localizedPrice { get; internal set; }
         public string isoCurrencyCode { get; internal set; }
     }
@@ -96,13 +93,11 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata { localizedPrice = 0.99m, localizedPriceString = "$0.99", isoCurrencyCode = "USD" };
-            availableToPurchase = true;
+            metadata = new ProductMetadata { localizedPrice = 0.99m, isoCurrencyCode = "USD" };
         }
 
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
-        public bool availableToPurchase { get; private set; }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
     }

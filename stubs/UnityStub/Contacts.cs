@@ -21,13 +21,7 @@ namespace UnityStub
                 Particle(b, a);
                 return;
             }
-            Deliver(a, b, true);
-        }
-
-        // The contact between a and b ends: OnTriggerExit2D or OnCollisionExit2D to both sides.
-        public static void Exit(GameObject a, GameObject b)
-        {
-            Deliver(a, b, false);
+            Deliver(a, b);
         }
 
         // A particle of the system on particleSystemObject hits other: OnParticleCollision to both,
@@ -41,7 +35,7 @@ namespace UnityStub
             }
         }
 
-        private static void Deliver(GameObject a, GameObject b, bool enter)
+        private static void Deliver(GameObject a, GameObject b)
         {
             Collider2D ca = FindCollider(a);
             Collider2D cb = FindCollider(b);
@@ -50,43 +44,36 @@ namespace UnityStub
             List<GameObject> rb = Receivers(b, cb);
             if (trigger)
             {
-                string method = enter ? "OnTriggerEnter2D" : "OnTriggerExit2D";
                 foreach (GameObject target in ra)
                 {
-                    Engine.SendMessageTo(target, method, cb);
+                    Engine.SendMessageTo(target, "OnTriggerEnter2D", cb);
                 }
                 foreach (GameObject target in rb)
                 {
-                    Engine.SendMessageTo(target, method, ca);
+                    Engine.SendMessageTo(target, "OnTriggerEnter2D", ca);
                 }
                 return;
             }
-            string name = enter ? "OnCollisionEnter2D" : "OnCollisionExit2D";
             Vector2 pa = ca != null ? (Vector2)ca.transform.TransformPoint(ca.offset) : (Vector2)a.transform.position;
             Vector2 pb = cb != null ? (Vector2)cb.transform.TransformPoint(cb.offset) : (Vector2)b.transform.position;
-            Collision2D forA = Describe(cb, pb, pa, enter);
-            Collision2D forB = Describe(ca, pa, pb, enter);
+            Collision2D forA = Describe(cb, pb, pa);
+            Collision2D forB = Describe(ca, pa, pb);
             foreach (GameObject target in ra)
             {
-                Engine.SendMessageTo(target, name, forA);
+                Engine.SendMessageTo(target, "OnCollisionEnter2D", forA);
             }
             foreach (GameObject target in rb)
             {
-                Engine.SendMessageTo(target, name, forB);
+                Engine.SendMessageTo(target, "OnCollisionEnter2D", forB);
             }
         }
 
         // What the receiver (at ownPos) is told about the other collider (at otherPos).
-        private static Collision2D Describe(Collider2D other, Vector2 otherPos, Vector2 ownPos, bool enter)
+        private static Collision2D Describe(Collider2D other, Vector2 otherPos, Vector2 ownPos)
         {
             Collision2D c = new Collision2D();
             c.collider = other;
             c.rigidbody = other != null ? other.attachedRigidbody : null;
-            if (!enter)
-            {
-                c.contacts = new ContactPoint2D[0];
-                return c;
-            }
             Vector2 normal = (ownPos - otherPos).normalized;
             if (normal == Vector2.zero)
             {

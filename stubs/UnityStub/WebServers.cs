@@ -10,10 +10,8 @@ namespace UnityStub
     public class WebRequestInfo
     {
         public string Method;
-        public string Url;
         public string Host;
         public string Path;
-        public Dictionary<string, string> Query = new Dictionary<string, string>();
         public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public Dictionary<string, string> Form = new Dictionary<string, string>();
         public byte[] Body = new byte[0];
@@ -57,10 +55,8 @@ namespace UnityStub
             }
             WebRequestInfo info = new WebRequestInfo();
             info.Method = method.ToUpperInvariant();
-            info.Url = url;
             info.Host = uri.Host;
             info.Path = Uri.UnescapeDataString(uri.AbsolutePath);
-            info.Query = ParseUrlEncoded(uri.Query.TrimStart('?'));
             foreach (KeyValuePair<string, string> header in headers)
             {
                 info.Headers[header.Key] = header.Value;

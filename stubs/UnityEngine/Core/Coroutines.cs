@@ -80,11 +80,6 @@ namespace UnityEngine
         {
         }
 
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
-
         public bool allowSceneActivation
         {
             get { return _allowSceneActivation; }

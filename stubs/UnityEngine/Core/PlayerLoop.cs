@@ -9,7 +9,6 @@ namespace UnityEngine
     internal sealed class SceneData
     {
         internal string name;
-        internal bool loaded;
     }
 
     internal sealed class MessageMethod
@@ -43,7 +42,7 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<Object, double>> delayedDestroys = new List<KeyValuePair<Object, double>>();
         internal static readonly List<PendingOp> pending = new List<PendingOp>();
         internal static readonly List<SceneData> scenes = new List<SceneData>();
-        internal static readonly SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", loaded = true };
+        internal static readonly SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
         internal static readonly Stack<SceneData> building = new Stack<SceneData>();
         internal static SceneData activeScene;
         internal static readonly List<Exception> exceptions = new List<Exception>();
@@ -379,7 +378,6 @@ namespace UnityEngine
             {
                 return;
             }
-            s.loaded = false;
             foreach (GameObject go in objects.ToArray())
             {
                 if (!go.destroyed && go.transform.parentField == null && go.sceneField == s)
@@ -402,7 +400,7 @@ namespace UnityEngine
                     UnloadScene(old);
                 }
             }
-            SceneData s = new SceneData { name = name, loaded = true };
+            SceneData s = new SceneData { name = name };
             scenes.Add(s);
             if (single || activeScene == null)
             {

@@ -21,11 +21,6 @@ namespace UnityEngine
             _bytes = bytes;
         }
 
-        public byte[] bytes
-        {
-            get { return _bytes; }
-        }
-
         public string text
         {
             get

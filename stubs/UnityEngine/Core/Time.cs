@@ -33,16 +33,6 @@ namespace UnityEngine
             get { return (float)unscaledTimeD; }
         }
 
-        public static float realtimeSinceStartup
-        {
-            get { return (float)unscaledTimeD; }
-        }
-
-        public static float fixedTime
-        {
-            get { return (float)fixedTimeD; }
-        }
-
         public static int frameCount
         {
             get { return _frameCount; }

@@ -4,7 +4,7 @@ namespace UnityEngine.EventSystems
     public class EventTrigger : MonoBehaviour,
         IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
         IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler,
-        IScrollHandler, IUpdateSelectedHandler, ISelectHandler, IDeselectHandler, IMoveHandler,
+        IScrollHandler, ISelectHandler, IDeselectHandler, IMoveHandler,
         ISubmitHandler, ICancelHandler
     {
         public virtual void OnPointerEnter(PointerEventData eventData) { }
@@ -18,7 +18,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnDeselect(BaseEventData eventData) { }
         public virtual void OnScroll(PointerEventData eventData) { }
         public virtual void OnMove(AxisEventData eventData) { }
-        public virtual void OnUpdateSelected(BaseEventData eventData) { }
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { }
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnEndDrag(PointerEventData eventData) { }

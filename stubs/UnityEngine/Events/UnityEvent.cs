@@ -14,16 +14,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         // Runs a snapshot, so a listener may add or remove listeners while the event runs.
         public void Invoke()
         {

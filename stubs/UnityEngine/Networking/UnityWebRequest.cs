@@ -62,9 +62,7 @@ namespace UnityEngine.Networking
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public static UnityWebRequest Get(string uri)
         {
@@ -114,14 +112,12 @@ namespace UnityEngine.Networking
             }
             else
             {
-                responseCode = response.Status;
                 if (downloadHandler != null)
                 {
                     downloadHandler._data = response.GetBytes();
                 }
                 if (response.Status >= 400)
                 {
-                    isHttpError = true;
                     error = "Generic/unknown HTTP error";
                 }
             }

@@ -34,11 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return _bytes; }
-        }
-
         public string text
         {
             get { return Encoding.UTF8.GetString(_bytes); }

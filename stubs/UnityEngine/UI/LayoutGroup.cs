@@ -11,7 +11,6 @@ namespace UnityEngine
         public int left;
         public int right;
         public int top;
-        public int bottom;
     }
 }
 
