@@ -57,7 +57,7 @@ namespace UnityEngine.EventSystems
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e);
+                    PlayerLoop.LogException(e);
                 }
             }
             return handlers.Count > 0;
