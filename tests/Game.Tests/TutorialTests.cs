@@ -91,7 +91,7 @@ public class TutorialTests
         Assert.Equal("Rey", Singleton.GameManager.battleInspector.Player1.GetComponent<Character>().CharacterId);
         int summaries = 0;
         Singleton.GuiManager.SummaryPopup.OnPopupShowed += () => summaries++;
-        int likes = Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount();
+        int likes = Likes();
         for (int round = 1; round <= 5; round++)
         {
             if (round > 1)
@@ -104,7 +104,7 @@ public class TutorialTests
         Assert.True(host.Until(() => summaries > 0, 8f));
         host.Wait(3f);
         Assert.Equal(1, summaries);
-        Assert.Equal(likes + reward, Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount());
+        Assert.Equal(likes + reward, Likes());
     }
 
     [Fact]
