@@ -13,27 +13,25 @@ namespace UnityStub
         {
             if (FindCollider(a) == null && a.GetComponent<ParticleSystem>() != null)
             {
-                if (a.GetComponent<ParticleSystem>().isPlaying)
-                {
-                    Particle(a, b);
-                }
+                Particle(a, b);
                 return;
             }
             if (FindCollider(b) == null && b.GetComponent<ParticleSystem>() != null)
             {
-                if (b.GetComponent<ParticleSystem>().isPlaying)
-                {
-                    Particle(b, a);
-                }
+                Particle(b, a);
                 return;
             }
             Deliver(a, b);
         }
 
-        // A particle of the system on particleSystemObject hits other: OnParticleCollision to both,
-        // each told the other object.
+        // A particle of the system on particleSystemObject hits other, while the system plays:
+        // OnParticleCollision to both, each told the other object.
         public static void Particle(GameObject particleSystemObject, GameObject other)
         {
+            if (!particleSystemObject.GetComponent<ParticleSystem>().isPlaying)
+            {
+                return;
+            }
             Engine.SendMessageTo(particleSystemObject, "OnParticleCollision", other);
             foreach (GameObject target in Receivers(other, FindCollider(other)))
             {
