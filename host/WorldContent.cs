@@ -104,8 +104,8 @@ public static class WorldContent
         vote.infoPanel_AlreadyVoted = Content.Ui("infoPanel_AlreadyVoted", vote.infoPanel);
         vote.votedForHeroName = Content.Ui("votedForHeroName", vote.infoPanel_AlreadyVoted, typeof(Text)).GetComponent<Text>();
         vote.votedForHeroHead = Content.Ui("votedForHeroHead", vote.infoPanel_AlreadyVoted, typeof(Image)).GetComponent<Image>();
-        // What the panel's animation does (both panels start hidden): VotePanelVisible shows or hides the vote,
-        // InfoPanelVisible shows the info panel.
+        // What the panel's animation does (both panels start hidden): VotePanelVisible shows the vote on true
+        // and the info panel on false, InfoPanelVisible shows the info panel.
         vote.votePanel.SetActive(false);
         vote.infoPanel.SetActive(false);
         vote.VoteAnimator.parameterSet = (name, value) =>
@@ -113,6 +113,7 @@ public static class WorldContent
             if (name == "VotePanelVisible")
             {
                 vote.votePanel.SetActive((bool)value);
+                vote.infoPanel.SetActive(!(bool)value);
             }
             else if (name == "InfoPanelVisible")
             {

@@ -108,9 +108,11 @@ public class ServiceTests
         Assert.True(vote.votePanel.activeSelf);
         Assert.False(vote.infoPanel.activeSelf);
 
-        // The panel goes with the vote: no second vote that day.
+        // The panel goes with the vote, the hero voted for in its place: no second vote that day.
         host.Command("press HeroItemLeft");
         Assert.False(vote.votePanel.activeSelf);
+        Assert.True(vote.infoPanel.activeSelf);
+        Assert.Equal("Vesna", vote.votedForHeroName.text);
         Assert.Throws<System.ArgumentException>(() => host.Command("press HeroItemRight"));
         Assert.Equal("Vesna", Profile.GetWhatPlayerVotedFor());
         Assert.False(Profile.CanVoteToday());
