@@ -3244,7 +3244,7 @@ public class DataManager : BaseSingletonObject {
                 for (int categoryNumber = 0; categoryNumber < _configRawData.missionData.missions.missionCategoriesList.Count; categoryNumber++) {
                     if (_configRawData.missionData.missions.missionCategoriesList[categoryNumber].missionCategoryName == currentMissionCategory) {
                         if (categoryNumber + 1 < _configRawData.missionData.missions.missionCategoriesList.Count) {
-                            if (_configRawData.missionData.missions.missionCategoriesList[categoryNumber + 1].missionCategoryUnlockCount >= missionCompletedCount) {
+                            if (missionCompletedCount >= _configRawData.missionData.missions.missionCategoriesList[categoryNumber + 1].missionCategoryUnlockCount) {
                                 return true;
                             } else {
                                 return false;
