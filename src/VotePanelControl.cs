@@ -157,7 +157,13 @@ public class VotePanelControl : MonoBehaviour {
             yield return www;
 
             Texture2D texture = new Texture2D(100, 100, TextureFormat.RGB24, false);
-            www.LoadImageIntoTexture(texture);
+            // A failed download or an answer that is no image is neither shown nor cached, so the
+            // next Init fetches the image again.
+            if (www.error != null || !texture.LoadImage(www.bytes))
+            {
+                www.Dispose();
+                yield break;
+            }
             texture.filterMode = FilterMode.Point;
             Rect rec = new Rect(0, 0, texture.width, texture.height);
             spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);

@@ -1,5 +1,5 @@
 // Stand-in for the hero vote web server (vote-api.example): answers the current vote from vote.xml and a
-// blank PNG for each hero image.
+// blank PNG for each hero image, unless a test says otherwise.
 using System.IO;
 using System.Text.Json;
 using System.Xml;
@@ -14,9 +14,17 @@ namespace UnityStub.Servers
         private const string VoteInfoPath = "/prod/getVoteInfo";
         private const string ImagesPath = "/prod/images/";
 
+        // Test setter: the answer to every hero image request in place of its image (null: the image).
+        public static WebResponse StubImageAnswer;
+
         public static void Register()
         {
             WebServers.Register(Host, Handle);
+        }
+
+        public static void ResetStub()
+        {
+            StubImageAnswer = null;
         }
 
         private static WebResponse Handle(WebRequestInfo request)
@@ -31,7 +39,7 @@ namespace UnityStub.Servers
             }
             if (request.Path.StartsWith(ImagesPath) && request.Path.EndsWith(".png"))
             {
-                return new WebResponse { Bytes = new Texture2D(1, 1).EncodeToPNG() };
+                return StubImageAnswer ?? new WebResponse { Bytes = new Texture2D(1, 1).EncodeToPNG() };
             }
             return new WebResponse { Status = 404, Text = string.Empty };
         }

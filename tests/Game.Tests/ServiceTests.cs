@@ -131,6 +131,24 @@ public class ServiceTests
     }
 
     [Fact]
+    public void AHeroImageThatFailsOrIsNoImageIsNotCachedAndComesAtALaterMenu()
+    {
+        GameHost host = GameRun.Menu();
+        string cached = DataManager.PathData.VoteHeadLocalPath + "/Zoran";
+        foreach (UnityStub.WebResponse answer in new[] { new UnityStub.WebResponse { Status = 500, Text = string.Empty },
+            new UnityStub.WebResponse { Text = "<html>Sign in to the network</html>" }, null })
+        {
+            UnityStub.Servers.VoteServer.StubImageAnswer = answer;
+            host.Command("press CollectionButton");
+            Reach(host, "collectionScene");
+            host.Command("press ReturnButton");
+            Assert.True(host.Until(() => Object.FindObjectOfType<VotePanelControl>() != null && Object.FindObjectOfType<VotePanelControl>().rightHeroName.text == "Zoran", 5f));
+            host.Wait(0.5f);
+            Assert.Equal(answer == null, File.Exists(cached));
+        }
+    }
+
+    [Fact]
     public void RemindersLeftFromTheLastSessionAreCancelledByTheirCachedIdsAtTheNextStart()
     {
         GameHost host = GameRun.Menu();

@@ -39,6 +39,11 @@ namespace UnityEngine
             get { return Encoding.UTF8.GetString(_bytes); }
         }
 
+        public byte[] bytes
+        {
+            get { return _bytes; }
+        }
+
         public override bool keepWaiting
         {
             get { return !isDone; }
