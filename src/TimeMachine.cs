@@ -188,21 +188,12 @@ public class TimeMachine : BaseSingletonObject
 
 	public void OnApplicationPause(bool pause)
     {
-        if (pause == false)
-        {
-            // After more than 300 seconds in the background, the resume returns early and
-            // _previousTimeReal is left unchanged, so the next Update receives the whole gap as
-            // one delta.
-            if (timeSinceStartup - _timeBeforePause > TIME_TO_CALL_RESTART)
-            {
-                return;
-           }
-        }
-        else if (pause == true)
+        if (pause == true)
         {
             _timeBeforePause = timeSinceStartup;
         }
-        // Resetting the reference time keeps the time spent paused out of the next frame's delta.
+        // Resetting the reference time keeps the time spent paused out of the next frame's delta,
+        // however long the app was in the background.
         _previousTimeReal = timeSinceStartup;
 
         UtcOnApplicationPause(pause);
