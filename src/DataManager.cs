@@ -246,14 +246,14 @@ public class DataManager : BaseSingletonObject {
         string path = Application.temporaryCachePath;
         string noMedia = Path.Combine(path, ".nomedia");
         if (!File.Exists(noMedia)) {
-            File.Create(noMedia);
+            File.Create(noMedia).Dispose();
         }
 
         // Mark as no media (android disables indexing there and hides from gallery)
         path = Application.persistentDataPath;
         noMedia = Path.Combine(path, ".nomedia");
         if (!File.Exists(noMedia)) {
-            File.Create(noMedia);
+            File.Create(noMedia).Dispose();
         }
     }
 

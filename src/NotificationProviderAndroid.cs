@@ -40,14 +40,14 @@ public class NotificationProviderAndroid : NotificationProviderBase
 		{
 			try
 			{
-				BinaryReader binaryReader = new BinaryReader(File.OpenRead(filePath));
-				// The file holds plain 4-byte ids back to back, read until the stream ends.
-				while (binaryReader.BaseStream.Position < (binaryReader.BaseStream.Length))
+				using (BinaryReader binaryReader = new BinaryReader(File.OpenRead(filePath)))
 				{
-					_notificationIds.Add(binaryReader.ReadInt32());
+					// The file holds plain 4-byte ids back to back, read until the stream ends.
+					while (binaryReader.BaseStream.Position < (binaryReader.BaseStream.Length))
+					{
+						_notificationIds.Add(binaryReader.ReadInt32());
+					}
 				}
-
-				binaryReader.Close();
 			}
 			catch (Exception e)
 			{
@@ -67,13 +67,13 @@ public class NotificationProviderAndroid : NotificationProviderBase
 
 		try
 		{
-			BinaryWriter binaryWriter = new BinaryWriter(File.Create(filePath));
-			foreach (int id in _notificationIds)
+			using (BinaryWriter binaryWriter = new BinaryWriter(File.Create(filePath)))
 			{
-				binaryWriter.Write(id);
+				foreach (int id in _notificationIds)
+				{
+					binaryWriter.Write(id);
+				}
 			}
-
-			binaryWriter.Close();
 		}
 		catch (Exception e)
 		{
