@@ -48,17 +48,18 @@ public class ExternalUtillsInterface
 	
 	protected void SendEmail(string toAddress, string subject, string body)
 	{
-		// EscapeURL turns spaces into "+", which mailto bodies would show literally, so they
-		// become %20.
-		string url = "mailto:" + toAddress + "?subject=" + subject + "&body=" + WWW.EscapeURL(body).Replace("+","%20");
+		// EscapeURL turns spaces into "+", which mailto subjects and bodies would show literally, so
+		// they become %20.
+		string url = "mailto:" + toAddress + "?subject=" + WWW.EscapeURL(subject).Replace("+","%20") + "&body=" + WWW.EscapeURL(body).Replace("+","%20");
 		if (url.Length > MAX_CHARACTERS_IN_URL)
 		{
 			string cutAddition = "[" + ((url.Length - MAX_CHARACTERS_IN_URL).ToString()) + " characters was cutted out. See your logfile for details]";
 			
-			// The note takes the tail's place, so the result is always exactly 1500 characters.
+			// The note takes the tail's place, so the result is at most 1500 characters.
 			// Example: a 1600-character link gets a 61-character note for 100, keeping the first
-			// 1439 characters.
-			url = url.Substring(0, MAX_CHARACTERS_IN_URL - cutAddition.Length);
+			// 1439 characters, or up to two fewer so that no escape such as %20 is split.
+			int cutIndex = url.LastIndexOf('%', MAX_CHARACTERS_IN_URL - cutAddition.Length - 1, 2);
+			url = url.Substring(0, cutIndex >= 0 ? cutIndex : MAX_CHARACTERS_IN_URL - cutAddition.Length);
 			url += cutAddition;   
 		}       
 		Application.OpenURL(url);

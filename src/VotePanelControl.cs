@@ -135,6 +135,7 @@ public class VotePanelControl : MonoBehaviour {
 
             SetPanelState();
         }
+        www.Dispose();
     }
     
     private IEnumerator LoadHeroGraphic(VoteInfoData.CharacterInfo characterInfo, textureTarget target)

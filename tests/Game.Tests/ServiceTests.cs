@@ -65,7 +65,7 @@ public class ServiceTests
         Assert.True(host.Until(() => Shown(Singleton.GuiManager.RateUsPopup), 5f));
         host.Command("press ButtonNO");
         host.Command("press ButtonYES");
-        Assert.StartsWith("mailto:support@studio.example?subject=Help and support!&body=", Assert.Single(UnityStub.Engine.OpenedUrls));
+        Assert.StartsWith("mailto:support@studio.example?subject=Help%20and%20support!&body=", Assert.Single(UnityStub.Engine.OpenedUrls));
         host.Command("press ButtonNO");
         Assert.True(host.Until(() => !Shown(Singleton.GuiManager.RateUsPopup), 1f));
 
