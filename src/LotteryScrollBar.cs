@@ -354,6 +354,15 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 		SetState(LotteryState.IDLE);
 	}
 
+	/// <summary>
+	/// From the spin's start until the won item is claimed and the reel is back to idle.
+	/// </summary>
+	private bool IsDrawRunning()
+	{
+		int state = _stateMachine.GetCurrentState();
+		return state >= (int)LotteryState.START_LOTTERY && state <= (int)LotteryState.STOP_LOTTERY;
+	}
+
 	private void ResetLottery()
 	{
 		for (int i = 0; i < _lotteryControls.Length; ++i)
@@ -483,9 +492,14 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 
 	/// <summary>
 	/// Funds are checked at drag start. Refusal cancels the spin before any movement counts.
+	/// A drag while a draw runs (spin, snap, win shown) is ignored, so it neither ends nor pays again.
 	/// </summary>
 	public void OnBeginDrag(PointerEventData data)
 	{
+		if (IsDrawRunning())
+		{
+			return;
+		}
 		if (Singleton.ShopManager.CanIStartLottery() == false)
 		{
 			SetState(LotteryState.SCORLL_ERROR_NOT_ENOUGH_MONEY);			
@@ -507,6 +521,10 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 	/// </summary>
 	public void OnEndDrag(PointerEventData data)
 	{
+		if (IsDrawRunning())
+		{
+			return;
+		}
 		if (_bCancelLottery)
 		{
 			SetState(LotteryState.IDLE);

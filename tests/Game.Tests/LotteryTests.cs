@@ -28,13 +28,14 @@ public class LotteryTests
     }
 
     // A paid spin: the price is taken, the drawn item is held to claim, the reel stops on it and
-    // the popup claims it into the collection (or pays the tier's mats if it was owned).
+    // the popup claims it into the collection (or pays the tier's mats if it was owned). A fling
+    // while the reel spins is ignored: no second draw, no second price.
     [Fact]
     public void AFlingSpinsTheReelAndTheDrawnItemJoinsTheCollection()
     {
         GameHost host = GameRun.Menu();
         int price = Singleton.DataManager.ConfigManager.Viewer.GetLotterySoftPrice();
-        Singleton.DataManager.ProfileManager.Writer.ChangeMoney(price + 50, 0);
+        Singleton.DataManager.ProfileManager.Writer.ChangeMoney(2 * price + 50, 0);
         Singleton.DataManager.ProfileManager.Writer.SetFreeSpinTimestamp(Stamp(DateTime.Now));
 
         host.Command("press LotteryButton");
@@ -42,9 +43,11 @@ public class LotteryTests
         Assert.Equal(price.ToString(), GameObject.Find("CostValueText").GetComponent<Text>().text);
         host.Command("drag LotteryScrollBar -600");
         Assert.True(host.Until(() => !string.IsNullOrEmpty(Profile.GetItemToClaim()), 1f));
-        Assert.Equal(50, Profile.GetSoftCurrencyCount());
+        Assert.Equal(price + 50, Profile.GetSoftCurrencyCount());
         ShopManager.CollectibleItemDescription drawn = Singleton.ShopManager.GetLotteryWinItem();
         bool owned = Profile.IsItemAlreadyInPlayersCollection(drawn.itemId, drawn.itemCategory);
+        host.Command("drag LotteryScrollBar -600");
+        Assert.Equal(price + 50, Profile.GetSoftCurrencyCount());
 
         CollectionViewPopup popup = Singleton.GuiManager.CollectionViewPopup.GetComponent<CollectionViewPopup>();
         Assert.True(host.Until(() => popup.gameObject.activeSelf, 15f));
