@@ -677,9 +677,9 @@ public partial class ShopManager : BaseSingletonObject
             return new CollectibleItemDescription(itemsWithChosenTierFromCategory[idx]);
         }
 
-        // If the chosen category has no item of the chosen tier, an empty description is returned
-        // with a null itemId. Callers store and log it as it is.
-        return new CollectibleItemDescription();
+        // If the chosen category has no item of the chosen tier, category and tier are drawn anew,
+        // so a paid or free spin always wins an item.
+        return GetRandomlyChosenItem();
     }
 
     private string GetRandomlyChosenCategoryName()

@@ -145,5 +145,10 @@ public class LotteryTests
         {
             Assert.InRange(drawn.Count(item => item.itemTier == tier.tier) / (double)draws, tier.tierSelectChance / (double)tierWeights - 0.02, tier.tierSelectChance / (double)tierWeights + 0.02);
         }
+
+        // Arenas with no legendary one: a legendary arena drawn is drawn anew, so every draw still
+        // gives an item to claim.
+        config.collectibleData.collections.collectionCategoryList.Find(category => category.name == "maps").categoryItemsList.RemoveAll(item => item.collectibleTier == 2);
+        Assert.All(Enumerable.Range(0, draws).Select(i => Singleton.ShopManager.GetRandomlyChosenItem()), item => Assert.NotNull(item.itemId));
     }
 }
