@@ -44,9 +44,8 @@ public class AdsManager : BaseSingletonObject
     /// <param name="NoAdHandler">Handler, what happend if ad is not ready</param>
     private void ShowAd(string placement, Action<ShowResult> ShowResultHandler = null, Action NoAdHandler = null)
     {
-        // Readiness is always checked on the rewardedVideo placement, even when showing the
-        // interstitial "video" placement.
-        if (HasRewardedVideo)
+        // Readiness is checked on the placement about to be shown.
+        if (Advertisement.IsReady(placement))
         {
             // With no handler given, the result goes to the logging fallback so the show call
             // always has a callback.

@@ -19,8 +19,10 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        // Test setters: whether an ad is ready, and how the next ads end.
+        // Test setters: whether an ad is ready (and placements that are not ready even so), and how
+        // the next ads end.
         public static bool StubReady = true;
+        public static readonly List<string> StubNotReady = new List<string>();
         public static ShowResult StubResult = ShowResult.Finished;
 
         // Placements shown so far, in order.
@@ -28,13 +30,13 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady(string placementId)
         {
-            return StubReady;
+            return StubReady && !StubNotReady.Contains(placementId);
         }
 
         // The ad plays over the game; its result arrives on the next frame.
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            if (!StubReady)
+            if (!IsReady(placementId))
             {
                 Debug.Log("[Advertisement] Show " + placementId + ": not ready");
                 Report(showOptions, ShowResult.Failed);
@@ -58,6 +60,7 @@ namespace UnityEngine.Advertisements
         public static void ResetStub()
         {
             StubReady = true;
+            StubNotReady.Clear();
             StubResult = ShowResult.Finished;
             StubShown.Clear();
         }

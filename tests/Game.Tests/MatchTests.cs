@@ -159,9 +159,12 @@ public class MatchTests
         GameHost host = QuickMatch();
         WinWithOnePoint(host, Likes());
 
-        // Replay: the interstitial is due (no ad seen yet), then the match starts over.
+        // Replay: the interstitial is due (no ad seen yet) and shown as it is ready, though no
+        // rewarded video is; then the match starts over.
+        UnityEngine.Advertisements.Advertisement.StubNotReady.Add("rewardedVideo");
         host.Command("press ButtonReplayLevel");
         Assert.Equal(new[] { "video" }, UnityEngine.Advertisements.Advertisement.StubShown);
+        UnityEngine.Advertisements.Advertisement.StubNotReady.Clear();
         host.NextRound("EnemyAI1_red");
         Assert.Equal(0, Objective.Player1Score);
         Assert.False(Summary.gameObject.activeSelf);
