@@ -29,6 +29,7 @@ public class PurchaseSelector : MonoBehaviour
         List<ConfigDataManager.IapDescription> retreivedPurchasesList = Singleton.DataManager.ConfigManager.Viewer.GetShopList();
 
         ItemsCollection = new List<string>();
+        _listObjectsRef.Clear();
 
         for (int i = 0; i < retreivedPurchasesList.Count; i++)
         {
