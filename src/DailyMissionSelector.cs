@@ -34,7 +34,7 @@ public class DailyMissionSelector : MonoBehaviour
 
         // The first call instantiates one card per mission. Later calls reuse the cached cards and
         // only create more when the list has grown.
-        if (ItemsCollection == null || ItemsCollection.Count == 0)
+        if (ItemsCollection == null || _listObjectsRef.Count == 0)
         {
             ItemsCollection = new List<string>();
 

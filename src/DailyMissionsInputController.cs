@@ -56,6 +56,7 @@ public class DailyMissionsInputController : BaseInputController
         base.OnDestroy();
         MissionsScrollView.OnItemSelectedByUser -= OnItemSelectedByUser;
         MissionsScrollView.OnScrollStartDrag -= OnScrollStartDrag;
+        MissionsScrollView.OnSelectedItemClicked -= OnSelectedItemClicked;
     }
 
     /// <summary>

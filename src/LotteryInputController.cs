@@ -140,8 +140,8 @@ public class LotteryInputController : BaseInputController
         {
             // Once a free spin becomes possible while no spin runs, IDLE is re-applied so the
             // free-cost panel replaces the paid one. This repeats every frame while the spin is
-            // free.
-            if (_scrollEvent == LotteryScrollBar.LotteryState.IDLE || _scrollEvent == LotteryScrollBar.LotteryState.SCORLL_ERROR_NOT_ENOUGH_MONEY || _scrollEvent == LotteryScrollBar.LotteryState.SCORLL_ERROR_TO_SLOW)
+            // free, except over a too-slow swipe made with the free panel up, whose error stays.
+            if (_scrollEvent == LotteryScrollBar.LotteryState.IDLE || _scrollEvent == LotteryScrollBar.LotteryState.SCORLL_ERROR_NOT_ENOUGH_MONEY || (_scrollEvent == LotteryScrollBar.LotteryState.SCORLL_ERROR_TO_SLOW && !SpinInfoControl.GetChildByName("CostForFreeSpinContainer").activeSelf))
             {
                 OnLotteryScrollEvent(LotteryScrollBar.LotteryState.IDLE);
             }

@@ -40,6 +40,7 @@ public class MissionsInputController : BaseInputController
 		
 		MissionsScrollView.OnItemSelectedByUser -= OnItemSelectedByUser;
 		MissionsScrollView.OnScrollStartDrag -= OnScrollStartDrag;
+		MissionsScrollView.OnSelectedItemClicked -= OnSelectedItemClicked;
 	}
 	
 	private void OnSceneLoad(ScenesManager.ESceneType scene, ScenesManager.LevelStatePhase phase)

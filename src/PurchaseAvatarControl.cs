@@ -43,9 +43,10 @@ public class PurchaseAvatarControl : ItemAvatarControl
 
         }
         PurchaseValue.text = iapDesc.likeValue;
-        // The fitter is enabled and then disabled straight away, to get a one-shot resize to the
-        // new text without leaving it active.
+        // The fitter is enabled, the layout rebuilt at once and the fitter disabled again, to get
+        // a one-shot resize to the new text without leaving it active.
         PurchaseValue.GetComponent<ContentSizeFitter>().enabled = true;
+        LayoutRebuilder.ForceRebuildLayoutImmediate(PurchaseValue.rectTransform);
         PurchaseValue.GetComponent<ContentSizeFitter>().enabled = false;
         PurchaseValue.transform.parent.GetComponent<HorizontalLayoutGroup>().enabled = true;
 

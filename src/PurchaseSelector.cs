@@ -51,8 +51,9 @@ public class PurchaseSelector : MonoBehaviour
             newItem.transform.localScale = Vector3.one;
         }
 
-        // Each call adds another subscription, and this runs after the cards exist so the refresh
-        // has targets.
+        // Removed before it is added, so a repeated call keeps one subscription, which OnDestroy
+        // removes; this runs after the cards exist so the refresh has targets.
+        Singleton.InAppManager.InAppInitedEvent -= RefreshPricesAfterInit;
         Singleton.InAppManager.InAppInitedEvent += RefreshPricesAfterInit;
 
         return startingItemIndex;

@@ -35,6 +35,7 @@ public class ShopInputController : BaseInputController
         base.OnDestroy();
         PurchaseScrollView.OnItemSelectedByUser -= OnItemSelectedByUser;
         PurchaseScrollView.OnScrollStartDrag -= OnScrollStartDrag;
+        PurchaseScrollView.OnSelectedItemClicked -= OnSelectedItemClicked;
 
         Singleton.InAppManager.PurchaseFinishedEvent -= OnPurchaseCompleted;
     }
