@@ -29,6 +29,7 @@ public class PurchaseSelector : MonoBehaviour
         List<ConfigDataManager.IapDescription> retreivedPurchasesList = Singleton.DataManager.ConfigManager.Viewer.GetShopList();
 
         ItemsCollection = new List<string>();
+        _listObjectsRef.Clear();
 
         for (int i = 0; i < retreivedPurchasesList.Count; i++)
         {
@@ -50,8 +51,9 @@ public class PurchaseSelector : MonoBehaviour
             newItem.transform.localScale = Vector3.one;
         }
 
-        // Each call adds another subscription, and this runs after the cards exist so the refresh
-        // has targets.
+        // Removed before it is added, so a repeated call keeps one subscription, which OnDestroy
+        // removes; this runs after the cards exist so the refresh has targets.
+        Singleton.InAppManager.InAppInitedEvent -= RefreshPricesAfterInit;
         Singleton.InAppManager.InAppInitedEvent += RefreshPricesAfterInit;
 
         return startingItemIndex;
