@@ -26,9 +26,9 @@ public class BackgroundBlinker : MonoBehaviour
 	{
 		_blinkingTime += Singleton.TimeMachine.deltaTimeGame;
 
-		// Time wraps every 1 s and is then divided by BlinkSpeed. With a speed above 1 the curve
-		// is read only up to 1/BlinkSpeed.
-		_defaultColor.a = Mathf.Lerp(0f, 1f, BlinkCurve.Evaluate((_blinkingTime % 1f) /  BlinkSpeed ));
+		// Time is scaled by BlinkSpeed and then wraps, so the whole curve plays BlinkSpeed times a
+		// second.
+		_defaultColor.a = Mathf.Lerp(0f, 1f, BlinkCurve.Evaluate((_blinkingTime * BlinkSpeed) % 1f));
 		_imageComponentRef.color = _defaultColor;
 	}
 

@@ -118,12 +118,8 @@ public class BaseCamera : MonoBehaviour
 
 	private void Start()
 	{
-		if (Camera.main != null)
-		{
-			_myCamera = GetComponent<Camera>();
-		}
-		// _myCamera is assigned only when Camera.main exists; without a main camera this line
-		// throws.
+		// The camera on this object, whether or not it is tagged as the main camera.
+		_myCamera = GetComponent<Camera>();
 		_fStartOrtographicSize = _myCamera.orthographicSize;
 	}
 
@@ -426,8 +422,9 @@ public class BaseCamera : MonoBehaviour
 					// z.
 					MoveToInternal(new Vector3(_TargetRigidBody.transform.position.x + _fOffsetMin, _TargetRigidBody.transform.position.y, _myCamera.transform.position.y), ECameraCurve.CURVE_ACCELERATE_SLOWDOWN, _fMoveToTime);
 					// Zoom checks the follow state; MoveToInternal has just set it to
-					// CAMERA_MOVE_TO, so this zoom is accepted.
-					Zoom(_fMinOrtho / _fCurrentCameraOrtho, ECameraCurve.CURVE_ACCELERATE_SLOWDOWN, _fMoveToTime);
+					// CAMERA_MOVE_TO, so this zoom is accepted. Zoom multiplies the present size, so the
+					// ratio is taken from it and the zoom ends at min ortho.
+					Zoom(_fMinOrtho / _myCamera.orthographicSize, ECameraCurve.CURVE_ACCELERATE_SLOWDOWN, _fMoveToTime);
 				}
 			}
 			else

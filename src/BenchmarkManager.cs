@@ -115,10 +115,10 @@ public class BenchmarkManager : BaseSingletonObject
 
     private string GetCharacterId()
     {
-        string id = herosList[herosIndex].collectibleId;
+        // The draw wraps to the start of the list, so with an odd count the final character is
+        // paired with the first.
+        string id = herosList[herosIndex % herosList.Count].collectibleId;
         herosIndex++;
-        // The index is never checked against the count, so another draw after the end would go out
-        // of range.
         if (herosIndex == herosList.Count)
         {
             lastFight = true;

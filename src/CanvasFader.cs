@@ -95,8 +95,8 @@ public class CanvasFader : MonoBehaviour
                     _visibilityState = VisibilityState.SHOW;
                     OnShowComplete();
                 }
-                // A fadeTime of 0 makes this 0/0 (NaN) for the alpha.
-                float showAlphaMod = _fFadeCounter / _fFadeTime;
+                // A fadeTime of 0 shows at once, at the base alpha.
+                float showAlphaMod = _fFadeTime > 0f ? _fFadeCounter / _fFadeTime : 1f;
                 SetRelativeAlpha(showAlphaMod);
                 break;
             case VisibilityState.HIDE_IN_PROGRESS:
@@ -109,7 +109,7 @@ public class CanvasFader : MonoBehaviour
                     _visibilityState = VisibilityState.HIDE;
                     OnHideComplete();
                 }
-                float hideAlphaMod = _fFadeCounter / _fFadeTime;
+                float hideAlphaMod = _fFadeTime > 0f ? _fFadeCounter / _fFadeTime : 1f;
                 SetRelativeAlpha(hideAlphaMod);
 
                 // Deactivated after OnHideComplete fires, so listeners still run on an active

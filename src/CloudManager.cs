@@ -28,11 +28,11 @@ public class CloudManager : MonoBehaviour
 
 	void OnSceneLoad(ScenesManager.ESceneType sceneType, ScenesManager.LevelStatePhase phase)
 	{
-		// Clouds are created only in the END phase of a scene load. Every such load adds another
-		// cloudCount clouds to the list, while StartClouds only initialises the first cloudCount.
+		// Clouds are created only in the END phase of a scene load, up to cloudCount; a later load
+		// makes no more and StartClouds initialises them all again.
 		if (phase == ScenesManager.LevelStatePhase.END)
 		{
-			for (int i = 0; i < cloudCount; i++)
+			for (int i = clouds.Count; i < cloudCount; i++)
 			{
 				GameObject cloud = Instantiate(cloudPrefab, this.gameObject.transform);
 				clouds.Add(cloud);

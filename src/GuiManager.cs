@@ -162,11 +162,14 @@ public class GuiManager : BaseSingletonObject
 
     public void CalculateDPI()
     {
-        // Screen.dpi is only a fallback; the Android metrics below overwrite it unless a Java call
-        // throws first.
+        // Screen.dpi is only a fallback; the Android metrics below overwrite it on Android.
         deviceDPI = Screen.dpi;
 
-        // These JNI calls assume an Android player; on other platforms they are expected to throw.
+        // These JNI calls assume an Android player; on other platforms they throw, so they are not made.
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return;
+        }
         AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 

@@ -157,8 +157,8 @@ public class HorizontalScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
             // Each item's snap position is sampled by moving the scroll rect to i/(n-1) and
             // reading back the content position; with 5 items these are 0, 0.25, 0.5, 0.75, 1.
             for (int i = 0; i < _iItemsCount; i++ ) {
-                // With one item this divides 0 by 0, giving NaN as the normalized position.
-                _scrollRect.horizontalNormalizedPosition = (float)i / (float)( _iItemsCount - 1 );
+                // A single item sits at the start, 0.
+                _scrollRect.horizontalNormalizedPosition = _iItemsCount > 1 ? (float)i / (float)( _iItemsCount - 1 ) : 0f;
                 _itemsList.Add(new ScrollSnapItem(_scrollViewContent.GetChild(i).gameObject, _scrollViewContent.localPosition));
             }
 
@@ -167,7 +167,7 @@ public class HorizontalScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
         }
 
         //设置滚动条到起始项
-        _scrollRect.horizontalNormalizedPosition = (float)_iStartingItem / (float)( _iItemsCount - 1 );
+        _scrollRect.horizontalNormalizedPosition = _iItemsCount > 1 ? (float)_iStartingItem / (float)( _iItemsCount - 1 ) : 0f;
 		//记录容器尺寸
 		_iContainerSize = (int)_scrollViewContent.gameObject.GetComponent<RectTransform>().offsetMax.x;
 	}

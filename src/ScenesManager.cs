@@ -342,7 +342,11 @@ public class ScenesManager : BaseSingletonObject
                     _bBattleMenuSceneIsLoading = false;
                 }
 
-				ChangeSceneLoadPhase( EState.LOAD );
+                // The target scene loads only once the extra scene is there.
+                if (!_bBattleGUISceneIsLoading && !_bBattleMenuSceneIsLoading)
+                {
+                    ChangeSceneLoadPhase( EState.LOAD );
+                }
 				break;
 			case EState.LOAD:
 				_sceneLoadOperation = SceneManager.LoadSceneAsync( GetSceneName(_targetSceneToLoad), LoadSceneMode.Additive );

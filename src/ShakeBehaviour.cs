@@ -30,7 +30,7 @@ public class ShakeBehaviour : MonoBehaviour
     {
 	    _bShake = false;
         _fTimeCounter = 0;
-        startRotation = this.transform.eulerAngles;
+        startRotation = this.transform.localEulerAngles;
 	}
 	
 	// Update is called once per frame

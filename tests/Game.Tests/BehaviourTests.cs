@@ -47,6 +47,9 @@ public class BehaviourTests
         rotate.speed = 90f;
 
         ShakeBehaviour shake = Make<ShakeBehaviour>("Shake");
+        GameObject tilted = new GameObject("Tilted");
+        tilted.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
+        shake.transform.SetParent(tilted.transform, false);
         shake.shakeSpeed = 10f;
         shake.shakePower = 20f;
         bool shaken = false;
@@ -87,9 +90,10 @@ public class BehaviourTests
         cam.transform.position = new Vector3(1f, 0f, -10f);
         Frames(0.25f);
 
-        // Rotation at speed degrees per second; the shake tilts; the pulse grows; the blink moves
-        // toward its end with its alpha from the curve; the like drifts left; the camera's move
-        // pulls the backgrounds the other way, the nearer layer more.
+        // Rotation at speed degrees per second; the shake tilts (back to its own rotation in its
+        // tilted parent once over); the pulse grows; the blink moves toward its end with its alpha
+        // from the curve; the like drifts left; the camera's move pulls the backgrounds the other
+        // way, the nearer layer more.
         Assert.InRange(Angle(rotate.transform), 20f, 25f);
         Assert.NotEqual(0f, shake.transform.localRotation.eulerAngles.z);
         Assert.InRange(pulse.transform.localScale.x, 1.3f, 1.7f);
@@ -173,6 +177,16 @@ public class BehaviourTests
         Assert.All(flakes, f => Assert.InRange(f.GetComponent<Rigidbody2D>().mass, 0.01f, 0.2f));
         Frames(10f);
         Assert.All(flakes, f => Assert.True(f == null));
+
+        // A fade time of zero shows at once at that alpha; a hide of zero leaves it there, hidden.
+        fader.Show(0f);
+        UnityStub.Engine.Frame(DT);
+        Assert.Equal(0.8f, fader.GetComponent<CanvasGroup>().alpha, 3);
+        Assert.Equal(2, shown);
+        fader.Hide(0f);
+        UnityStub.Engine.Frame(DT);
+        Assert.False(fader.gameObject.activeSelf);
+        Assert.Equal(0.8f, fader.GetComponent<CanvasGroup>().alpha, 3);
     }
 
     [Fact]
@@ -234,6 +248,7 @@ public class BehaviourTests
         floating.TimeIntervalInSeconds = 1f;
         BackgroundBlinker blinker = Make<BackgroundBlinker>("Blinker", typeof(RectTransform), typeof(Image));
         blinker.BlinkCurve = rise;
+        blinker.BlinkSpeed = 2f;
         WrappedMovingBehaviour wrapped = Make<WrappedMovingBehaviour>("Wrapped");
         wrapped.moveSpeed = new Vector2(4f, 0f);
         wrapped.wrapRightBounds = 1f;
@@ -305,6 +320,15 @@ public class BehaviourTests
         float top = floating.transform.localPosition.y;
         Assert.True(host.Until(() => floating.transform.localPosition.y < top - 0.02f, 1f));
         Assert.True(host.Until(() => balloon == null, 2f));
+
+        // At twice the speed the blinker plays its whole curve in half a second.
+        float brightest = 0f;
+        for (int i = 0; i < 33; i++)
+        {
+            host.Frame();
+            brightest = Mathf.Max(brightest, blinker.GetComponent<Image>().color.a);
+        }
+        Assert.True(brightest > 0.9f);
     }
 
     private static RectTransform Rect(string name, Transform parent, float x, float width, params System.Type[] others)
@@ -380,6 +404,15 @@ public class BehaviourTests
         Assert.Equal(new[] { 2, 1 }, selected);
         Assert.Equal(1, snap.CurrentItem());
         Assert.Equal(0f, centre(1), 1);
+
+        // Down to one card, as a tab with a single mission, a new calibration centres it.
+        Object.Destroy(cards[1].gameObject);
+        Object.Destroy(cards[2].gameObject);
+        UnityStub.Engine.Frame(DT);
+        snap.CalibratePaddingForCurrentResolution(0);
+        UnityStub.Engine.Frame(DT);
+        Assert.Equal(0f, centre(0), 1);
+        Assert.Equal(snap.FishEyeMagnitude.x, cards[0].localScale.x, 2);
 
         // A decorative spinner: three items in its -110..110 band, a spin of 2 s at 400 a second.
         MiniLottery lottery = Make<MiniLottery>("MiniLottery");

@@ -76,13 +76,15 @@ public class DebugTests
     public void BenchmarkRunsAnAiFightOfTheFirstTwoCharactersInGodModeAndChartsIt()
     {
         GameHost host = GameRun.Fresh();
+        // An odd count of characters.
+        var characters = Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("characters");
+        characters.RemoveRange(3, characters.Count - 3);
         host.Command("press DebugButton");
         host.Command("press ButtonBenchmark");
         Assert.True(host.Until(() => UnityStub.Engine.LoadedScenes.Contains("Map_01_01") && Object.FindObjectsOfType<Character>().Length == 2, 8f));
 
         Assert.True(Singleton.DebugManager.IsGodModeSet());
         Assert.Equal(GameManager.GameMode.AI_VS_AI, Singleton.GameManager.currentGameMode);
-        var characters = Singleton.DataManager.ConfigManager.Viewer.GetItemListFromCategoryByName("characters");
         Character[] fighters = Object.FindObjectsOfType<Character>();
         Assert.Equal(new[] { characters[0].collectibleId, characters[1].collectibleId }.OrderBy(id => id), fighters.Select(f => f.CharacterId).OrderBy(id => id));
         Assert.All(fighters, f => Assert.NotNull(f.GetComponent<AIinputControl>()));
@@ -99,6 +101,10 @@ public class DebugTests
         float zoom = GameObject.Find("MainCamera").GetComponent<Camera>().orthographicSize;
         Assert.Equal(string.Format("camera zoom: {0:F2}", zoom), benchmark.transform.Find("Labels/camera zoomlabel").GetComponent<TextMesh>().text);
         Assert.True(Singleton.BenchmarkManager.IsStarted());
+
+        // After its 30 s the next fight pairs the last character with the first.
+        string[] next = { characters[0].collectibleId, characters[2].collectibleId };
+        Assert.True(host.Until(() => Object.FindObjectsOfType<Character>().Select(f => f.CharacterId).OrderBy(id => id).SequenceEqual(next.OrderBy(id => id)), 32f));
     }
 
     [Fact]
@@ -130,6 +136,38 @@ public class DebugTests
         Assert.Equal(3, run);
         Assert.Equal(native / 2, Screen.width);
         Assert.Equal(2, Singleton.PerformanceManager.GetResolutionDivider());
+    }
+
+    [Fact]
+    public void AFollowedTargetThatStopsTakesTheCameraBackToItsLeastSizeAndACameraNeedsNoMainTag()
+    {
+        GameHost host = GameRun.Fresh();
+        BaseCamera camera = GameObject.Find("MainCamera").GetComponent<BaseCamera>();
+        Camera cam = camera.GetComponent<Camera>();
+
+        // Followed at a speed of 10 the camera zooms out with it (least size 6 + 0.5 a unit of
+        // speed); once the target stops, the camera goes back to its least size.
+        Rigidbody2D target = new GameObject("Target").AddComponent<Rigidbody2D>();
+        target.gravityScale = 0f;
+        target.velocity = new Vector2(10f, 0f);
+        camera.SetTarget(target, 0.5f, 1f, 0.2f);
+        host.Frame();
+        Assert.Equal(camera.GetMinOrthoSize() + 5f, cam.orthographicSize, 3);
+        target.velocity = Vector2.zero;
+        host.Wait(0.1f);
+        Assert.Equal(camera.GetMinOrthoSize(), cam.orthographicSize, 3);
+
+        // A scene with no main camera: a camera of its own still takes its zoom range.
+        host.Command("press ShopButton");
+        Assert.True(host.Until(() => Singleton.ScenesManager.GetSceneType() == ScenesManager.ESceneType.SCENE_SHOP && Camera.main == null, 5f));
+        GameObject own = new GameObject("OwnCamera");
+        own.AddComponent<Camera>().orthographicSize = 10f;
+        BaseCamera ownCamera = own.AddComponent<BaseCamera>();
+        ownCamera.linearCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        host.Frame();
+        ownCamera.ResetCameraState(4f, 8f, new Vector2(-40f, -20f), new Vector2(40f, 20f));
+        host.Frame();
+        Assert.Equal(8f, own.GetComponent<Camera>().orthographicSize, 3);
     }
 
     [Fact]

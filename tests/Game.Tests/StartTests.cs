@@ -35,4 +35,16 @@ public class StartTests
         GameRun.Again();
         Assert.Equal(likes, Singleton.DataManager.ProfileManager.Viewer.GetSoftCurrencyCount());
     }
+
+    // Off Android, where Java can't be reached, the start still ends in the menu with the shared popups.
+    [Fact]
+    public void StartOffAndroidFindsTheSharedPopups()
+    {
+        GameHost host = GameRun.Boot(true);
+        UnityEngine.Application.StubPlatform = UnityEngine.RuntimePlatform.LinuxPlayer;
+        host.UntilMenu();
+
+        host.Command("press SettingButton");
+        Assert.True(GameRun.Shown(Singleton.GuiManager.SettingsPopup));
+    }
 }

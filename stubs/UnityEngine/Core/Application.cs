@@ -1,4 +1,5 @@
-// Stand-in for Unity's Application and SystemInfo (UnityEngine): data folders from GAME_DATA_PATH, platform Android.
+// Stand-in for Unity's Application and SystemInfo (UnityEngine): data folders from GAME_DATA_PATH, platform Android
+// unless a test sets another.
 using System;
 using System.IO;
 
@@ -6,6 +7,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
+        LinuxPlayer = 13,
         Android = 11
     }
 
@@ -31,10 +33,14 @@ namespace UnityEngine
         // The device's language; a test may set another before the game starts.
         public static SystemLanguage StubSystemLanguage = SystemLanguage.English;
 
+        // The platform the game runs on; a test may set another before the game starts.
+        public static RuntimePlatform StubPlatform = RuntimePlatform.Android;
+
         internal static void Reset()
         {
             _dataPath = null;
             StubSystemLanguage = SystemLanguage.English;
+            StubPlatform = RuntimePlatform.Android;
             Directory.CreateDirectory(temporaryCachePath);
         }
 
@@ -64,7 +70,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform
         {
-            get { return RuntimePlatform.Android; }
+            get { return StubPlatform; }
         }
 
         public static SystemLanguage systemLanguage

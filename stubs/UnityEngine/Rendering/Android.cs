@@ -1,4 +1,5 @@
-// Stand-in for Unity's AndroidJavaObject, AndroidJavaClass and AndroidJavaRunnable (UnityEngine): no Java side; calls answer defaults.
+// Stand-in for Unity's AndroidJavaObject, AndroidJavaClass and AndroidJavaRunnable (UnityEngine): no Java side; calls answer
+// defaults. Off Android (a test's platform) making one throws, as there is no Java VM to reach.
 using System;
 
 namespace UnityEngine
@@ -9,6 +10,10 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args)
         {
+            if (Application.platform != RuntimePlatform.Android)
+            {
+                throw new Exception("AndroidJavaObject " + className + ": Java is only reachable on Android");
+            }
         }
 
         public void Call(string methodName, params object[] args)
