@@ -56,8 +56,8 @@ public class BasePopup : BaseInputController, IPointerClickHandler {
     {
         if (GetComponent<CanvasFader>() != null)
         {
-            // Subscribes on every call; calling HidePopup twice before the fade ends adds the
-            // handler twice, and only one copy is removed per completion.
+            // Removed first, so calling HidePopup twice before the fade ends leaves one handler.
+            GetComponent<CanvasFader>().OnHideComplete -= OnHideComplete;
             GetComponent<CanvasFader>().OnHideComplete += OnHideComplete;
             GetComponent<CanvasFader>().Hide(fadeTime);
         }

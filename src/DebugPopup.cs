@@ -133,13 +133,19 @@ public class DebugPopup : BasePopup {
                 }
                 break;
             case "ButtonPixelateMinus":
-                // Unlike ButtonPixelate, these assume the camera has PixelateEffect.
-                Singleton.CameraManager.GameCamera.GetComponent<PixelateEffect>().DecressPixelsSize();
-                RefreshButtonsState();
+                // Like ButtonPixelate, only when the camera has PixelateEffect.
+                if (Singleton.CameraManager.GameCamera.GetComponent<PixelateEffect>() != null)
+                {
+                    Singleton.CameraManager.GameCamera.GetComponent<PixelateEffect>().DecressPixelsSize();
+                    RefreshButtonsState();
+                }
                 break;
             case "ButtonPixelatePlus":
-                Singleton.CameraManager.GameCamera.GetComponent<PixelateEffect>().IncressPixelsSize();
-                RefreshButtonsState();
+                if (Singleton.CameraManager.GameCamera.GetComponent<PixelateEffect>() != null)
+                {
+                    Singleton.CameraManager.GameCamera.GetComponent<PixelateEffect>().IncressPixelsSize();
+                    RefreshButtonsState();
+                }
                 break;
             case "ButtonClaimAll":
                 if( Singleton.IsValid)

@@ -88,7 +88,8 @@ public class PerformanceManager : BaseSingletonObject
                 ++iValuesCount;
             }
 
-            _fCurrentFPS = iValuesCount / fDurationSum;
+            // Every frame too long to count: the frame rate is taken as 0.
+            _fCurrentFPS = iValuesCount > 0 ? iValuesCount / fDurationSum : 0f;
             onCurrentFPS(_fCurrentFPS);
             
             ChceckForAutoSwitchResolution();

@@ -582,6 +582,10 @@ public class Singleton : MonoBehaviour {
         _tutorialManagerS = null;
         _statsManagerS = null;
         _statsManager = null;
+        _gameManagerS = null;
+        _gameManager = null;
+        _notificationManagerS = null;
+        _notificationManager = null;
 	}
 	
 	void OnDisable()

@@ -63,11 +63,14 @@ public class StylusAndroidHover : IStylusDevice
 			return stylusState;
 		}
 
-		var javaMotionEventObj = _plugin.Call<AndroidJavaObject>("GetMotionEvent");
-		var action = GetStylusActionFromJava(javaMotionEventObj);
-		var pos = GetStylusPosFromJava(javaMotionEventObj);
+		// The event's wrapper is disposed at once, so no Java reference is left to pile up.
+		using (var javaMotionEventObj = _plugin.Call<AndroidJavaObject>("GetMotionEvent"))
+		{
+			var action = GetStylusActionFromJava(javaMotionEventObj);
+			var pos = GetStylusPosFromJava(javaMotionEventObj);
 
-		stylusState = new StylusState(action, pos);
+			stylusState = new StylusState(action, pos);
+		}
 
 		return stylusState;
 	}
