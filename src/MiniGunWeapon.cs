@@ -72,7 +72,8 @@ public class MiniGunWeapon : BaseRangedWeapon
         GameObject projectile = Instantiate(ProjectilePrefab);
         projectile.transform.position = ProjectileSpawnPosition.position;
         // Adds a random spread; the integer overload gives -10 to 9 degrees.
-        projectile.transform.rotation = projectile.transform.rotation * Quaternion.Euler(0, 0, Random.Range(-10, 10));
+        float spread = Random.Range(-10, 10);
+        projectile.transform.rotation = projectile.transform.rotation * Quaternion.Euler(0, 0, spread);
         projectile.layer = gameObject.layer;
 
         if (weaponOrientation == Character.PlayerOrientation.LEFT)
@@ -88,10 +89,9 @@ public class MiniGunWeapon : BaseRangedWeapon
 
         if (rgbody != null)
         {
-            rgbody.velocity = GetShootDirection() * ProjectileVelocity;
-            // The rigidbody rotation overrides the random spread set above, and the velocity
-            // follows GetShootDirection, so the spread does not change the bullet's path.
-            rgbody.rotation = transform.rotation.eulerAngles.z;
+            // The spread turns both the flight and the bullet, so each bullet flies where it points.
+            rgbody.velocity = Quaternion.Euler(0, 0, spread) * GetShootDirection() * ProjectileVelocity;
+            rgbody.rotation = transform.rotation.eulerAngles.z + spread;
         }
         else
         {

@@ -76,7 +76,8 @@ public class UziWeapon : BaseRangedWeapon
         projectile.transform.position = ProjectileSpawnPosition.position;
         // Spread is a whole-degree roll from -10 to 9, because the int overload of Random.Range
         // excludes the maximum.
-        projectile.transform.rotation *= Quaternion.Euler(0,0,Random.Range(-10, 10));
+        float spread = Random.Range(-10, 10);
+        projectile.transform.rotation *= Quaternion.Euler(0,0,spread);
                 // Sharing the shooter's layer lets layer-based collision rules treat the
                 // projectile like its owner.
                 projectile.layer = gameObject.layer;
@@ -92,8 +93,8 @@ public class UziWeapon : BaseRangedWeapon
         {
             // Velocity and rotation are only applied when the prefab has a Rigidbody2D; otherwise
             // the projectile spawns motionless and an error is logged.
-            projRb.velocity = GetShootDirection() * ProjectileVelocity;
-            projRb.rotation = this.transform.rotation.eulerAngles.z;
+            projRb.velocity = Quaternion.Euler(0,0,spread) * GetShootDirection() * ProjectileVelocity;
+            projRb.rotation = this.transform.rotation.eulerAngles.z + spread;
         }
         else
         {

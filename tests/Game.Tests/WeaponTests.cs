@@ -69,12 +69,22 @@ public class WeaponTests
         Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
         Give(enemy, ItemManager.Weapon.MINIGUN);
 
-        // The minigun spins up, then fires: its bullet hits the player, who lives on.
-        Assert.True(host.Until(() => GameObject.Find("MINIGUN_BULLET(Clone)") != null, 4f));
-        GameObject bullet = GameObject.Find("MINIGUN_BULLET(Clone)");
-        host.Command("contact MINIGUN_BULLET(Clone) Player1");
-        Assert.True(bullet == null);
-        Assert.False(player.IsPlayerDefeated());
+        // The minigun spins up, then fires: each bullet leaves turned by its own spread off the gun's aim and
+        // flies the way it points; its bullets hit the player, who lives on.
+        BaseRangedWeapon minigun = enemy.AttachedWeapon.GetComponent<BaseRangedWeapon>();
+        float spread = 0f;
+        for (int shot = 0; shot < 3; shot++)
+        {
+            Assert.True(host.Until(() => GameObject.Find("MINIGUN_BULLET(Clone)") != null, 4f));
+            GameObject bullet = GameObject.Find("MINIGUN_BULLET(Clone)");
+            Vector2 flight = bullet.GetComponent<Rigidbody2D>().velocity;
+            spread = Mathf.Max(spread, Vector2.Angle(flight, minigun.GetShootDirection()));
+            Assert.True(Mathf.Abs(Vector2.Dot(flight.normalized, bullet.transform.right)) > 0.9999f);
+            host.Command("contact MINIGUN_BULLET(Clone) Player1");
+            Assert.True(bullet == null);
+            Assert.False(player.IsPlayerDefeated());
+        }
+        Assert.True(spread >= 1f);
 
         // The laser charges, then its ray (a trigger growing on the gun) burns through the enemy.
         Assert.True(host.Until(() => GameObject.Find("LASER_RAY(Clone)") != null, 4f));
