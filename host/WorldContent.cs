@@ -265,6 +265,21 @@ public static class WorldContent
                 jib.PathList.Add(new WaypointPathGenerator.PathDefinition { moveType = WaypointPathGenerator.MoveType.LINE, pathDirection = WaypointPathGenerator.PathDirection.RIGHT, length = 8f });
                 jib.PointList = new List<GameObject>();
                 jib.GeneratePath();
+                // A hook rides a loop of four quarter arcs round one centre, EndToStart the last; its path was
+                // built where the editor stood it, then the crane was placed on the map.
+                WaypointPathGenerator loop = Point("HookLoop", hazards, 0f, 0f).AddComponent<WaypointPathGenerator>();
+                loop.walker = Point("Hook", hazards, 0f, 0f);
+                loop.walker.AddComponent<SpriteRenderer>();
+                loop.walker.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
+                loop.pathType = WaypointPathGenerator.PathType.LOOP;
+                loop.PointList = new List<GameObject>();
+                foreach (WaypointPathGenerator.PathDirection way in new[] { WaypointPathGenerator.PathDirection.UP, WaypointPathGenerator.PathDirection.RIGHT, WaypointPathGenerator.PathDirection.DOWN })
+                {
+                    loop.PathList.Add(new WaypointPathGenerator.PathDefinition { moveType = WaypointPathGenerator.MoveType.SMALL_CIRCLE_INSIDE, pathDirection = way });
+                }
+                loop.EndToStart = new WaypointPathGenerator.PathDefinition { moveType = WaypointPathGenerator.MoveType.SMALL_CIRCLE_INSIDE, pathDirection = WaypointPathGenerator.PathDirection.LEFT };
+                loop.GeneratePath();
+                loop.transform.position = new Vector3(-10f, -6f, 0f);
                 // Another crane's chain hangs free, built as the editor saved it.
                 Chain2DGenerator chain = Point("CraneChain", hazards, 14f, 12f).AddComponent<Chain2DGenerator>();
                 chain.SizeA = chain.SizeB = new Vector2(0.3f, 0.6f);

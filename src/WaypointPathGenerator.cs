@@ -224,8 +224,10 @@ public class WaypointPathGenerator : Obstacle {
 
 	/// <summary>
 	/// Loads the radius and centre of the arc being entered. CircleList[k] belongs to the fragment
-	/// that starts at point k, so on the way back it is read at iterator_next. A LINE leaves r at
-	/// 0, and FixedUpdate never divides by it.
+	/// that starts at point k, so on the way back it is read at iterator_next; in LOOP the last
+	/// entry is EndToStart's. The centre is kept in local space and turned to world space here, so
+	/// the arc follows the obstacle wherever it stands. A LINE leaves r at 0, and FixedUpdate never
+	/// divides by it.
 	/// </summary>
 	private void Init() {
 		if (this.currentMoveType == MoveType.SMALL_CIRCLE_INSIDE ||
@@ -239,11 +241,11 @@ public class WaypointPathGenerator : Obstacle {
 
 			if (direction == 1) {
 				this.r = CircleList[iterator_current].radius;
-				this.circleCenter = CircleList[iterator_current].circleCenter;
+				this.circleCenter = transform.TransformPoint(CircleList[iterator_current].circleCenter);
 			}
 			else if (direction == -1) {
 				this.r = CircleList[iterator_next].radius;
-				this.circleCenter = CircleList[iterator_next].circleCenter;               
+				this.circleCenter = transform.TransformPoint(CircleList[iterator_next].circleCenter);               
 			}
         }
 	}
@@ -331,12 +333,13 @@ public class WaypointPathGenerator : Obstacle {
 	}
 	
 	/// <summary>
-	/// Editor-side builder. It appends to PointList without clearing it, so a second call leaves
-	/// the earlier points in the list. It adds a child START, then for each fragment an end
-	/// waypoint and a sprite. The walk continues from each end point.
+	/// Editor-side builder. It starts PointList and CircleList anew, so a second call replaces the
+	/// earlier path. It adds a child START, then for each fragment an end waypoint and a sprite.
+	/// The walk continues from each end point.
 	/// </summary>
 	public void GeneratePath() {
 		GameObject start = new GameObject ("START");
+		this.PointList = new List<GameObject>();
 		this.CircleList = new List<CirclesDefinitions>();
 		start.transform.parent = this.gameObject.transform;
 		start.transform.localPosition = new Vector3 (0, 0, 0);
@@ -522,14 +525,20 @@ public class WaypointPathGenerator : Obstacle {
 			this.maxAngle = maxAngleQuater;
 
 			// Stored for every fragment, lines included, so CircleList indices match PointList
-			// start indices. World positions are used because FixedUpdate moves the walker in
-			// world space.
-			float radius = GetCircleRadius(start.transform.position, end.transform.position);
-			Vector2 center = GetCircleCenter(start.transform.position, end.transform.position, radius, PathList[i].mirror);
+			// start indices. Local positions are used, and Init turns the centre to world space,
+			// where FixedUpdate moves the walker.
+			float radius = GetCircleRadius(start.transform.localPosition, end.transform.localPosition);
+			Vector2 center = GetCircleCenter(start.transform.localPosition, end.transform.localPosition, radius, PathList[i].mirror);
 			this.CircleList.Add(new CirclesDefinitions(radius, center));
 
 			start = end;
 		}
 			
+		// LOOP walks EndToStart from the last point back to START, so its arc is stored at the last
+		// point's index.
+		if (this.pathType == PathType.LOOP) {
+			float radius = GetCircleRadius(start.transform.localPosition, PointList[0].transform.localPosition);
+			this.CircleList.Add(new CirclesDefinitions(radius, GetCircleCenter(start.transform.localPosition, PointList[0].transform.localPosition, radius, EndToStart.mirror)));
+		}
 	}
 }

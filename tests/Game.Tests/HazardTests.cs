@@ -56,7 +56,7 @@ public class HazardTests
         Character player = WeaponTests.Fighter("Player1"), enemy = WeaponTests.Fighter("EnemyAI1_red");
 
         // The crane carries its crate along the jib to the path's end and back, turned round (PING_PONG).
-        WaypointPathGenerator jib = Object.FindObjectOfType<WaypointPathGenerator>();
+        WaypointPathGenerator jib = GameObject.Find("CraneJib").GetComponent<WaypointPathGenerator>();
         Transform carried = jib.walker.transform;
         float end = jib.PointList[1].transform.position.x;
         Assert.Equal(jib.transform.position.x + 8f, end);
@@ -65,6 +65,19 @@ public class HazardTests
         Assert.True(host.Until(() => carried.position.x < end - 1f, 1f));
         Assert.True(carried.position.x > end - 1.5f);
         Assert.NotEqual(flipped, carried.GetComponent<SpriteRenderer>().flipX);
+
+        // A hook rides its loop of arcs round their one centre, 3.2 right of where the crane was placed, and on
+        // from the last point back to the first.
+        Transform hook = GameObject.Find("Hook").transform, loop = GameObject.Find("HookLoop").transform;
+        Vector3 centre = loop.position + new Vector3(3.2f, 0f, 0f);
+        bool atLast = false;
+        for (float waited = 0f; !atLast || hook.position != loop.position; waited += GameHost.FRAME_TIME)
+        {
+            Assert.True(waited < 5f);
+            host.Frame();
+            Assert.InRange(Vector3.Distance(hook.position, centre), 3.15f, 3.25f);
+            atLast |= hook.position == loop.position + new Vector3(3.2f, -3.2f, 0f);
+        }
 
         // The chain built from its anchor: each link hinged on the one above (the first on the anchor).
         Chain2DGenerator chain = Object.FindObjectOfType<Chain2DGenerator>();
