@@ -111,12 +111,13 @@ public class ParticleManager : BaseSingletonObject
 	//returns ParticleControl Instance
 	public ParticleControl SpawnParticleControl(ParticleType particleType, Vector3 worldPos, float playbackSpeed = 1.0f, bool destroyAfterPlaying = false)
 	{
-		// Needs a loaded container; with none, or an unknown type, the call fails at the first
-		// member access after the log.
-		ParticleControl pControl = particleContainer.GetParticleInstance(particleType);
+		// With no loaded container, or an unknown type, nothing is spawned: the error is logged and
+		// null returned.
+		ParticleControl pControl = particleContainer != null ? particleContainer.GetParticleInstance(particleType) : null;
 		if(pControl == null)
 		{
 			DebugUtils.LogError("There is no such particle");
+			return null;
 		}
 		Vector3 pos = worldPos;
 		pControl.gameObject.transform.position = pos;
@@ -127,7 +128,11 @@ public class ParticleManager : BaseSingletonObject
 	//returns ParticleControl Instance
 	public ParticleControl SpawnAndAttachParticleControl(ParticleType particleType, GameObject goToAttach)
 	{
-		ParticleControl pControl = particleContainer.GetParticleInstance(particleType);
+		ParticleControl pControl = particleContainer != null ? particleContainer.GetParticleInstance(particleType) : null;
+		if(pControl == null)
+		{
+			return null;
+		}
 		// Parented at zero local offset so the effect follows the target object.
 		pControl.gameObject.transform.parent = goToAttach.transform;
 		Vector3 pos = Vector3.zero;
