@@ -7,6 +7,7 @@ using UnityEngine;
 public class SpeedBooster : BaseBoosterEffect
 {
     ParticleControl associatedParticle;
+    ParticleControl speedParticle;
 
     public float speedFactor;
     private float _defaultDrag = 0.0f;
@@ -36,7 +37,7 @@ public class SpeedBooster : BaseBoosterEffect
                 break;
         }
 
-        Singleton.ParticleManager.SpawnAndAttachParticleControl((speedFactor < 1.0f) ? ParticleManager.ParticleType.PLAYERSLOWDOWN : ParticleManager.ParticleType.PLAYERSPEEDUP, _affectedPlayer.gameObject);
+        speedParticle = Singleton.ParticleManager.SpawnAndAttachParticleControl((speedFactor < 1.0f) ? ParticleManager.ParticleType.PLAYERSLOWDOWN : ParticleManager.ParticleType.PLAYERSPEEDUP, _affectedPlayer.gameObject);
         associatedParticle = Singleton.ParticleManager.SpawnAndAttachParticleControl(newType, _affectedPlayer.gameObject);
     }
 
@@ -47,6 +48,7 @@ public class SpeedBooster : BaseBoosterEffect
 		_affectedPlayer.GetComponent<Rigidbody2D>().drag = _defaultDrag;
         base.OnBoosterEnd();
         associatedParticle.Stop(true);
+        speedParticle.Stop(true);
         _affectedPlayer.GetComponent<Character>().trailParticle.Play(1.0f, false);
     }
 

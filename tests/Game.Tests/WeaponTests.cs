@@ -152,13 +152,14 @@ public class WeaponTests
         Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
         host.Command("release Player1MoveRight");
 
-        // After their time the boosters are gone and all is as before.
+        // After their time the boosters are gone and all is as before, the speed-up's effect gone with it.
         Assert.True(host.Until(() => player.GetComponentsInChildren<BaseBoosterEffect>().Length == 0, 6f));
         Assert.False(player.shieldEnable);
         Assert.Equal(1f, player.GetComponent<Rigidbody2D>().drag);
         host.Command("hold Player1MoveLeft");
         Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
         host.Command("release Player1MoveLeft");
+        Assert.Null(player.transform.Find("PLAYERSPEEDUP(Clone)"));
 
         // The enemy's deadly touch kills the player at a touch; the defeated player's nunchaku then hits nothing.
         Boost(enemy, ItemManager.Booster.DEADLY_TOUCH);
