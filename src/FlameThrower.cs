@@ -20,6 +20,7 @@ public class FlameThrower : Obstacle
     private ParticleControl bigFire;
 
 	private bool shakeEnded = false;
+	private float iddleTimeBase;
     private
 	enum CyclePhase {
 		init,
@@ -39,6 +40,7 @@ public class FlameThrower : Obstacle
 	private float colSizeDeltaT;
 
 	void Start() {
+		iddleTimeBase = iddleTime;
 		// The small fire is spawned once and never replaced. It is attached to this object, so it
 		// uses the anchor's local position.
 		smallFire = Singleton.ParticleManager.SpawnAndAttachParticleControl(ParticleManager.ParticleType.FLAME_THROWER_SMALL,this.gameObject);
@@ -115,10 +117,9 @@ public class FlameThrower : Obstacle
                 {
                     if (statePhaseDesc.timeInPhase > iddleTime)
                     {
-                        // The next wait is drawn around the current one and overwrites it, so the
-                        // wait drifts from cycle to cycle. Example: 3 ± 3 gives 0 to 6, and the
-                        // next draw centres on that result.
-                        iddleTime = Random.Range(iddleTime - iddleTimeDelta, iddleTime + iddleTimeDelta);
+                        // The next wait is drawn around the configured one, so it stays within
+                        // its bounds from cycle to cycle. Example: 3 ± 3 gives 0 to 6.
+                        iddleTime = Random.Range(iddleTimeBase - iddleTimeDelta, iddleTimeBase + iddleTimeDelta);
                         _stateMachine.StateAccomplished();
                     }
                 }

@@ -13,6 +13,7 @@ public class FlameThrower_3head : Obstacle {
 	public ParticleControl head1, head2, head3;
 
 	private bool shakeEnded = false;
+	private float iddleTimeBase;
 	private
 	enum CyclePhase {
 		init,
@@ -30,6 +31,7 @@ public class FlameThrower_3head : Obstacle {
 	/// The state machine already exists here because Awake runs first.
 	/// </summary>
 	void Start() {
+		iddleTimeBase = iddleTime;
 		ChangeState (CyclePhase.wait_for_explosion);
 	}
 
@@ -66,9 +68,9 @@ public class FlameThrower_3head : Obstacle {
 			{
 				if (statePhaseDesc.timeInPhase > iddleTime)
 				{
-					// The wait drifts because each draw is centred on the previous wait. Example:
+					// Each draw is centred on the configured wait, so it does not drift. Example:
 					// 4 ± 3 gives 1 to 7.
-					iddleTime = Random.Range(iddleTime - iddleTimeDelta, iddleTime+ iddleTimeDelta);
+					iddleTime = Random.Range(iddleTimeBase - iddleTimeDelta, iddleTimeBase+ iddleTimeDelta);
 					_stateMachine.StateAccomplished();
 				}
 			}
