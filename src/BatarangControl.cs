@@ -16,6 +16,7 @@ public class BatarangControl : BaseProjectileControl
 
     protected override void Start()
     {
+        base.Start();
         gameObject.GetComponent<Rigidbody2D>().freezeRotation = true;
 
         rb2d = gameObject.GetComponent<Rigidbody2D>();
@@ -59,7 +60,7 @@ public class BatarangControl : BaseProjectileControl
         numberOfBounces--;
 
         // Only exactly zero destroys; a starting value of 0 or less would count down past zero and
-        // never end.
+        // leave only the 5-second lifetime to end it.
         if (numberOfBounces == 0)
         {
 

@@ -132,7 +132,7 @@ public class Chain2DGenerator : Obstacle
                 linkDist.autoConfigureDistance = false;
                 linkDist.anchor = linkHinge.anchor;
                 linkDist.connectedAnchor = PointA.transform.Find("helper").gameObject.transform.localPosition;
-                linkDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, _link.transform.position);
+                linkDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, _link.transform.TransformPoint(linkDist.anchor));
                 linkDist.distance += .05f;
                 linkDist.maxDistanceOnly = true;
             }
@@ -171,7 +171,7 @@ public class Chain2DGenerator : Obstacle
             weightDist.anchor = weightHinge.anchor;
             weightDist.connectedAnchor = PointA.transform.Find("helper").gameObject.transform.localPosition;
             weightDist.autoConfigureDistance = false;
-            weightDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, Weight.transform.position);
+            weightDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, Weight.transform.TransformPoint(weightDist.anchor));
             // Unlike the links, the weight gets no 0.05 slack and keeps autoConfigureDistance
             // turned off.
             weightDist.maxDistanceOnly = true;
@@ -303,7 +303,7 @@ public class Chain2DGenerator : Obstacle
                     var linkDist = linksList[i].GetComponent<DistanceJoint2D>();
                     linkDist.anchor = linksList[i].GetComponent<HingeJoint2D>().anchor;
                     linkDist.connectedAnchor = PointA.transform.Find("helper").gameObject.transform.localPosition;
-                    linkDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, linksList[i].transform.position);
+                    linkDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, linksList[i].transform.TransformPoint(linkDist.anchor));
                     linkDist.distance += .05f;
                 }
 
@@ -373,7 +373,7 @@ public class Chain2DGenerator : Obstacle
                     linkDist.autoConfigureDistance = false;
                     linkDist.anchor = linkHinge.anchor;
                     linkDist.connectedAnchor = PointA.transform.Find("helper").gameObject.transform.localPosition;
-                    linkDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, _link.transform.position);
+                    linkDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, _link.transform.TransformPoint(linkDist.anchor));
                     linkDist.distance += .05f;
                     linkDist.maxDistanceOnly = true;
                 }
@@ -403,7 +403,7 @@ public class Chain2DGenerator : Obstacle
             var weightDist = Weight.GetComponent<DistanceJoint2D>();
             weightDist.anchor = Weight.GetComponent<HingeJoint2D>().anchor;
             weightDist.connectedAnchor = PointA.transform.Find("helper").gameObject.transform.localPosition;
-            weightDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, Weight.transform.position);
+            weightDist.distance = Vector3.Distance(PointA.transform.Find("helper").gameObject.transform.position, Weight.transform.TransformPoint(weightDist.anchor));
         }
         else if (!isFreeHanging)
         {

@@ -14,6 +14,7 @@ public class ExplodingArrowControl : BaseProjectileControl
 
     private Vector3 startPosition = Vector3.zero;
     private List<Collider2D> triggerList = new List<Collider2D>();
+    private bool exploded = false;
 
     private void FixedUpdate()
     {
@@ -60,6 +61,10 @@ public class ExplodingArrowControl : BaseProjectileControl
 
     void Explode()
     {
+        // Destroy takes effect at the end of the frame, so a later step or contact explodes nothing.
+        if (exploded)
+            return;
+        exploded = true;
         Singleton.ParticleManager.SpawnParticleControl(ParticleManager.ParticleType.ARROW_EXPLOSION, explosionSource.position, 2f, true);
 
         foreach (Collider2D ch in triggerList)

@@ -159,9 +159,9 @@ public class FlameThrower : Obstacle
 					pos.x += Random.Range (-1.0f, 1.0f);
                     Collider2D[] cols = Physics2D.OverlapBoxAll(pos, new Vector3(10, 10), 0.0f);
 
-                    // When the flag is false, every body in the 10x10 box is pushed, the lid
-                    // included, with capPower. When it is true, only the lid is pushed.
-                    if (!affectEnviroment)
+                    // When the flag is true, every body in the 10x10 box is pushed, the lid
+                    // included, with capPower. When it is false, only the lid is pushed.
+                    if (affectEnviroment)
                     {
                         foreach (Collider2D col in cols)
                         {

@@ -30,9 +30,10 @@ public class FollowingParticleControl : ParticleControl {
         }
         else {
             // Stop() defaults to destroyAfterPlaying true, so the particle is removed once its
-            // remaining emission ends.
+            // remaining emission ends. The target is let go, so arrival is reported once.
             OnTargetReached(_target.gameObject);
             Stop();
+            _target = null;
         }
     }
 }

@@ -146,13 +146,15 @@ public class ParticleControl : MonoBehaviour
         ParticleSystem[] aParticleSystems = GetAllChildsParticleSystems();
         int iCounterOfParticles = 0;
         // Adds the main system to all children. GetComponentsInChildren also returns the component
-        // on this object, so the main system's particles can be counted twice.
+        // on this object, so the main system is skipped there and counted once.
         if(mainParticleSystem != null)
         {
             iCounterOfParticles = mainParticleSystem.particleCount;
         }
         foreach (var childPartSys in aParticleSystems)
         {
+            if (childPartSys == mainParticleSystem)
+                continue;
             iCounterOfParticles += childPartSys.particleCount;
         }
         return iCounterOfParticles;

@@ -41,7 +41,7 @@ public class SingleLikeMovement : MonoBehaviour {
 
             Vector3 calculatedPosition = this.transform.localPosition;
 
-            calculatedPosition.y += Mathf.Sin((_fStartTime * _fFrequency) + phase) * _fAmplitude;
+            calculatedPosition.y = _startPosition.y + Mathf.Sin((_fStartTime * _fFrequency) + phase) * _fAmplitude;
 
             calculatedPosition.x -= _fSpeed * Time.deltaTime;
 
