@@ -69,12 +69,22 @@ public class WeaponTests
         Character player = Fighter("Player1"), enemy = Fighter("EnemyAI1_red");
         Give(enemy, ItemManager.Weapon.MINIGUN);
 
-        // The minigun spins up, then fires: its bullet hits the player, who lives on.
-        Assert.True(host.Until(() => GameObject.Find("MINIGUN_BULLET(Clone)") != null, 4f));
-        GameObject bullet = GameObject.Find("MINIGUN_BULLET(Clone)");
-        host.Command("contact MINIGUN_BULLET(Clone) Player1");
-        Assert.True(bullet == null);
-        Assert.False(player.IsPlayerDefeated());
+        // The minigun spins up, then fires: each bullet leaves turned by its own spread off the gun's aim and
+        // flies the way it points; its bullets hit the player, who lives on.
+        BaseRangedWeapon minigun = enemy.AttachedWeapon.GetComponent<BaseRangedWeapon>();
+        float spread = 0f;
+        for (int shot = 0; shot < 3; shot++)
+        {
+            Assert.True(host.Until(() => GameObject.Find("MINIGUN_BULLET(Clone)") != null, 4f));
+            GameObject bullet = GameObject.Find("MINIGUN_BULLET(Clone)");
+            Vector2 flight = bullet.GetComponent<Rigidbody2D>().velocity;
+            spread = Mathf.Max(spread, Vector2.Angle(flight, minigun.GetShootDirection()));
+            Assert.True(Mathf.Abs(Vector2.Dot(flight.normalized, bullet.transform.right)) > 0.9999f);
+            host.Command("contact MINIGUN_BULLET(Clone) Player1");
+            Assert.True(bullet == null);
+            Assert.False(player.IsPlayerDefeated());
+        }
+        Assert.True(spread >= 1f);
 
         // The laser charges, then its ray (a trigger growing on the gun) burns through the enemy.
         Assert.True(host.Until(() => GameObject.Find("LASER_RAY(Clone)") != null, 4f));
@@ -142,13 +152,14 @@ public class WeaponTests
         Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
         host.Command("release Player1MoveRight");
 
-        // After their time the boosters are gone and all is as before.
+        // After their time the boosters are gone and all is as before, the speed-up's effect gone with it.
         Assert.True(host.Until(() => player.GetComponentsInChildren<BaseBoosterEffect>().Length == 0, 6f));
         Assert.False(player.shieldEnable);
         Assert.Equal(1f, player.GetComponent<Rigidbody2D>().drag);
         host.Command("hold Player1MoveLeft");
         Assert.Equal(CharacterInputControl.CharacterMovementType.MOVE_LEFT, steering.CurrentCharacterMove);
         host.Command("release Player1MoveLeft");
+        Assert.Null(player.transform.Find("PLAYERSPEEDUP(Clone)"));
 
         // The enemy's deadly touch kills the player at a touch; the defeated player's nunchaku then hits nothing.
         Boost(enemy, ItemManager.Booster.DEADLY_TOUCH);
