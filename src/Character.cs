@@ -85,7 +85,7 @@ public class Character : MonoBehaviour
 			if ( evt.GameObjectThatEnteredDeadlyCollider == gameObject )
 			{
 				// The listener is removed before the obstacle type is checked, so no later
-				// deadly-collider event reaches this character.
+				// deadly-collider event reaches this character; a touch that does not count adds it back.
 				Singleton.EventManager.RemoveListener < Obstacle.DeadlyColliderEvent > ( DeadlyColliderEntered );
 				
 				switch( evt.type )
@@ -108,6 +108,7 @@ public class Character : MonoBehaviour
 						}
 						else
 						{
+							Singleton.EventManager.AddListener < Obstacle.DeadlyColliderEvent > ( DeadlyColliderEntered );
 							return;
 						}
 						break;

@@ -14,12 +14,18 @@ public class HazardTests
         Rigidbody2D lid = Object.FindObjectOfType<FlameThrower>().CapGameObject.GetComponent<Rigidbody2D>();
 
         // After its idle time and its rattle the vent bursts: the big fire plays and the lid flies off; the
-        // fire plays out and is removed. The enemy flies into the saw.
+        // fire plays out and is removed. The enemy, with a deadly touch, flies into the saw; its touch, the
+        // owner down, then does the player no harm, and the saw still kills the player.
         Assert.True(host.Until(() => GameObject.Find("FLAME_THROWER_FULL(Clone)") != null, 8f));
         Assert.True(host.Until(() => lid.velocity.y > 0f, 1f));
         Assert.True(host.Until(() => GameObject.Find("FLAME_THROWER_FULL(Clone)") == null, 3f));
+        WeaponTests.Boost(enemy, ItemManager.Booster.DEADLY_TOUCH);
         host.Command("contact EnemyAI1_red Saw");
         Assert.True(enemy.IsPlayerDefeated());
+        host.Command("contact DeadlyTouchBooster(Clone) Player1");
+        Assert.False(player.IsPlayerDefeated());
+        host.Command("contact Player1 Saw");
+        Assert.True(player.IsPlayerDefeated());
 
         // Next round the vent's fire reaches the player with its particles: burned and killed.
         player = WeaponTests.NextRound(host, player);
