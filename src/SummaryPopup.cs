@@ -320,11 +320,13 @@ public class SummaryPopup : BasePopup
     }
 
     /// <summary>
-    /// Runs whatever the ShowResult is, so the bonus is granted even when the video did not finish.
+    /// Only a video watched to its end grants the bonus; after a skipped or failed one the offer stays.
     /// </summary>
     private void OnVideoAdClosed(ShowResult result)
     {
         Singleton.DataManager.ProfileManager.Writer.SetAdvertWatchTimestamp();
+        if (result != ShowResult.Finished)
+            return;
 
         // The label shows the combined total, for example 10 + 20 shows "+30".
         Likes.text = "+" + (_iNormalReward + _iWithAdReward).ToString();
@@ -336,11 +338,13 @@ public class SummaryPopup : BasePopup
 
     /// <summary>
     /// Marks the mission SKIPPED, tries to unlock the next one, then leaves for the mission list,
-    /// whatever the ad result is.
+    /// only when the video was watched to its end.
     /// </summary>
     private void OnVideoSkipClosed(ShowResult result)
     {
         Singleton.DataManager.ProfileManager.Writer.SetAdvertWatchTimestamp();
+        if (result != ShowResult.Finished)
+            return;
 
         skipButton.SetActive(false);
         additionalRewardContainer.SetActive(false);

@@ -166,12 +166,18 @@ public class MatchTests
         Assert.Equal(0, Objective.Player1Score);
         Assert.False(Summary.gameObject.activeSelf);
 
-        // The ad bonus, offered while a rewarded video is ready, is credited when the video closes.
+        // The ad bonus, offered while a rewarded video is ready, is credited when the video closes watched to its
+        // end; a skipped one leaves the offer.
         int likes = Likes();
         WinWithOnePoint(host, likes);
         likes = Likes();
         int bonus = Singleton.DataManager.ConfigManager.Viewer.GetVideoAdBonusSoft();
         Assert.True(Summary.additionalRewardContainer.activeSelf);
+        UnityEngine.Advertisements.Advertisement.StubResult = UnityEngine.Advertisements.ShowResult.Skipped;
+        host.Command("press ButtonAD");
+        host.Wait(0.5f);
+        Assert.True(Summary.additionalRewardContainer.activeSelf);
+        UnityEngine.Advertisements.Advertisement.StubResult = UnityEngine.Advertisements.ShowResult.Finished;
         host.Command("press ButtonAD");
         Assert.True(host.Until(() => Likes() == likes + bonus, 3f));
         Assert.False(Summary.additionalRewardContainer.activeSelf);
@@ -179,7 +185,7 @@ public class MatchTests
         // Back: an ad was just seen, so no interstitial; back to the match prepare screen.
         host.Command("press ButtonBack");
         Assert.True(host.Until(() => Singleton.ScenesManager.GetSceneType() == ScenesManager.ESceneType.SCENE_MATCH_PREPARE, 5f));
-        Assert.Equal(new[] { "video", "rewardedVideo" }, UnityEngine.Advertisements.Advertisement.StubShown);
+        Assert.Equal(new[] { "video", "rewardedVideo", "rewardedVideo" }, UnityEngine.Advertisements.Advertisement.StubShown);
 
         // Win prizes: to the lottery.
         Picks(host);

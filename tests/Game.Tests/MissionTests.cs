@@ -96,12 +96,18 @@ public class MissionTests
         Singleton.DataManager.ProfileManager.Writer.SetMissionStatus("s1_m1", "stage1", ProfileDataManager.MissionStatusEnum.COMPLETED);
         Singleton.DataManager.ProfileManager.Writer.SetMissionStatus("s1_m2", "stage1", ProfileDataManager.MissionStatusEnum.UNLOCKED);
 
-        // Kill X enemies, lost: the player's death ends it at once, nothing recorded.
+        // Kill X enemies, lost: the player's death ends it at once, nothing recorded; its skip, the ad skipped
+        // before its end, skips nothing.
         Play(host, "s1_m2");
         host.Command("contact Sword(Clone) Player1");
         Assert.True(host.Until(() => Shown(Singleton.GuiManager.SummaryPopup), 6f));
         Assert.Equal(GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_FAILED, Status());
         Assert.False(Shown(reward));
+        Advertisement.StubResult = ShowResult.Skipped;
+        host.Command("press ButtonSkip");
+        host.Wait(0.5f);
+        Assert.True(Shown(Singleton.GuiManager.SummaryPopup));
+        Advertisement.StubResult = ShowResult.Finished;
         Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m2"));
         Assert.Equal(ProfileDataManager.MissionStatusEnum.LOCKED, Profile.GetMissionStatus("s1_m3"));
 
