@@ -709,12 +709,16 @@ public partial class GameManager : BaseSingletonObject
                     break;
                 }
 
-            // MAIN_MENU returns before any subscription. COLLECT_X_ITEMS and TUTORIAL have no case
-            // here, so _currentObjective still points at the previous objective, which would be
-            // re-subscribed and reused.
+            // MAIN_MENU and COLLECT_X_ITEMS return before any subscription, so the previous
+            // objective is not reused. No mission type string gives TUTORIAL.
             case BaseObjectiveDescription.ObjectiveType.MAIN_MENU:
                 {
                     Debug.LogError("To load main menu mission use MainMenuSetup instead");
+                    return;
+                }
+            case BaseObjectiveDescription.ObjectiveType.COLLECT_X_ITEMS:
+                {
+                    Debug.LogError("No objective plays a collect items mission");
                     return;
                 }
         }
@@ -767,6 +771,11 @@ public partial class GameManager : BaseSingletonObject
             case BaseObjectiveDescription.ObjectiveType.MAIN_MENU:
                 {
                     Debug.LogError("To load main menu mission use MainMenuSetup instead");
+                    return;
+                }
+            case BaseObjectiveDescription.ObjectiveType.COLLECT_X_ITEMS:
+                {
+                    Debug.LogError("No objective plays a collect items mission");
                     return;
                 }
         }

@@ -121,6 +121,19 @@ public class DailyMissionTests
     }
 
     [Fact]
+    public void ACollectItemsDailyMissionStartsNoFight()
+    {
+        GameHost host = GameRun.Menu();
+        SetTodaysMissions();
+        Profile.GetDailyMissions()[1].missionDescription.missionType = "collectItems";
+        host.Command("press DailyMissionsButton");
+        Assert.True(host.Until(() => GameObject.Find("Mission_0") != null, 5f));
+        host.Command("press ChooseMissionButton");
+        host.Wait(3f);
+        Assert.Equal(ScenesManager.ESceneType.SCENE_DAILY_MISSIONS, Singleton.ScenesManager.GetSceneType());
+    }
+
+    [Fact]
     public void DailyMissionsAreKeptWithinTheirSlotAndDrawnAnewInTheNext()
     {
         GameHost host = GameRun.Menu();

@@ -248,6 +248,17 @@ public class MissionTests
     }
 
     [Fact]
+    public void ACollectItemsMissionStartsNoFight()
+    {
+        GameHost host = GameRun.Menu();
+        OpenMissions(host);
+        Mission("s1_m1").missionType = "collectItems";
+        host.Command("press ChooseMissionButton");
+        host.Wait(3f);
+        Assert.Equal(ScenesManager.ESceneType.SCENE_MISSIONS, Singleton.ScenesManager.GetSceneType());
+    }
+
+    [Fact]
     public void SkipIsRefusedUnlessTheAdFinished()
     {
         GameHost host = GameRun.Menu();
