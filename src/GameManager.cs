@@ -375,8 +375,8 @@ public partial class GameManager : BaseSingletonObject
         }
 
         /// <summary>
-        /// Untimed missions (round time 0) never create a timer. Any earlier timer is terminated
-        /// before this method re-subscribes, so one handler follows each Start.
+        /// Untimed missions (round time 0) never create a timer. Any earlier timer is detached and
+        /// terminated before this method re-subscribes, so one handler follows each Start.
         /// </summary>
         public virtual void StartTimer()
         {
@@ -388,6 +388,7 @@ public partial class GameManager : BaseSingletonObject
                 }
                 else
                 {
+                    objectiveTimer.OnScalableTimeElapsed -= ObjectiveTimeElapsed;
                     objectiveTimer.Terminate();
                 }
 

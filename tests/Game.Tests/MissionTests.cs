@@ -188,6 +188,16 @@ public class MissionTests
         Assert.True(host.Until(() => Shown(reward), 6f));
         Assert.Equal("45", reward.NormalPrize.text);
         Assert.Equal(ProfileDataManager.MissionStatusEnum.COMPLETED, Profile.GetMissionStatus("s1_m4"));
+
+        // Timed (the clock starts anew each round), the time runs out in the second round: reported once.
+        Mission("s1_m1").missionTime = 5;
+        Play(host, "s1_m1");
+        int timeOuts = 0;
+        Singleton.GameManager.CurrentObjective.OnObjectiveUpdate += result => timeOuts += result == GameManager.BaseObjectiveDescription.ObjectiveResult.MISSION_TIME_ELAPSED ? 1 : 0;
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        NextRound(host);
+        Assert.True(host.Until(() => timeOuts > 0, 7f));
+        Assert.Equal(1, timeOuts);
     }
 
     private static string Selected()
