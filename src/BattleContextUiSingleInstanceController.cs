@@ -57,10 +57,10 @@ public class BattleContextUiSingleInstanceController : MonoBehaviour {
 
     public void SetPlayerScore(int iPlayerID, int score) {
         // Player IDs here start at 0, while SetFace numbers players from 1.
-        if (iPlayerID == 0 && PlayerOneScore.GetComponent<BattleScoreControl>() != null) {
+        if (iPlayerID == 0 && PlayerOneScore != null && PlayerOneScore.GetComponent<BattleScoreControl>() != null) {
             PlayerOneScore.GetComponent<BattleScoreControl>().SetScore(score);
         }
-        if (iPlayerID == 1 && PlayerTwoScore.GetComponent<BattleScoreControl>() != null) {
+        if (iPlayerID == 1 && PlayerTwoScore != null && PlayerTwoScore.GetComponent<BattleScoreControl>() != null) {
             PlayerTwoScore.GetComponent<BattleScoreControl>().SetScore(score);
         }
     }

@@ -238,10 +238,11 @@ public class BattleInspector : MonoBehaviour {
 	/// <param name="Player">GameObject Character</param>
 	public void ChangeSteering(GameObject Player)
 	{
-		// Tuning values are copied from the old component before it is destroyed; Destroy takes
-		// effect at the end of the frame.
+		// The control type and tuning values are copied from the old component before it is
+		// destroyed; Destroy takes effect at the end of the frame.
 		CharacterInputControl charInputOld = Player.GetComponent<CharacterInputControl>();
 		CharacterInputControl charInputNew = Player.AddComponent<CharacterInputControlNew>();
+		charInputNew.controlType = charInputOld.controlType;
 		charInputNew.Weight = charInputOld.Weight;
 		charInputNew.Speed = charInputOld.Speed;
 		charInputNew.Acceleration = charInputOld.Acceleration;
