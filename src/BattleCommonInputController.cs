@@ -197,6 +197,7 @@ public class BattleCommonInputController : BaseInputController {
                     SplitScreenControls.SetActive(false);
                     SinglePlayerControls.SetActive(false);
                     PauseButton.SetActive(false);
+                    FindObjectOfType<TutorialInspector>().OnChangeRequest -= BattleCommonInputController_OnChangeRequest;
                     FindObjectOfType<TutorialInspector>().OnChangeRequest += BattleCommonInputController_OnChangeRequest;
                 }
                 break;

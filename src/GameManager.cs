@@ -1000,7 +1000,7 @@ public partial class GameManager : BaseSingletonObject
 
     /// <summary>
     /// A decided mission stops its timer before slow motion, so the timer cannot expire during it.
-    /// Each call adds another SlowMotionFinish handler, which is removed once it runs.
+    /// A call during slow motion restarts it with the one SlowMotionFinish handler, removed once it runs.
     /// </summary>
     private void StartSlowMotion()
     {
@@ -1011,6 +1011,7 @@ public partial class GameManager : BaseSingletonObject
 
         Singleton.TimeMachine.StartSlowMotion();
 
+        _slowmotionCountdown.OnTimeElapsed -= SlowMotionFinish;
         _slowmotionCountdown.OnTimeElapsed += SlowMotionFinish;
         _slowmotionCountdown.Start(SLOW_MOTION_TIME);
     }
