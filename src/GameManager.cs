@@ -375,8 +375,8 @@ public partial class GameManager : BaseSingletonObject
         }
 
         /// <summary>
-        /// Untimed missions (round time 0) never create a timer. Any earlier timer is terminated
-        /// before this method re-subscribes, so one handler follows each Start.
+        /// Untimed missions (round time 0) never create a timer. Any earlier timer is detached and
+        /// terminated before this method re-subscribes, so one handler follows each Start.
         /// </summary>
         public virtual void StartTimer()
         {
@@ -388,6 +388,7 @@ public partial class GameManager : BaseSingletonObject
                 }
                 else
                 {
+                    objectiveTimer.OnScalableTimeElapsed -= ObjectiveTimeElapsed;
                     objectiveTimer.Terminate();
                 }
 
@@ -709,12 +710,16 @@ public partial class GameManager : BaseSingletonObject
                     break;
                 }
 
-            // MAIN_MENU returns before any subscription. COLLECT_X_ITEMS and TUTORIAL have no case
-            // here, so _currentObjective still points at the previous objective, which would be
-            // re-subscribed and reused.
+            // MAIN_MENU and COLLECT_X_ITEMS return before any subscription, so the previous
+            // objective is not reused. No mission type string gives TUTORIAL.
             case BaseObjectiveDescription.ObjectiveType.MAIN_MENU:
                 {
                     Debug.LogError("To load main menu mission use MainMenuSetup instead");
+                    return;
+                }
+            case BaseObjectiveDescription.ObjectiveType.COLLECT_X_ITEMS:
+                {
+                    Debug.LogError("No objective plays a collect items mission");
                     return;
                 }
         }
@@ -767,6 +772,11 @@ public partial class GameManager : BaseSingletonObject
             case BaseObjectiveDescription.ObjectiveType.MAIN_MENU:
                 {
                     Debug.LogError("To load main menu mission use MainMenuSetup instead");
+                    return;
+                }
+            case BaseObjectiveDescription.ObjectiveType.COLLECT_X_ITEMS:
+                {
+                    Debug.LogError("No objective plays a collect items mission");
                     return;
                 }
         }
@@ -990,7 +1000,7 @@ public partial class GameManager : BaseSingletonObject
 
     /// <summary>
     /// A decided mission stops its timer before slow motion, so the timer cannot expire during it.
-    /// Each call adds another SlowMotionFinish handler, which is removed once it runs.
+    /// A call during slow motion restarts it with the one SlowMotionFinish handler, removed once it runs.
     /// </summary>
     private void StartSlowMotion()
     {
@@ -1001,6 +1011,7 @@ public partial class GameManager : BaseSingletonObject
 
         Singleton.TimeMachine.StartSlowMotion();
 
+        _slowmotionCountdown.OnTimeElapsed -= SlowMotionFinish;
         _slowmotionCountdown.OnTimeElapsed += SlowMotionFinish;
         _slowmotionCountdown.Start(SLOW_MOTION_TIME);
     }

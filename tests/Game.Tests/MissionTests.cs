@@ -96,12 +96,18 @@ public class MissionTests
         Singleton.DataManager.ProfileManager.Writer.SetMissionStatus("s1_m1", "stage1", ProfileDataManager.MissionStatusEnum.COMPLETED);
         Singleton.DataManager.ProfileManager.Writer.SetMissionStatus("s1_m2", "stage1", ProfileDataManager.MissionStatusEnum.UNLOCKED);
 
-        // Kill X enemies, lost: the player's death ends it at once, nothing recorded.
+        // Kill X enemies, lost: the player's death ends it at once, nothing recorded; its skip, the ad skipped
+        // before its end, skips nothing.
         Play(host, "s1_m2");
         host.Command("contact Sword(Clone) Player1");
         Assert.True(host.Until(() => Shown(Singleton.GuiManager.SummaryPopup), 6f));
         Assert.Equal(GameManager.BaseObjectiveDescription.MissionObjectiveStatus.MISSION_FAILED, Status());
         Assert.False(Shown(reward));
+        Advertisement.StubResult = ShowResult.Skipped;
+        host.Command("press ButtonSkip");
+        host.Wait(0.5f);
+        Assert.True(Shown(Singleton.GuiManager.SummaryPopup));
+        Advertisement.StubResult = ShowResult.Finished;
         Assert.Equal(ProfileDataManager.MissionStatusEnum.UNLOCKED, Profile.GetMissionStatus("s1_m2"));
         Assert.Equal(ProfileDataManager.MissionStatusEnum.LOCKED, Profile.GetMissionStatus("s1_m3"));
 
@@ -182,6 +188,16 @@ public class MissionTests
         Assert.True(host.Until(() => Shown(reward), 6f));
         Assert.Equal("45", reward.NormalPrize.text);
         Assert.Equal(ProfileDataManager.MissionStatusEnum.COMPLETED, Profile.GetMissionStatus("s1_m4"));
+
+        // Timed (the clock starts anew each round), the time runs out in the second round: reported once.
+        Mission("s1_m1").missionTime = 5;
+        Play(host, "s1_m1");
+        int timeOuts = 0;
+        Singleton.GameManager.CurrentObjective.OnObjectiveUpdate += result => timeOuts += result == GameManager.BaseObjectiveDescription.ObjectiveResult.MISSION_TIME_ELAPSED ? 1 : 0;
+        host.Command("contact Hammer(Clone) EnemyAI1_red");
+        NextRound(host);
+        Assert.True(host.Until(() => timeOuts > 0, 7f));
+        Assert.Equal(1, timeOuts);
     }
 
     private static string Selected()
@@ -239,6 +255,17 @@ public class MissionTests
 
         ReopenMissions(host);
         Assert.False(Shown(popup));
+    }
+
+    [Fact]
+    public void ACollectItemsMissionStartsNoFight()
+    {
+        GameHost host = GameRun.Menu();
+        OpenMissions(host);
+        Mission("s1_m1").missionType = "collectItems";
+        host.Command("press ChooseMissionButton");
+        host.Wait(3f);
+        Assert.Equal(ScenesManager.ESceneType.SCENE_MISSIONS, Singleton.ScenesManager.GetSceneType());
     }
 
     [Fact]
