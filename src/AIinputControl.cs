@@ -132,7 +132,7 @@ public class AIinputControl : MonoBehaviour
                         // place.
                         if (GetComponent<Character>().AttachedWeapon == null)
                         {
-                            SpawnPoint closestWeaponSpawn = (SpawnPoint)Singleton.GameManager.battleInspector.layoutDesc.GetClosestWeaponSpawnPoint(gameObject.transform.position);
+                            SpawnPoint closestWeaponSpawn = Singleton.GameManager.battleInspector.layoutDesc.GetClosestWeaponSpawnPoint(gameObject.transform.position);
                             if (closestWeaponSpawn != null)
                             {
                                 _v2CurrentTarget = closestWeaponSpawn.transform.position;
@@ -493,7 +493,7 @@ public class AIinputControl : MonoBehaviour
         if(showDebug)
         {
             GetMarker(3).SetActive(true);
-		    GetMarker(3).transform.position = (Vector3)v3Position;
+		    GetMarker(3).transform.position = v3Position;
         }
         
     }

@@ -283,7 +283,7 @@ public partial class GameManager : BaseSingletonObject
             base.LoadMissionDataFromConfigInternal(missionDesc, isDailyMission);
             _currentObjective = GameManager.GetObjectiveTypeFromMissionTypeString(missionDesc.missionType);
             // missionParameter is the score needed to win.
-            _iMatchEndScoreCondition = (int)missionDesc.missionParameter;
+            _iMatchEndScoreCondition = missionDesc.missionParameter;
         }
         #endregion
     }
@@ -539,7 +539,7 @@ public partial class GameManager : BaseSingletonObject
         {
             base.LoadMissionDataFromConfigInternal(missionDesc, isDailyMission);
             _currentObjective = GameManager.GetObjectiveTypeFromMissionTypeString(missionDesc.missionType);
-            _iMatchEndScoreCondition = (int)missionDesc.missionParameter;
+            _iMatchEndScoreCondition = missionDesc.missionParameter;
         }
         #endregion
     }

@@ -112,13 +112,13 @@ public class PausePopup : BasePopup
             {
 	            case "ButtonBack":
 					// The log reads the current fight mode before StopFightEvent ends the event.
-					Singleton.BIManager.LogEvent((BIManager.PAUSE)BIManager.PAUSE.PAUSE_MENU, "Location", Singleton.BIManager.CurrentFightMode.ToString());
+					Singleton.BIManager.LogEvent(BIManager.PAUSE.PAUSE_MENU, "Location", Singleton.BIManager.CurrentFightMode.ToString());
 					StopFightEvent();
                     Singleton.ScenesManager.ChangeScene(ScenesManager.ESceneType.SCENE_MAIN_MENU);
                     HidePopup(0.2f);
                     break;
 	            case "ButtonReplayLevel":
-	                Singleton.BIManager.LogEvent((BIManager.PAUSE)BIManager.PAUSE.PAUSE_REPLAY, "Location", Singleton.BIManager.CurrentFightMode.ToString());
+	                Singleton.BIManager.LogEvent(BIManager.PAUSE.PAUSE_REPLAY, "Location", Singleton.BIManager.CurrentFightMode.ToString());
 					// Stop comes before restart so the old fight event is closed before a new one
 					// begins.
 					StopFightEvent();
