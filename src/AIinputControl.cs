@@ -36,7 +36,7 @@ public class AIinputControl : MonoBehaviour
 
     float _fDecisionTimer = 0.0f;
     float _fAvoidTimer = 0.0f;
-    float _fFinfingOtherWayTimer = 0.0f;
+    float _fFindingOtherWayTimer = 0.0f;
     float FINDING_OTHER_WAY_TIME = 2.0f;
 
     Vector2 _v2CurrentTarget = Vector2.zero;
@@ -96,19 +96,19 @@ public class AIinputControl : MonoBehaviour
 
     void OnProcessStateAndPhase(StateMachine.StatePhaseDesc stateDesc)
     {
-        AIstate AIstate = (AIstate)stateDesc.state;
+        AIstate aiState = (AIstate)stateDesc.state;
 
         //check for all other states, because it is important
         RaycastHit2D raycastResult = CheckForObstackles();
         if (raycastResult.collider != null
-            && AIstate != AIstate.AVOID_OBSTACLE
+            && aiState != AIstate.AVOID_OBSTACLE
             && stateDesc.phase == StateMachine.StateMachinePhase.PROGRESS)
         {
             SetState(AIinputControl.AIstate.AVOID_OBSTACLE);
             return;
         }
 
-        switch (AIstate)
+        switch (aiState)
         {
             case AIstate.IDLE:
                 {
@@ -186,10 +186,8 @@ public class AIinputControl : MonoBehaviour
                 {
                     if (stateDesc.phase == StateMachine.StateMachinePhase.PROGRESS)
                     {
-                        // Despite the SQ suffix this is the plain distance, so 2.0 is two world
-                        // units.
-                        float fDistanceToEnemySQ = (enemyPlayer.transform.position - gameObject.transform.position).magnitude;
-                        if (fDistanceToEnemySQ > 2.0f)
+                        float fDistanceToEnemy = (enemyPlayer.transform.position - gameObject.transform.position).magnitude;
+                        if (fDistanceToEnemy > 2.0f)
                         {
                             _v2CurrentTarget = enemyPlayer.transform.position;
                             _v2CurrentTarget += new Vector2(Random.Range(-_AISettings.targetDev, _AISettings.targetDev), Random.Range(-_AISettings.targetDev, _AISettings.targetDev));
@@ -210,10 +208,10 @@ public class AIinputControl : MonoBehaviour
                     {
                         if (GetComponent<Character>().AttachedWeapon != null)
                         {
-                            BaseRangedWeapon raindedWeapon = GetComponent<Character>().AttachedWeapon.GetComponent<BaseRangedWeapon>();
-                            if (raindedWeapon != null)
+                            BaseRangedWeapon rangedWeapon = GetComponent<Character>().AttachedWeapon.GetComponent<BaseRangedWeapon>();
+                            if (rangedWeapon != null)
                             {
-                                Vector3 v3ShootDirection = raindedWeapon.GetShootDirection();
+                                Vector3 v3ShootDirection = rangedWeapon.GetShootDirection();
 
                                 Vector3 v3DirectionToEnemy = enemyPlayer.transform.position - gameObject.transform.position;
 
@@ -312,7 +310,7 @@ public class AIinputControl : MonoBehaviour
                 {
                     if (stateDesc.phase == StateMachine.StateMachinePhase.INIT)
                     {
-                        _fFinfingOtherWayTimer = 0.0f;
+                        _fFindingOtherWayTimer = 0.0f;
                         // The detour point is picked once per entry into this state, anywhere
                         // within ±10 units on each axis.
                         _v2CurrentTarget = gameObject.transform.position.ToVector2() + new Vector2(Random.Range(-10.0f, 10.0f), Random.Range(-10.0f, 10.0f));
@@ -322,8 +320,8 @@ public class AIinputControl : MonoBehaviour
                         // This timer adds one physics frame per decision, not the decision period,
                         // so 2 seconds on this timer last longer in real time when decisionPeriod
                         // exceeds the physics step.
-                        _fFinfingOtherWayTimer += Time.fixedDeltaTime;
-                        if (_fFinfingOtherWayTimer > FINDING_OTHER_WAY_TIME)
+                        _fFindingOtherWayTimer += Time.fixedDeltaTime;
+                        if (_fFindingOtherWayTimer > FINDING_OTHER_WAY_TIME)
                             SetState(AIstate.IDLE);
                         else
                             GoToPosition(_v2CurrentTarget);

@@ -254,13 +254,13 @@ public class BattleInspector : MonoBehaviour {
 
 	public GameObject GetRandomEnemyFor(GameObject findEnemyFor)
 	{
-		GameObject iEnemy = null;
+		GameObject enemy = null;
 		List<GameObject> enemyTeam = findEnemyFor.GetComponent<Character>().enemyTeam;
 		// Returns null when the enemy team is empty.
 		if(enemyTeam.Count > 0)
 		{
-			iEnemy = enemyTeam[UnityEngine.Random.Range(0, enemyTeam.Count)];
-			return iEnemy;
+			enemy = enemyTeam[UnityEngine.Random.Range(0, enemyTeam.Count)];
+			return enemy;
 		}
 		else return null;
 	}

@@ -402,8 +402,7 @@ public class Character : MonoBehaviour
 
 		GameObject weapon = Instantiate ( weaponPrefab ) as GameObject;
 		
-		//  player layer
-		int _pLayer = 0;
+		int weaponLayer = 0;
 		
 		// The weapon goes on the owner's matching weapon layer; an unknown player layer logs an
 		// error and leaves layer 0.
@@ -411,13 +410,13 @@ public class Character : MonoBehaviour
 		{
 			case "Player1":
 			{
-				_pLayer = LayerMask.NameToLayer ( "Player1Weapon" );
+				weaponLayer = LayerMask.NameToLayer ( "Player1Weapon" );
 				break;
 			}
 			
 			case "Player2":
 			{
-				_pLayer = LayerMask.NameToLayer ( "Player2Weapon" );
+				weaponLayer = LayerMask.NameToLayer ( "Player2Weapon" );
 				break;
 			}
 			
@@ -428,7 +427,7 @@ public class Character : MonoBehaviour
 			}
 		}
 		
-		Usefull.LayerUtils.SetLayerRecursively ( weapon, _pLayer );
+		Usefull.LayerUtils.SetLayerRecursively ( weapon, weaponLayer );
 		
 		AttachWeapon ( weapon );
 	}		

@@ -33,7 +33,7 @@ public class CharacterAnimation : MonoBehaviour
 	private float _fHandRotationSoft;
 	private float _fArmRotationSoft;
 
-	private int _fFacingDirection;
+	private int _iFacingDirection;
 
 	private const float _ANGLE_CHANGE_TIME = 0.2f;
 			
@@ -52,15 +52,15 @@ public class CharacterAnimation : MonoBehaviour
 		// every angle below.
 		if ( Character.PlayerOrientation.RIGHT == _character.GetOrientation() )
 		{
-			_fFacingDirection = -1;
+			_iFacingDirection = -1;
 		}
 		else
 		{
-			_fFacingDirection = 1;
+			_iFacingDirection = 1;
 		}
 		
 		// This multiplies the current X scale, so running it twice would mirror the rig back.
-		charRig.transform.localScale = new Vector3(charRig.transform.localScale.x * _fFacingDirection, charRig.transform.localScale.y, charRig.transform.localScale.z);
+		charRig.transform.localScale = new Vector3(charRig.transform.localScale.x * _iFacingDirection, charRig.transform.localScale.y, charRig.transform.localScale.z);
 
 		_fLocalSoftDir = 0.0f;
 		_fSoftVel = _rigidbody.angularVelocity;
@@ -111,16 +111,16 @@ public class CharacterAnimation : MonoBehaviour
 		{
 			float fAngleHand = 0.0f;
 			float fAngleArm = 0.0f;
-			Transform fCustomNode = weaponNodeLeft;
+			Transform customNode = weaponNodeLeft;
 
 			// Facing -1 uses the right node instead of the left one.
-			if ( -1 == _fFacingDirection )
+			if ( -1 == _iFacingDirection )
 			{
-				fCustomNode = weaponNodeRight;
+				customNode = weaponNodeRight;
 			}
 			
 			//  target default state
-			weaponTargetTransform = fCustomNode;
+			weaponTargetTransform = customNode;
 
 			//  specific weapon ~~~~
 			if ( null != GetComponent< Character > ( ).AttachedWeapon )
@@ -146,7 +146,7 @@ public class CharacterAnimation : MonoBehaviour
 							{
 								// Melee weapons tilt only the hand, by 90 degrees with the facing
 								// sign, while falling.
-								fAngleHand = 90 * _fFacingDirection;
+								fAngleHand = 90 * _iFacingDirection;
 								break;
 							}
 							
@@ -160,7 +160,7 @@ public class CharacterAnimation : MonoBehaviour
 							//  default state
 							default:
 							{
-								weaponTargetTransform = fCustomNode;
+								weaponTargetTransform = customNode;
 								break;
 							}
 						}
@@ -174,7 +174,7 @@ public class CharacterAnimation : MonoBehaviour
 					case ItemManager.Weapon.BATARANG_LAUNCHER:
 					case ItemManager.Weapon.BOW:
 					case ItemManager.Weapon.UZI:
-						weaponTargetTransform = fCustomNode;
+						weaponTargetTransform = customNode;
 						
 						// This value is always replaced by the inner switch, since every case
 						// either sets it or breaks into FALLING_DOWN, which is overridden below.
@@ -191,7 +191,7 @@ public class CharacterAnimation : MonoBehaviour
 							//  if player moving up
 							case CharacterInputControl.CharacterMovementType.MOVE_UP:
 							{
-								fAngleArm = -90 * _fFacingDirection;
+								fAngleArm = -90 * _iFacingDirection;
 								break;
 							}
 							
@@ -221,7 +221,7 @@ public class CharacterAnimation : MonoBehaviour
 							//  if player moving up
 							case CharacterInputControl.CharacterMovementType.MOVE_UP:
 							{
-								fAngleArm = -90 * _fFacingDirection;
+								fAngleArm = -90 * _iFacingDirection;
 								break;
 							}
 							
@@ -230,21 +230,21 @@ public class CharacterAnimation : MonoBehaviour
 							{
 								// With facing +1 this gives 180, and with -1 it gives 0; the
 								// MOVE_RIGHT case mirrors it.
-								fAngleArm = 90 + ( 90 * _fFacingDirection );
+								fAngleArm = 90 + ( 90 * _iFacingDirection );
 								break;
 							}
 							
 							//  if player moving right
 							case CharacterInputControl.CharacterMovementType.MOVE_RIGHT:
 							{
-								fAngleArm = 90 - ( 90 * _fFacingDirection );
+								fAngleArm = 90 - ( 90 * _iFacingDirection );
 								break;
 							}
 							
 							//  default state
 							default:
 							{
-								fAngleArm = 20 * _fFacingDirection;
+								fAngleArm = 20 * _iFacingDirection;
 								break;
 							}
 						}

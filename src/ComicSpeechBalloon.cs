@@ -50,8 +50,8 @@ public class ComicSpeechBalloon : MonoBehaviour {
 	private float _scaleProgress=0.0f;
 	private float _newScale = 1.0f;
 
-	private Vector3 a;
-	private Vector3 b;
+	private Vector3 _weaponPos;
+	private Vector3 _characterPos;
 
 	private float desiredAngle;
 
@@ -69,15 +69,15 @@ public class ComicSpeechBalloon : MonoBehaviour {
 	
 						if (statePhaseDesc.phase == StateMachine.StateMachinePhase.ENTER) {
 								this._scaleProgress = 0;
-								// The angle is taken from b - a against the horizontal on the side
+								// The angle is taken from the hit direction against the horizontal on the side
 								// facing the movement, then turned 90 degrees so the bubble lines
 								// up with the hit.
-								var ba = (b - a).normalized;
+								var hitDirection = (_characterPos - _weaponPos).normalized;
 								float angle;
-								if (a.y >= b.y) {
-										angle = Vector3.Angle (ba, new Vector3 (-1, 0, 0));
+								if (_weaponPos.y >= _characterPos.y) {
+										angle = Vector3.Angle (hitDirection, new Vector3 (-1, 0, 0));
 								} else {
-										angle = Vector3.Angle (ba, new Vector3 (1, 0, 0));
+										angle = Vector3.Angle (hitDirection, new Vector3 (1, 0, 0));
 								}
 								desiredAngle = 90 - angle;
 								foreground.transform.eulerAngles = new Vector3 (0, 0, desiredAngle);
@@ -168,12 +168,12 @@ public class ComicSpeechBalloon : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// a and b are stored before the state change because the init phase reads them to compute the
+	/// Both positions are stored before the state change because the init phase reads them to compute the
 	/// angle.
 	/// </summary>
-	public void InitComicBalloon(Vector3 _a, Vector3 _b, ItemManager.Weapon weapon, int playerId) {
-		a = _a;
-		b = _b;
+	public void InitComicBalloon(Vector3 weaponPos, Vector3 characterPos, ItemManager.Weapon weapon, int playerId) {
+		_weaponPos = weaponPos;
+		_characterPos = characterPos;
 				
 		switch (playerId) {
 			case 1:

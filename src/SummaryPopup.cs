@@ -92,10 +92,9 @@ public class SummaryPopup : BasePopup
             progres += Singleton.TimeMachine.deltaTimeReal / MOVE_TIME;
             progres = Mathf.Clamp01(progres);
 
-            // The X-named value is written to the Y axis: the panel moves vertically.
-            float xpos = Mathf.Lerp(START_POSITION, SummaryPopup.END_POSITION, progres);
+            float ypos = Mathf.Lerp(START_POSITION, SummaryPopup.END_POSITION, progres);
             Vector3 move = MainPanel.localPosition;
-            move.y = xpos;
+            move.y = ypos;
             MainPanel.localPosition = move;
 
             // Exact comparison is reliable here because Clamp01 returns exactly 1.0 once the sum
