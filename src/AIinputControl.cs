@@ -226,19 +226,17 @@ public class AIinputControl : MonoBehaviour
 
                                 if (bTurnClockWise)
                                 {
-                                    float fTemp = Random.Range(0.0f,1.0f);
                                     // The chance of turning instead of moving up grows with the
                                     // angle. For example, 20 degrees against 40 turns about half
                                     // the time, and 40 or more always turns.
-                                    if (fTemp < fAngleToEnemy / TURN_ANGLE_DEVIATION)
+                                    if (Random.Range(0.0f,1.0f) < fAngleToEnemy / TURN_ANGLE_DEVIATION)
                                         SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_RIGHT);
                                     else
                                         SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_UP);
                                 }
                                 else
                                 {
-                                    float fTemp = Random.Range(0.0f, 1.0f);
-                                    if (fTemp < fAngleToEnemy / TURN_ANGLE_DEVIATION)
+                                    if (Random.Range(0.0f, 1.0f) < fAngleToEnemy / TURN_ANGLE_DEVIATION)
                                         SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_LEFT);
                                     else
                                         SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_UP);
@@ -467,8 +465,7 @@ public class AIinputControl : MonoBehaviour
                 SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_RIGHT);
             else
             {
-                float fTemp = Random.Range(0.0f, 1.0f);
-                if (fTemp < fAngleUp / TURN_ANGLE_DEVIATION)
+                if (Random.Range(0.0f, 1.0f) < fAngleUp / TURN_ANGLE_DEVIATION)
                     SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_RIGHT);
                 else
                     SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_UP);
@@ -480,8 +477,7 @@ public class AIinputControl : MonoBehaviour
                 SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_LEFT);
             else
             {
-                float fTemp = Random.Range(0.0f, 1.0f);
-                if (fTemp < fAngleUp / TURN_ANGLE_DEVIATION)
+                if (Random.Range(0.0f, 1.0f) < fAngleUp / TURN_ANGLE_DEVIATION)
                     SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_LEFT);
                 else
                     SetCharacterMovementType(CharacterInputControl.CharacterMovementType.MOVE_UP);

@@ -150,8 +150,7 @@ public class BattleCommonInputController : BaseInputController {
         {
             // The remaining warm-up time is shown in half-second steps, rounded up. For example,
             // 1.2 s left shows 3, because 1.2 / 0.5 = 2.4 rounds up to 3.
-            int temp = Mathf.CeilToInt(Singleton.GameManager.RoundWarmUpTimer.GetTimeToEnd() / 0.5f);
-            RoundStartTimer.text = temp +"";
+            RoundStartTimer.text = Mathf.CeilToInt(Singleton.GameManager.RoundWarmUpTimer.GetTimeToEnd() / 0.5f) +"";
         }
 
 	}
