@@ -15,7 +15,7 @@ public class DailyMissionAvatarControl : ItemAvatarControl
 	
 	public GameObject MissionLockedPanel;
 
-	public override void SetAvatar( string avatarID , bool availabilitisAvailable )
+	public override void SetAvatar( string avatarID , bool isAvailable )
 	{
 
 	}

@@ -142,9 +142,9 @@ public class HeroAvatarControl : ItemAvatarControl
 
         Blinks.SetActive(true);
 
-        foreach (Image TMP_image in Blinks.GetComponentsInChildren<Image>())
+        foreach (Image blinkImage in Blinks.GetComponentsInChildren<Image>())
         {
-            TMP_image.color = HeroHighlightSprite.GetComponent<Image>().color;
+            blinkImage.color = HeroHighlightSprite.GetComponent<Image>().color;
         }
     }
 

@@ -12,7 +12,7 @@ public class PurchaseAvatarControl : ItemAvatarControl
     public Sprite[] InAppSprites;
     public Image InAppSprite;
 
-    public override void SetAvatar(string avatarID, bool availabilitisAvailable)
+    public override void SetAvatar(string avatarID, bool isAvailable)
     {
 
     }

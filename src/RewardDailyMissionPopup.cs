@@ -201,9 +201,9 @@ public class RewardDailyMissionPopup : BasePopup
 		StartCoroutine (AddCurencyAfterDelay (0.5f));
 	}
 	
-	IEnumerator AddCurencyAfterDelay(float Count)
+	IEnumerator AddCurencyAfterDelay(float delay)
 	{
-		yield return new WaitForSeconds(Count);
+		yield return new WaitForSeconds(delay);
 		Singleton.ShopManager.AddCurrencyWithEffect(ShopManager.CurrencyType.CURRENCY_SUBS, _iWithAdReward, AdRewardLid);
 		// Subscribed after starting the effect. If the effect reported completion synchronously,
 		// the event would be missed.

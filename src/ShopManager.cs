@@ -213,16 +213,16 @@ public partial class ShopManager : BaseSingletonObject
         if (triggerGO != null)
         {
             GameObject currencyItem = null;
-            GameObject soft = null;
+            GameObject counterSprite = null;
             switch (currencyType)
             {
                 case CurrencyType.CURRENCY_LIKES:
                     currencyItem = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/Controls/CollectLikesControl")) as GameObject;
-                    soft = GameObject.Find("PlayersLikesSprite");
+                    counterSprite = GameObject.Find("PlayersLikesSprite");
                     break;
                 case CurrencyType.CURRENCY_SUBS:
                     currencyItem = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/Controls/CollectSubsControl")) as GameObject;
-                    soft = GameObject.Find("PlayersSubsSprite");
+                    counterSprite = GameObject.Find("PlayersSubsSprite");
                     break;
             }
 
@@ -234,7 +234,7 @@ public partial class ShopManager : BaseSingletonObject
 
             CollectCurrencyControl controller = currencyItem.GetComponent<CollectCurrencyControl>();
 
-            controller.StartAnimation(triggerGO.transform.position, soft.transform.position);
+            controller.StartAnimation(triggerGO.transform.position, counterSprite.transform.position);
         }
         else
         {
