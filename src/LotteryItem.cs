@@ -106,7 +106,7 @@ public class LotteryItem : MonoBehaviour {
                 itemImageBack.GetComponent<Image>().sprite = backgroundItemSprites[Random.Range(0, backgroundItemSprites.Length)];
                
 
-                Usefull.SetLocalPosition(itemImage, (float)itemDesc.imageOffsetX, itemDesc.imageOffsetY - 130f);
+                Usefull.SetLocalPosition(itemImage, itemDesc.imageOffsetX, itemDesc.imageOffsetY - 130f);
 
                  itemImageBack.transform.localPosition = itemImage.transform.localPosition;
 

@@ -39,7 +39,7 @@ public class NotEnoughLikesPopup : BasePopup
 
 		if(Singleton.AdsManager.HasRewardedVideo)
 		{
-			Singleton.BIManager.LogEvent((BIManager.ADDITIONAL)BIManager.ADDITIONAL.FREE_SHOW, "Location", BIManager.STATE.MENU_LOTTERY.ToString());
+			Singleton.BIManager.LogEvent(BIManager.ADDITIONAL.FREE_SHOW, "Location", BIManager.STATE.MENU_LOTTERY.ToString());
 			addReward.text = "+" + Singleton.DataManager.ConfigManager.Viewer.GetVideoAdBonusSoft().ToString();
 			adButton.SetActive(true);
 			noAdButton.SetActive(false);
@@ -71,7 +71,7 @@ public class NotEnoughLikesPopup : BasePopup
 		{
 			int		iBonusSoft			= Singleton.DataManager.ConfigManager.Viewer.GetVideoAdBonusSoft();
 			Singleton.ShopManager.AddCurrencyWithEffect(ShopManager.CurrencyType.CURRENCY_LIKES, iBonusSoft, adButton);			
-			Singleton.BIManager.LogEvent((BIManager.MENU_LOTTERY)BIManager.MENU_LOTTERY.LOTTERY_SPIN_FAIL_AD, 
+			Singleton.BIManager.LogEvent(BIManager.MENU_LOTTERY.LOTTERY_SPIN_FAIL_AD, 
 			                             "LikesObtained", iBonusSoft.ToString());
 		}
 		else
@@ -84,7 +84,7 @@ public class NotEnoughLikesPopup : BasePopup
 	{
 		base.OnUserClosePopup();
 		
-		Singleton.BIManager.LogEvent((BIManager.MENU_LOTTERY)BIManager.MENU_LOTTERY.LOTTERY_SPIN_FAIL_BACK);
+		Singleton.BIManager.LogEvent(BIManager.MENU_LOTTERY.LOTTERY_SPIN_FAIL_BACK);
 	}
 	
 	//--------------------------------------------------------------
@@ -97,7 +97,7 @@ public class NotEnoughLikesPopup : BasePopup
 			switch (buttonGO.name)
 			{
 			case "ButtonAD":
-				Singleton.BIManager.LogEvent((BIManager.ADDITIONAL)BIManager.ADDITIONAL.FREE_CLICKED, "Location", BIManager.STATE.MENU_LOTTERY.ToString());
+				Singleton.BIManager.LogEvent(BIManager.ADDITIONAL.FREE_CLICKED, "Location", BIManager.STATE.MENU_LOTTERY.ToString());
 				Singleton.AdsManager.ShowRewardedAd(OnVideoAdClosed, null);
 				break;
 			// The button is handled here only so it does not trigger the unknown-button warning.
