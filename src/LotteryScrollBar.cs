@@ -152,7 +152,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 				if(phase == StateMachine.StateMachinePhase.INIT)
 				{
 					ResetLottery();
-					gameObject.gameObject.GetComponent<ScrollRect>().enabled = true;
+					gameObject.GetComponent<ScrollRect>().enabled = true;
 				}
 				break;
 
@@ -165,7 +165,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
                 if (phase == StateMachine.StateMachinePhase.INIT)
                 {
                     _fLotteryTime = 0;
-					_fStartVelocity = gameObject.gameObject.GetComponent<ScrollRect>().velocity.x;
+					_fStartVelocity = gameObject.GetComponent<ScrollRect>().velocity.x;
                 }
                 if (phase == StateMachine.StateMachinePhase.PROGRESS)
                 {
@@ -174,7 +174,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 							
                     float multipler = Mathf.Lerp(Mathf.Abs(_fStartVelocity), lotteryMinSpeed, time01) * MathUtils.GetSignOfValue(_fStartVelocity);
 
-					gameObject.gameObject.GetComponent<ScrollRect>().velocity = new Vector2(multipler, 0f);
+					gameObject.GetComponent<ScrollRect>().velocity = new Vector2(multipler, 0f);
 
                     if (time01 >= 1)
                     {
@@ -196,13 +196,13 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 
 				if (phase == StateMachine.StateMachinePhase.PROGRESS)
 				{
-					if ( gameObject.gameObject.GetComponent<ScrollRect>().velocity.x > 0f )
+					if ( gameObject.GetComponent<ScrollRect>().velocity.x > 0f )
 					{
-						gameObject.gameObject.GetComponent<ScrollRect>().velocity = new Vector2(lotterySlowingDownSpeed, 0f);
+						gameObject.GetComponent<ScrollRect>().velocity = new Vector2(lotterySlowingDownSpeed, 0f);
 					}
 					else
 					{
-						gameObject.gameObject.GetComponent<ScrollRect>().velocity = new Vector2(-lotterySlowingDownSpeed, 0f);
+						gameObject.GetComponent<ScrollRect>().velocity = new Vector2(-lotterySlowingDownSpeed, 0f);
 					}
 
 					float newPosition = GetMostMiddleControl().transform.position.x - winFrame.transform.position.x;
@@ -227,7 +227,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
                     _fContentPositionAtSlowingDownSpeed = scrollbarContent.transform.position.x;
                     _fLotteryTime = 0;
 
-					_fStartVelocity = gameObject.gameObject.GetComponent<ScrollRect>().velocity.x;
+					_fStartVelocity = gameObject.GetComponent<ScrollRect>().velocity.x;
 
 					// Fixes the winning control slot before it scrolls in. The offset runs against
 					// the motion direction, and adding CONTROLS_COUNT keeps the modulo
@@ -257,9 +257,9 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 
 						float time01 = Mathf.Clamp01(_fDistanceToStop /_fSlowdownDistance + 0.05f);
 
-						gameObject.gameObject.GetComponent<ScrollRect>().velocity = new Vector2(_fStartVelocity * time01, 0f);
+						gameObject.GetComponent<ScrollRect>().velocity = new Vector2(_fStartVelocity * time01, 0f);
 
-					if (Mathf.Abs(gameObject.gameObject.GetComponent<ScrollRect>().velocity.x) <= lotterySnapToItemSpeed)
+					if (Mathf.Abs(gameObject.GetComponent<ScrollRect>().velocity.x) <= lotterySnapToItemSpeed)
 						{
 							SetState(LotteryState.SNAP_TO_ITEM);
 						}
@@ -280,7 +280,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 					// finishes once within 1 unit.
 					float targetRelativePosFromFrame =  winFrame.transform.position.x - GetMostMiddleControl().transform.position.x;
 
-					gameObject.gameObject.GetComponent<ScrollRect>().velocity = new Vector2(targetRelativePosFromFrame * 10f, 0f);
+					gameObject.GetComponent<ScrollRect>().velocity = new Vector2(targetRelativePosFromFrame * 10f, 0f);
 
 					if (Mathf.Abs(targetRelativePosFromFrame) < 1)
 					{
@@ -298,7 +298,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
                 {
 					Singleton.SoundManagerValvatix.PlaySFX(SoundManagerValvatix.TypeOfSFX.SHINE);
 					GetMostMiddleControl().GetComponent<LotteryItem>().ThisItemWin();
-					gameObject.gameObject.GetComponent<ScrollRect>().StopMovement();
+					gameObject.GetComponent<ScrollRect>().StopMovement();
 
                     blink.GetComponent<BlinkUI>().StartMoveing(false);
 
@@ -325,8 +325,8 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
                 if (phase == StateMachine.StateMachinePhase.INIT)
                 {
                     
-                    gameObject.gameObject.GetComponent<ScrollRect>().StopMovement();
-					gameObject.gameObject.GetComponent<ScrollRect>().enabled = false;
+                    gameObject.GetComponent<ScrollRect>().StopMovement();
+					gameObject.GetComponent<ScrollRect>().enabled = false;
 					_bCancelLottery = true;
                 }    
             break;
@@ -334,7 +334,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
             case LotteryState.SCORLL_ERROR_TO_SLOW:
                 if (phase == StateMachine.StateMachinePhase.INIT)
                 {
-                    gameObject.gameObject.GetComponent<ScrollRect>().StopMovement();
+                    gameObject.GetComponent<ScrollRect>().StopMovement();
                 }
                 break;
         }
@@ -380,7 +380,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 	private void UpdateLotteryItemsPosition()
 	{
 
-		if (gameObject.gameObject.GetComponent<ScrollRect>().velocity.x < 0f)
+		if (gameObject.GetComponent<ScrollRect>().velocity.x < 0f)
 		{
 			GameObject leftControl = GetMostLeftControl();
 			
@@ -391,7 +391,7 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 			}
 			
 		}
-		else if (gameObject.gameObject.GetComponent<ScrollRect>().velocity.x >= 0f)
+		else if (gameObject.GetComponent<ScrollRect>().velocity.x >= 0f)
 		{
 			
 			GameObject rightControl = GetMostRightControl();
@@ -529,20 +529,20 @@ public class LotteryScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 		{
 			SetState(LotteryState.IDLE);
 		}
-		else if ( Mathf.Abs(gameObject.gameObject.GetComponent<ScrollRect>().velocity.x) < lotteryMinSpeed)
+		else if ( Mathf.Abs(gameObject.GetComponent<ScrollRect>().velocity.x) < lotteryMinSpeed)
 		{
             SetState(LotteryState.SCORLL_ERROR_TO_SLOW);
         }
 		else
 		{
 
-			if( gameObject.gameObject.GetComponent<ScrollRect>().velocity.x > lotteryMaxSpeed)
+			if( gameObject.GetComponent<ScrollRect>().velocity.x > lotteryMaxSpeed)
 			{
-				gameObject.gameObject.GetComponent<ScrollRect>().velocity = new Vector2(lotteryMaxSpeed, 0f);
+				gameObject.GetComponent<ScrollRect>().velocity = new Vector2(lotteryMaxSpeed, 0f);
 			}
-			else if (gameObject.gameObject.GetComponent<ScrollRect>().velocity.x < -lotteryMaxSpeed)
+			else if (gameObject.GetComponent<ScrollRect>().velocity.x < -lotteryMaxSpeed)
 			{
-				gameObject.gameObject.GetComponent<ScrollRect>().velocity = new Vector2(-lotteryMaxSpeed, 0f);
+				gameObject.GetComponent<ScrollRect>().velocity = new Vector2(-lotteryMaxSpeed, 0f);
 			}
 
 			SetState(LotteryState.START_LOTTERY);
