@@ -223,16 +223,15 @@ public class CollectionsInputController : BaseInputController
             case "LeftButton":
                 if (actionType == ButtonTriggerControl.ButtonActionType.POINTER_UP)
                 {
-                    // The step is 8, matching NUMBER_OF_ITEMS_SHOWN; the start index stays a
-                    // multiple of 8 only while these match, and the button interactable flags keep
-                    // it within the list.
+                    // The step is one page; the button interactable flags keep the start index
+                    // within the list.
                     if (_activeTab == 0)
                     {
-                        _heroesCollectionStartIndex -= 8;
+                        _heroesCollectionStartIndex -= NUMBER_OF_ITEMS_SHOWN;
                     }
                     else
                     {
-                        _mapCollectionStartIndex -= 8;
+                        _mapCollectionStartIndex -= NUMBER_OF_ITEMS_SHOWN;
                     }
                     UpdateCollectionPage();
                 }
@@ -242,11 +241,11 @@ public class CollectionsInputController : BaseInputController
                 {
                     if (_activeTab == 0)
                     {
-                        _heroesCollectionStartIndex += 8;
+                        _heroesCollectionStartIndex += NUMBER_OF_ITEMS_SHOWN;
                     }
                     else
                     {
-                        _mapCollectionStartIndex += 8;
+                        _mapCollectionStartIndex += NUMBER_OF_ITEMS_SHOWN;
                     }
                     UpdateCollectionPage();
                 }

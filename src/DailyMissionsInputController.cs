@@ -76,13 +76,13 @@ public class DailyMissionsInputController : BaseInputController
             Singleton.DataManager.ProfileManager.RefreshDailyMissions();
             MissionSelector.PopulateScrollViewWithItemsAndReturnActiveMissionIndex();
             
-            // Scans backwards so the lowest index with missionStatus 1 wins; if none match, the
+            // Scans backwards so the lowest index with status UNLOCKED wins; if none match, the
             // view stays on item 0.
             int index = 0;
             var daily = Singleton.DataManager.ProfileManager.Viewer.GetDailyMissions();
             for (int i = daily.Count - 1; i >= 0; i--)
             {
-                if (daily[i].missionStatus == 1)
+                if (daily[i].missionStatus == (int)ProfileDataManager.MissionStatusEnum.UNLOCKED)
                 {
                     index = i;
                 }
