@@ -1198,7 +1198,7 @@ public class DataManager : BaseSingletonObject {
             if (profileVersion < ConfigDataManager.APPLICATION_VERSION) {
                 // Handlers see the old version before appVersion is overwritten below, and the
                 // overwrite is saved through the dirty mark.
-                OnApplicationUpdate((float)profileVersion);
+                OnApplicationUpdate(profileVersion);
 
                 // Assign new application version
                 Data.appVersion = ConfigDataManager.APPLICATION_VERSION.ToString();
@@ -1227,14 +1227,14 @@ public class DataManager : BaseSingletonObject {
             }
 
             ReplaceProfileData(profileToInstall);
-            OnProfileDataRefresh.Invoke((ProfileData)Data);
+            OnProfileDataRefresh.Invoke(Data);
 
             MarkProfileAsDirty();
         }
 
         public void ForceRefreshProfile() {
 
-            OnProfileDataRefresh.Invoke((ProfileData)Data);
+            OnProfileDataRefresh.Invoke(Data);
         }
         #endregion
 
@@ -1298,11 +1298,11 @@ public class DataManager : BaseSingletonObject {
                 // A profile left unencrypted is read as plain XML. Then both plain files are
                 // deleted, so only the encrypted files are used from now on. If that read gives
                 // nothing, the encrypted copy and then the built-in default are tried below.
-                if (File.Exists((string)PathData.ProfileDataFilePath) && CRYPTO_KEY != Usefull.Crypto.ECryptoKey.NO_ENCRYPTION) {
+                if (File.Exists(PathData.ProfileDataFilePath) && CRYPTO_KEY != Usefull.Crypto.ECryptoKey.NO_ENCRYPTION) {
                     profileData = LoadProfileCachedData(PathData.ProfileDataFilePath, Usefull.Crypto.ECryptoKey.NO_ENCRYPTION);
 
-                    File.Delete((string)PathData.ProfileDataFilePath);
-                    File.Delete((string)PathData.ProfileDataCopyFilePath);
+                    File.Delete(PathData.ProfileDataFilePath);
+                    File.Delete(PathData.ProfileDataCopyFilePath);
                 } else {
                     profileData = LoadProfileCachedData(GetProfileFilePath(), CRYPTO_KEY);
                 }
@@ -1362,8 +1362,8 @@ public class DataManager : BaseSingletonObject {
             // The previous file is copied aside before it is overwritten. An interrupted write
             // still leaves the last good profile at the copy path, which LazyLoadProfileData tries
             // next. On the very first save there is nothing to copy.
-            if (File.Exists((string)pathProfile)) {
-                File.Copy((string)pathProfile, (string)pathProfileCopy, true);
+            if (File.Exists(pathProfile)) {
+                File.Copy(pathProfile, pathProfileCopy, true);
             }
 
             if (collectData) {
@@ -1378,7 +1378,7 @@ public class DataManager : BaseSingletonObject {
             profileDataToSave.FileSyncData.revision++;
             profileDataToSave.FileSyncData.change += profileDataToSave.FileSyncData.changeSet;
 
-            XMLSerializer.SerializeToXML(profileDataToSave, (string)pathProfile, CRYPTO_KEY);
+            XMLSerializer.SerializeToXML(profileDataToSave, pathProfile, CRYPTO_KEY);
 
             // With DEFAULT_KEY this returns at once. It removes the encrypted file only when
             // encryption is off. File.Delete does not throw when the file is absent.
@@ -2267,7 +2267,7 @@ public class DataManager : BaseSingletonObject {
             }
 
             ReplaceTemporaryData(temporaryToInstall);
-            OnTemporaryDataRefresh((TemporaryData)Data);
+            OnTemporaryDataRefresh(Data);
 
             // Handlers are called before the save, so they can adjust the installed data first.
             SaveTemporaryDataInternal(temporaryToInstall);
@@ -2362,15 +2362,15 @@ public class DataManager : BaseSingletonObject {
             string pathTemporary = GetTemporaryFilePath();
             string pathTemporaryCopy = GetTemporaryFileCopyPath();
             // The old file is kept as the copy before overwriting, as for the profile.
-            if (File.Exists((string)pathTemporary)) {
-                File.Copy((string)pathTemporary, (string)pathTemporaryCopy, true);
+            if (File.Exists(pathTemporary)) {
+                File.Copy(pathTemporary, pathTemporaryCopy, true);
             }
 
             if (collectData) {
                 OnCollectTemporaryDataToSave(temporaryDataToSave); // call this handler to collect all data that must to be saved
             }
 
-            XMLSerializer.SerializeToXML(temporaryDataToSave, (string)pathTemporary, CRYPTO_KEY);
+            XMLSerializer.SerializeToXML(temporaryDataToSave, pathTemporary, CRYPTO_KEY);
 
             CleanupOtherTemporaryFiles();
         }
