@@ -3353,8 +3353,8 @@ public class DataManager : BaseSingletonObject {
             }
 
             public AIDifficultySettings GetAIDifficultySettingsForQuickMatch() {
-                int kothDifficultyLvl = _configRawData.difficultyData.AIDifficulty.quickMatchDifficulty;
-                AIDifficultySettings settings = GetAIDifficultySettings(kothDifficultyLvl);
+                int quickMatchDifficultyLvl = _configRawData.difficultyData.AIDifficulty.quickMatchDifficulty;
+                AIDifficultySettings settings = GetAIDifficultySettings(quickMatchDifficultyLvl);
                 return settings;
             }
 

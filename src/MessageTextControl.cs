@@ -8,8 +8,8 @@ public class MessageTextControl : MonoBehaviour
 {
 	Vector3 target;
 	bool move = false;
-	RectTransform faceButton;
-	Vector3 buttonVelocity = Vector3.zero;
+	RectTransform messageRect;
+	Vector3 moveVelocity = Vector3.zero;
 	float smoothTime = 0.1f;
 	private static float _hideAfterSeconds = 3f;
 
@@ -30,14 +30,14 @@ public class MessageTextControl : MonoBehaviour
 
 	void Start()
 	{
-		faceButton = GetComponent<RectTransform>();
+		messageRect = GetComponent<RectTransform>();
 	}
 
 	void Update()
 	{
 		if (move)
 		{
-			faceButton.transform.localPosition = Vector3.SmoothDamp(this.transform.localPosition, target, ref buttonVelocity, smoothTime);
+			messageRect.transform.localPosition = Vector3.SmoothDamp(this.transform.localPosition, target, ref moveVelocity, smoothTime);
 
 			// Stops only on an exact Y match.
 			if (this.transform.localPosition.y == target.y)

@@ -31,12 +31,12 @@ public class NotificationManager : BaseSingletonObject
 	}
 
 	/// <summary>
-	/// Despite the name, true means the app is going to the background, when reminders are
+	/// True means the app is going to the background, when reminders are
 	/// scheduled; returning cancels them.
 	/// </summary>
-	public void OnApplicationPause(bool focus)
+	public void OnApplicationPause(bool pause)
 	{
-		if (focus)
+		if (pause)
 		{
 			CollectAndScheduleNotification();
 		}

@@ -80,9 +80,9 @@ public class RateThisAppManager : BaseSingletonObject
 		{
 	        // Show Rate Us Popup after 24h from last rate us sro popup
 	        System.DateTime datetimeUTCNow = System.DateTime.UtcNow;
-	        System.DateTime datetimeUTCLastSession = Singleton.DataManager.ProfileManager.Viewer.GetRateUsLastDate();
+	        System.DateTime datetimeUTCLastRateUs = Singleton.DataManager.ProfileManager.Viewer.GetRateUsLastDate();
 
-			System.TimeSpan timespan = datetimeUTCNow - datetimeUTCLastSession;
+			System.TimeSpan timespan = datetimeUTCNow - datetimeUTCLastRateUs;
 			int iTotalHours = (int)timespan.TotalHours;
 
 			if (iTotalHours >= 24) {
@@ -99,9 +99,9 @@ public class RateThisAppManager : BaseSingletonObject
 		{
 			// Delay Category
 	        System.DateTime datetimeUTCNow = System.DateTime.UtcNow;
-	        System.DateTime datetimeUTCLastSession = Singleton.DataManager.ProfileManager.Viewer.GetRateUsLastDate();
+	        System.DateTime datetimeUTCLastRateUs = Singleton.DataManager.ProfileManager.Viewer.GetRateUsLastDate();
 
-			System.TimeSpan timespan = datetimeUTCNow - datetimeUTCLastSession;
+			System.TimeSpan timespan = datetimeUTCNow - datetimeUTCLastRateUs;
 			int iTotalHours = (int)timespan.TotalHours;
 
 			if (iTotalHours >= 24) {

@@ -19,7 +19,7 @@ public class TimeMachine : BaseSingletonObject
         UTC_TIME_LOCAL,
         UTC_TIME_SERWER
     }
-    private const float PHYSYCS_WARMUP_SCALE = 0.02f;
+    private const float NORMAL_FIXED_TIME_DELTA = 0.02f;
     private const float EARTH_PHYSICS_SPEED = 1f;
     private const float WATER_PHYSICS_SPEED = 1.13f;
     private const float TIME_TO_CALL_RESTART = 300;
@@ -231,7 +231,7 @@ public class TimeMachine : BaseSingletonObject
         if(!_bPauseLock)
         {
             Singleton.TimeMachine.timeScale = 1f;
-            Singleton.TimeMachine.fixedTimeDelta = PHYSYCS_WARMUP_SCALE;
+            Singleton.TimeMachine.fixedTimeDelta = NORMAL_FIXED_TIME_DELTA;
         }
 
     }
@@ -250,7 +250,7 @@ public class TimeMachine : BaseSingletonObject
     public void UnpauseGame()
     {
         Singleton.TimeMachine.timeScale = 1f;
-        Singleton.TimeMachine.fixedTimeDelta = PHYSYCS_WARMUP_SCALE;
+        Singleton.TimeMachine.fixedTimeDelta = NORMAL_FIXED_TIME_DELTA;
         _bPauseLock = false;
     }
     //----------------------------------  UTC Time ------------------------------------------//
