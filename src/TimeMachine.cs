@@ -74,7 +74,7 @@ public class TimeMachine : BaseSingletonObject
 
     //------------------------------------------------------//
 
-    private float _fixedTimeDelta = 0.02f;
+    private float _fixedTimeDelta = NORMAL_FIXED_TIME_DELTA;
 
     private float _timeScale;
     private float _previousTimeReal;
