@@ -108,7 +108,7 @@ public class BaseCamera : MonoBehaviour
 	/// float.MaxValue marks "no zoom running": ZoomUpdate only advances while this is not above
 	/// _fZoomTime.
 	/// </summary>
-	private float _fZoomToCurrentTime = 3.40282347E+38f;
+	private float _fZoomToCurrentTime = float.MaxValue;
 
 	private AnimationCurve _currentZoomCurve;
 
@@ -135,7 +135,7 @@ public class BaseCamera : MonoBehaviour
 		_fShakeTime = 0f;
 		_fMoveToCurrentTime = 0f;
 		_fShakeCurrentTime = 0f;
-		_fZoomToCurrentTime = 3.40282347E+38f;
+		_fZoomToCurrentTime = float.MaxValue;
 		_bShakeInProgress = false;
 		_cameraState = ECameraState.CAMERA_STOP_MOVE;
 		// A zero-length MoveTo to the origin puts the state in CAMERA_MOVE_TO, so the next
@@ -580,7 +580,7 @@ public class BaseCamera : MonoBehaviour
 
 	private void SetZoomImidiate()
 	{
-		_fZoomToCurrentTime = 3.40282347E+38f;
+		_fZoomToCurrentTime = float.MaxValue;
 		_fLinearProgres = 1f;
 		_fCurrentCameraOrtho = _fDestOrtho;
 		SetNewCameraOrtoSize(_fDestOrtho);
@@ -604,7 +604,7 @@ public class BaseCamera : MonoBehaviour
 		_currentZoomCurve = GetCurve(curveType);
 		// Durations under TIME_EPSILON apply the size at once, so a zero time never divides by
 		// zero in ZoomUpdate.
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}
@@ -624,7 +624,7 @@ public class BaseCamera : MonoBehaviour
 		_fZoomTime = t;
 		_fZoomToCurrentTime = 0f;
 		_currentZoomCurve = GetCurve(curveType);
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}
@@ -644,7 +644,7 @@ public class BaseCamera : MonoBehaviour
 		_fZoomTime = t;
 		_fZoomToCurrentTime = 0f;
 		_currentZoomCurve = GetCurve(curveType);
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}
@@ -660,12 +660,12 @@ public class BaseCamera : MonoBehaviour
 		_fStartOrtographicSize = _myCamera.orthographicSize;
 		// Returns to DEF_ORTHO_SIZE. Unlike the other zooms, the target is not clamped here;
 		// SetNewCameraOrtoSize clamps it when applied.
-		_fDestOrtho = 15.36f;
+		_fDestOrtho = DEF_ORTHO_SIZE;
 		_fCurrentCameraOrtho = _fStartOrtographicSize;
 		_fZoomTime = t;
 		_fZoomToCurrentTime = 0f;
 		_currentZoomCurve = GetCurve(curveType);
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}
@@ -682,7 +682,7 @@ public class BaseCamera : MonoBehaviour
 		_fZoomTime = t;
 		_fZoomToCurrentTime = 0f;
 		_currentZoomCurve = GetCurve(curveType);
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}
@@ -697,7 +697,7 @@ public class BaseCamera : MonoBehaviour
 		_fZoomTime = t;
 		_fZoomToCurrentTime = 0f;
 		_currentZoomCurve = GetCurve(curveType);
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}
@@ -717,7 +717,7 @@ public class BaseCamera : MonoBehaviour
 		_fZoomTime = t;
 		_fZoomToCurrentTime = 0f;
 		_currentZoomCurve = GetCurve(curveType);
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}
@@ -743,7 +743,7 @@ public class BaseCamera : MonoBehaviour
 		}
 		_fZoomToCurrentTime = 0f;
 		_currentZoomCurve = GetCurve(curveType);
-		if (_fZoomTime < 0.001f)
+		if (_fZoomTime < TIME_EPSILON)
 		{
 			SetZoomImidiate();
 		}

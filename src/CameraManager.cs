@@ -37,8 +37,8 @@ public class CameraManager : BaseSingletonObject
 
     private void OnSceneLoad(ScenesManager.ESceneType sceneType, ScenesManager.LevelStatePhase phase)
     {
-        // Only the first load phase (value 0) triggers a refresh; later phases are ignored.
-        if (phase != 0)
+        // Only the first load phase (BEGIN) triggers a refresh; later phases are ignored.
+        if (phase != ScenesManager.LevelStatePhase.BEGIN)
         {
             return;
         }

@@ -44,7 +44,7 @@ public class MoveingCloud : MonoBehaviour {
 	}
 
 	private void StartMove(){
-		_stateMachine = new StateMachine (0, StateMachine.StateMachinePhase.PROGRESS);
+		_stateMachine = new StateMachine ((int)MovePattern.IDLE, StateMachine.StateMachinePhase.PROGRESS);
 		_stateMachine.OnProcessStateAndPhase += OnProcessStateAndPhase;
 		SetState (MovePattern.MOVE);
 	}

@@ -353,7 +353,7 @@ public class SoundManagerValvatix : BaseSingletonObject
     /// Plays one effect and returns its AudioSource, or null when nothing is played. The default
     /// volume is float.MaxValue, which is passed on unchanged to SoundManager.
     /// </summary>
-    public AudioSource PlaySFX(SoundManagerValvatix.TypeOfSFX type, float volume = 3.40282347E+38f)
+    public AudioSource PlaySFX(SoundManagerValvatix.TypeOfSFX type, float volume = float.MaxValue)
     {
         // On the main menu every effect is blocked except CLICK_SOUND and WHITE_NOISE. This check
         // runs before the mute check, so POP_LIKE, although it is unmutable, still stays silent on
