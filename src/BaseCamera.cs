@@ -299,7 +299,7 @@ public class BaseCamera : MonoBehaviour
 
 	public Vector2 ScreenToWorldPosition(Vector2 v2ScreenPosition)
 	{
-		return (Vector2)_myCamera.ScreenToWorldPoint(v2ScreenPosition);
+		return _myCamera.ScreenToWorldPoint(v2ScreenPosition);
 	}
 
 	public Vector2 WorldToScreenPosition(Vector2 v2ScreenPosition)
@@ -353,7 +353,7 @@ public class BaseCamera : MonoBehaviour
 				// after a zero-time move stops because any positive deltaTime exceeds 0.
 				_fLinearProgres = _fMoveToCurrentTime / _fMoveToTime;
 			}
-			if ((bool)_TargetRigidBody && _TargetRigidBody.velocity.x != 0f)
+			if (_TargetRigidBody && _TargetRigidBody.velocity.x != 0f)
 			{
 				// Once the target moves horizontally again, following resumes with the same
 				// factors and duration.

@@ -56,7 +56,7 @@ public class BaseCameraOperator : MonoBehaviour
           // Damping per frame is clamped to the whole speed, e.g. 5 × 0.02 s removes 10 %, and no
           // frame can reverse the direction.
           _v3SlideSpeed -= _v3SlideSpeed * Mathf.Clamp01(speedDamping * Singleton.TimeMachine.deltaTimeReal);
-            MainCamera.Move((Vector2)(_v3SlideSpeed*Singleton.TimeMachine.deltaTimeReal), BaseCamera.ECameraCurve.CURVE_LINEAR);
+            MainCamera.Move(_v3SlideSpeed*Singleton.TimeMachine.deltaTimeReal, BaseCamera.ECameraCurve.CURVE_LINEAR);
 
             // The slide stops once the speed drops below 1 world unit per second.
             if (_v3SlideSpeed.sqrMagnitude < 1f)
@@ -145,7 +145,7 @@ public class BaseCameraOperator : MonoBehaviour
                     // would make it infinite.
                     _v3SlideSpeed = v3TransDelta / Singleton.TimeMachine.deltaTimeReal;
                   
-                    MainCamera.Move((Vector2)v3TransDelta, BaseCamera.ECameraCurve.CURVE_LINEAR);
+                    MainCamera.Move(v3TransDelta, BaseCamera.ECameraCurve.CURVE_LINEAR);
                     break;
 
                 case Gestures.Slide.SlidePhase.SLIDE_ENDED :

@@ -122,7 +122,7 @@ public class GUIWidgetInput : MonoBehaviour {
         switch( dragDropDesc.state ) {
             case CameraSelector.DragDropDesc.State.START:
                 OnDragDrop( DragDesc.DragState.DRAG_START, 
-                    (Vector3)(dragDropDesc.screenPosition),
+                    dragDropDesc.screenPosition,
                     dragDropDesc.dragPositionWorld, 
                     dragDropDesc.dragDeltaPositionWorld, 
                     dragDropDesc.objectDragPointPositionWithOffset
@@ -131,7 +131,7 @@ public class GUIWidgetInput : MonoBehaviour {
 
             case CameraSelector.DragDropDesc.State.DRAG:
                OnDragDrop( DragDesc.DragState.DRAG, 
-                   (Vector3)(dragDropDesc.screenPosition),
+                   dragDropDesc.screenPosition,
                     dragDropDesc.dragPositionWorld, 
                     dragDropDesc.dragDeltaPositionWorld, 
                     dragDropDesc.objectDragPointPositionWithOffset
@@ -140,7 +140,7 @@ public class GUIWidgetInput : MonoBehaviour {
 
             case CameraSelector.DragDropDesc.State.DROP:
                 OnDragDrop( DragDesc.DragState.DROP, 
-                    (Vector3)(dragDropDesc.screenPosition),
+                    dragDropDesc.screenPosition,
                     dragDropDesc.dragPositionWorld, 
                     dragDropDesc.dragDeltaPositionWorld, 
                     dragDropDesc.objectDragPointPositionWithOffset
@@ -150,7 +150,7 @@ public class GUIWidgetInput : MonoBehaviour {
             
             case CameraSelector.DragDropDesc.State.CANCEL:
                OnDragDrop( DragDesc.DragState.DRAG_CANCEL, 
-                   (Vector3)(dragDropDesc.screenPosition),
+                   dragDropDesc.screenPosition,
                     dragDropDesc.dragPositionWorld, 
                     dragDropDesc.dragDeltaPositionWorld, 
                     dragDropDesc.objectDragPointPositionWithOffset

@@ -405,8 +405,8 @@ public class HorizontalScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
         //设置Item之间的边距
         _iStartingItem = startingItem;
         _iCurrentItem = _iStartingItem;
-		((HorizontalLayoutGroup)_scrollRect.content.GetComponent<HorizontalLayoutGroup>()).padding.left = (int)(AnchorPaddingNodeLeft.transform.localPosition.x - AnchorNodeLeft.transform.localPosition.x);
-		((HorizontalLayoutGroup)_scrollRect.content.GetComponent<HorizontalLayoutGroup>()).padding.right = (int)(AnchorNodeRight.transform.localPosition.x - AnchorPaddingNodeRight.transform.localPosition.x);
+		_scrollRect.content.GetComponent<HorizontalLayoutGroup>().padding.left = (int)(AnchorPaddingNodeLeft.transform.localPosition.x - AnchorNodeLeft.transform.localPosition.x);
+		_scrollRect.content.GetComponent<HorizontalLayoutGroup>().padding.right = (int)(AnchorNodeRight.transform.localPosition.x - AnchorPaddingNodeRight.transform.localPosition.x);
 		// Layout must be rebuilt before sampling snap positions, otherwise the old padding would
 		// be recorded.
 		LayoutRebuilder.ForceRebuildLayoutImmediate(_scrollRect.content.GetComponent<RectTransform>());
