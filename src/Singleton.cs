@@ -288,16 +288,16 @@ public class Singleton : MonoBehaviour {
 		_textManager = new TextManager();
 		_textManagerS = _textManager;
 		
-		_cameraManager = new global::CameraManager();
+		_cameraManager = new CameraManager();
 		_cameraManagerS = _cameraManager;
 
-		_particleManager = new global::ParticleManager();
+		_particleManager = new ParticleManager();
 		_particleManagerS = _particleManager;
 		
         _errorHandler = new ErrorHandler();
 		_errorHandlerS = _errorHandler;
 		
-        _externalUtillsManager = new global::ExternalUtillsManager();
+        _externalUtillsManager = new ExternalUtillsManager();
 		_externalUtillsManagerS = _externalUtillsManager;
 
         _eventManager = new EventManager();
@@ -342,10 +342,10 @@ public class Singleton : MonoBehaviour {
         _appsFlyerManager = new AppsFlyerManager();
         _appsFlyerManagerS = _appsFlyerManager;
 
-        _notificationManager = new global::NotificationManager();
+        _notificationManager = new NotificationManager();
         _notificationManagerS = _notificationManager;
         
-        _tutorialManager = new global::TutorialManager();
+        _tutorialManager = new TutorialManager();
         _tutorialManagerS = _tutorialManager;
         
         _statsManager = new StatsManager();
