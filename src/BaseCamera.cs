@@ -76,9 +76,9 @@ public class BaseCamera : MonoBehaviour
 
 	private float _fOffsetMin;
 
-	private float _fOffsetSpeedFactory;
+	private float _fOffsetSpeedFactor;
 
-	private float _fZoomSpeedFactory;
+	private float _fZoomSpeedFactor;
 
 	private Vector3 _v3StartPosition = Vector3.zero;
 
@@ -302,14 +302,14 @@ public class BaseCamera : MonoBehaviour
 		return _myCamera.ScreenToWorldPoint(v2ScreenPosition);
 	}
 
-	public Vector2 WorldToScreenPosition(Vector2 v2ScreenPosition)
+	public Vector2 WorldToScreenPosition(Vector2 v2WorldPosition)
 	{
-		return _myCamera.WorldToScreenPoint(v2ScreenPosition);
+		return _myCamera.WorldToScreenPoint(v2WorldPosition);
 	}
 
-	public Vector2 WorldToVirtualScreenPosition(Vector2 v2ScreenPosition)
+	public Vector2 WorldToVirtualScreenPosition(Vector2 v2WorldPosition)
 	{
-		Vector2 screenPosition = _myCamera.WorldToScreenPoint(v2ScreenPosition);
+		Vector2 screenPosition = _myCamera.WorldToScreenPoint(v2WorldPosition);
 		Vector2 result = default(Vector2);
 		// Maps pixels to a virtual screen REFER_SCREEN_SIZE units high, then shifts the origin to
 		// the screen centre.
@@ -357,7 +357,7 @@ public class BaseCamera : MonoBehaviour
 			{
 				// Once the target moves horizontally again, following resumes with the same
 				// factors and duration.
-				SetTarget(_TargetRigidBody, _fZoomSpeedFactory, _fOffsetMin, _fOffsetSpeedFactory, ECameraCurve.CURVE_ACCELERATE_SLOWDOWN, _fMoveToTime);
+				SetTarget(_TargetRigidBody, _fZoomSpeedFactor, _fOffsetMin, _fOffsetSpeedFactor, ECameraCurve.CURVE_ACCELERATE_SLOWDOWN, _fMoveToTime);
 			}
 			float t = _currentMoveCurve.Evaluate(_fLinearProgres);
 			_v3CurrentPosition = Vector3.Lerp(_v3StartPosition, _v3DestPosition, t);
@@ -382,12 +382,12 @@ public class BaseCamera : MonoBehaviour
 					float speed = Mathf.Abs(_TargetRigidBody.velocity.x);
 					// Leads the target in its direction of travel by a distance proportional to
 					// speed. Example: speed 10 and factor 0.5 put the camera 5 units ahead.
-					_v3CurrentPosition.x = _TargetRigidBody.position.x + _fOffsetSpeedFactory * speed * Mathf.Sign(_TargetRigidBody.velocity.x);
+					_v3CurrentPosition.x = _TargetRigidBody.position.x + _fOffsetSpeedFactor * speed * Mathf.Sign(_TargetRigidBody.velocity.x);
 					_v3CurrentPosition.y = _TargetRigidBody.position.y;
 					_v3CurrentPosition.z = _myCamera.transform.position.z;
 					// Zoom grows with speed but is hard-limited to 7..15, separately from the
 					// min/max ortho range.
-					float targetOrtho = Mathf.Clamp(_fMinOrtho + _fZoomSpeedFactory * speed, 7f, 15f);
+					float targetOrtho = Mathf.Clamp(_fMinOrtho + _fZoomSpeedFactor * speed, 7f, 15f);
 					if (_bSetTargetInTime)
 					{
 						_fCurrentCameraOrtho = _myCamera.orthographicSize;
@@ -396,7 +396,7 @@ public class BaseCamera : MonoBehaviour
 						// Blends position and size from the current camera state only when the
 						// lead exceeds the minimum offset and the zoom exceeds the minimum;
 						// otherwise it snaps to the minimum offset.
-						if (speed * _fOffsetSpeedFactory > _fOffsetMin && targetOrtho > _fMinOrtho)
+						if (speed * _fOffsetSpeedFactor > _fOffsetMin && targetOrtho > _fMinOrtho)
 						{
 							_v3CurrentPosition.x = _v3StartPosition.x + (_v3CurrentPosition.x - _v3StartPosition.x) * curveValue;
 							_fCurrentCameraOrtho = Mathf.Lerp(_fCurrentCameraOrtho, targetOrtho, curveValue);
@@ -522,8 +522,8 @@ public class BaseCamera : MonoBehaviour
 		_v3DestPosition = new Vector3(rb.transform.position.x, rb.transform.position.y, _myCamera.transform.position.z);
 		_TargetRigidBody = rb;
 		_fOffsetMin = offsetMin;
-		_fZoomSpeedFactory = zoomSpeedFactor;
-		_fOffsetSpeedFactory = offsetSpeedFactor;
+		_fZoomSpeedFactor = zoomSpeedFactor;
+		_fOffsetSpeedFactor = offsetSpeedFactor;
 		_cameraState = ECameraState.CAMERA_FOLLOW;
 	}
 

@@ -441,22 +441,22 @@ public class Singleton : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Unity passes true when the app goes to background, despite the parameter name. Notifications
+	/// Unity passes true when the app goes to background. Notifications
 	/// and scenes see every transition, before the time and recording services.
 	/// </summary>
-	void OnApplicationPause(bool focus)
+	void OnApplicationPause(bool pause)
     {
     	if(IsValid == false)
 			return;
 
-		_notificationManager.OnApplicationPause(focus);
-        _scenesManager.OnApplicationPause(focus);		
-        _dataManager.OnApplicationPause(focus);
+		_notificationManager.OnApplicationPause(pause);
+        _scenesManager.OnApplicationPause(pause);		
+        _dataManager.OnApplicationPause(pause);
 		
-		if(focus)
+		if(pause)
 		{
-			_timeMachine.OnApplicationPause(focus);
-			_everyPlayManager.OnApplicationPause(focus);
+			_timeMachine.OnApplicationPause(pause);
+			_everyPlayManager.OnApplicationPause(pause);
 			
 			// Shows the pause popup when the app is backgrounded mid-battle, so the player resumes
 			// into a paused battle. The small delay is passed to ShowPopup.
@@ -465,8 +465,8 @@ public class Singleton : MonoBehaviour {
 		}
 		else
         {			
-			_timeMachine.OnApplicationPause(focus);
-			_everyPlayManager.OnApplicationPause(focus);
+			_timeMachine.OnApplicationPause(pause);
+			_everyPlayManager.OnApplicationPause(pause);
 		}
     }
     

@@ -31,10 +31,10 @@ public class StylusAndroidHover : IStylusDevice
 		var UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		var currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-		using (var unityPlayer = new AndroidJavaClass("com.valvatix.hoverplugin.HoverPluginValvatix"))
+		using (var pluginClass = new AndroidJavaClass("com.valvatix.hoverplugin.HoverPluginValvatix"))
 		{
 			// No need to call Activity.onCreate explicitly as this is already performed by the underlying UnityPlayer.
-			_plugin = unityPlayer.CallStatic<AndroidJavaObject>("Initialize", currentActivity);
+			_plugin = pluginClass.CallStatic<AndroidJavaObject>("Initialize", currentActivity);
 		}
 	}
 
