@@ -288,16 +288,16 @@ public class Singleton : MonoBehaviour {
 		_textManager = new TextManager();
 		_textManagerS = _textManager;
 		
-		_cameraManager = new global::CameraManager();
+		_cameraManager = new CameraManager();
 		_cameraManagerS = _cameraManager;
 
-		_particleManager = new global::ParticleManager();
+		_particleManager = new ParticleManager();
 		_particleManagerS = _particleManager;
 		
         _errorHandler = new ErrorHandler();
 		_errorHandlerS = _errorHandler;
 		
-        _externalUtillsManager = new global::ExternalUtillsManager();
+        _externalUtillsManager = new ExternalUtillsManager();
 		_externalUtillsManagerS = _externalUtillsManager;
 
         _eventManager = new EventManager();
@@ -342,10 +342,10 @@ public class Singleton : MonoBehaviour {
         _appsFlyerManager = new AppsFlyerManager();
         _appsFlyerManagerS = _appsFlyerManager;
 
-        _notificationManager = new global::NotificationManager();
+        _notificationManager = new NotificationManager();
         _notificationManagerS = _notificationManager;
         
-        _tutorialManager = new global::TutorialManager();
+        _tutorialManager = new TutorialManager();
         _tutorialManagerS = _tutorialManager;
         
         _statsManager = new StatsManager();
@@ -441,22 +441,22 @@ public class Singleton : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Unity passes true when the app goes to background, despite the parameter name. Notifications
+	/// Unity passes true when the app goes to background. Notifications
 	/// and scenes see every transition, before the time and recording services.
 	/// </summary>
-	void OnApplicationPause(bool focus)
+	void OnApplicationPause(bool pause)
     {
     	if(IsValid == false)
 			return;
 
-		_notificationManager.OnApplicationPause(focus);
-        _scenesManager.OnApplicationPause(focus);		
-        _dataManager.OnApplicationPause(focus);
+		_notificationManager.OnApplicationPause(pause);
+        _scenesManager.OnApplicationPause(pause);		
+        _dataManager.OnApplicationPause(pause);
 		
-		if(focus)
+		if(pause)
 		{
-			_timeMachine.OnApplicationPause(focus);
-			_everyPlayManager.OnApplicationPause(focus);
+			_timeMachine.OnApplicationPause(pause);
+			_everyPlayManager.OnApplicationPause(pause);
 			
 			// Shows the pause popup when the app is backgrounded mid-battle, so the player resumes
 			// into a paused battle. The small delay is passed to ShowPopup.
@@ -465,8 +465,8 @@ public class Singleton : MonoBehaviour {
 		}
 		else
         {			
-			_timeMachine.OnApplicationPause(focus);
-			_everyPlayManager.OnApplicationPause(focus);
+			_timeMachine.OnApplicationPause(pause);
+			_everyPlayManager.OnApplicationPause(pause);
 		}
     }
     
