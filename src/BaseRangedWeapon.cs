@@ -33,7 +33,7 @@ public class BaseRangedWeapon : BaseWeaponControl {
 			// good.
 			if(ParentTransform.GetComponentInParent<Character>().IsPlayerDefeated())
 				return;
-				GameObject obj = (GameObject)GameObject.Instantiate(ProjectilePrefab);
+				GameObject obj = GameObject.Instantiate(ProjectilePrefab);
 	
 				obj.transform.position = ProjectileSpawnPosition.position;
 				obj.GetComponent<BaseProjectileControl>().Shooter = GetPlayer();

@@ -145,7 +145,7 @@ public class Chain2DGenerator : Obstacle
         // at both ends, the last link is never attached to PointB.
         if (hasWeightOnEnd)
         {
-            Weight = (GameObject)Instantiate(WeightPrefab);
+            Weight = Instantiate(WeightPrefab);
             Weight.layer = LayerMask.NameToLayer("Obstacles");
             Weight.transform.parent = gameObject.transform;
             var weightSR = Weight.GetComponent<SpriteRenderer>();

@@ -183,7 +183,7 @@ public class ItemManager : BaseSingletonObject
 		{
 			case ScenesManager.LevelStatePhase.BEGIN:
 				// Looked up again on each level entry because the previous scene's object is gone.
-				layoutDescriptor = (LayoutDescriptor)UnityEngine.Object.FindObjectOfType(typeof(LayoutDescriptor));
+				layoutDescriptor = UnityEngine.Object.FindObjectOfType<LayoutDescriptor>();
 
 				if (layoutDescriptor != null)
 				{

@@ -84,7 +84,7 @@ public class ParticleManager : BaseSingletonObject
 				{
 					// The container is found by object name each time a level is entered; without
 					// it, spawning fails.
-					particleContainer = GameObject.Find("particleContainer").GetComponent(typeof(ParticleContainer)) as ParticleContainer;
+					particleContainer = GameObject.Find("particleContainer").GetComponent<ParticleContainer>();
 				}
 				else
 				{
