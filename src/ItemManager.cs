@@ -261,7 +261,6 @@ public class ItemManager : BaseSingletonObject
 
 	public string GetWeaponName(Weapon weapon)
 	{
-		string nameToReturn = string.Empty;
 		switch (weapon)
 		{
 			case Weapon.HAMMER:

@@ -119,8 +119,7 @@ public class ParticleManager : BaseSingletonObject
 			DebugUtils.LogError("There is no such particle");
 			return null;
 		}
-		Vector3 pos = worldPos;
-		pControl.gameObject.transform.position = pos;
+		pControl.gameObject.transform.position = worldPos;
 		pControl.Play(playbackSpeed, destroyAfterPlaying);
 		return pControl;
 	}
@@ -135,8 +134,7 @@ public class ParticleManager : BaseSingletonObject
 		}
 		// Parented at zero local offset so the effect follows the target object.
 		pControl.gameObject.transform.parent = goToAttach.transform;
-		Vector3 pos = Vector3.zero;
-		pControl.gameObject.transform.localPosition = pos;
+		pControl.gameObject.transform.localPosition = Vector3.zero;
 		pControl.Play(1.0f, false);
 		return pControl;
 	}
