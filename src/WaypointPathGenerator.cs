@@ -103,11 +103,11 @@ public class WaypointPathGenerator : Obstacle {
 	private float _angle;
 	private float r;
 	private float maxAngle;
-    private static float maxAngleHalf = 3.14159265f;
+    private static float maxAngleHalf = Mathf.PI;
     /// <summary>
     /// Pi/2: every circle fragment is a quarter turn.
     /// </summary>
-    private static float maxAngleQuater = 1.57079632f;
+    private static float maxAngleQuater = Mathf.PI / 2;
 
 	/// <summary>
 	/// Expects PathList to be non-empty and GeneratePath to have filled PointList and CircleList
