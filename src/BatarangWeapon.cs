@@ -26,7 +26,7 @@ public class BatarangWeapon : BaseRangedWeapon
     /// </summary>
     private StateMachine _stateMachine = new StateMachine(0, StateMachine.StateMachinePhase.PROGRESS);
 
-    private enum MiniGunEnum
+    private enum WeaponStateEnum
     {
         WAIT_TO_LOAD = 0,
         LOAD = 1,
@@ -48,7 +48,7 @@ public class BatarangWeapon : BaseRangedWeapon
         // The volley is spread evenly over ShootTime, e.g. 1 second with 3 batarangs gives one
         // every 0.333 seconds.
         shootTimePerProjectile = ShootTime/batarangNumber;
-        ChangeState(MiniGunEnum.WAIT_TO_LOAD);
+        ChangeState(WeaponStateEnum.WAIT_TO_LOAD);
     }
 
 
@@ -56,7 +56,7 @@ public class BatarangWeapon : BaseRangedWeapon
     /// Once the owning player is defeated no new state is entered, so the cycle freezes in its
     /// current state.
     /// </summary>
-    private void ChangeState(MiniGunEnum newState)
+    private void ChangeState(WeaponStateEnum newState)
     {
         if (ParentTransform.GetComponentInParent<Character>().IsPlayerDefeated())
         {
@@ -120,9 +120,9 @@ public class BatarangWeapon : BaseRangedWeapon
 
     private void OnProcessStateAndPhase(StateMachine.StatePhaseDesc statePhaseDesc)
     {
-        switch ((MiniGunEnum)statePhaseDesc.state)
+        switch ((WeaponStateEnum)statePhaseDesc.state)
         {
-            case MiniGunEnum.LOAD:
+            case WeaponStateEnum.LOAD:
                 if (statePhaseDesc.phase == StateMachine.StateMachinePhase.INIT)
                 {
                  
@@ -138,10 +138,10 @@ public class BatarangWeapon : BaseRangedWeapon
                     }
                 } else if (statePhaseDesc.phase == StateMachine.StateMachinePhase.DONE)
                 {
-                    ChangeState(MiniGunEnum.SHOOT);
+                    ChangeState(WeaponStateEnum.SHOOT);
                 }
                 break;
-            case MiniGunEnum.SHOOT:
+            case WeaponStateEnum.SHOOT:
                 if (statePhaseDesc.phase == StateMachine.StateMachinePhase.PROGRESS)
                 {
                     // Measured from the last shot, not a fixed schedule, so frame jitter can shift
@@ -159,10 +159,10 @@ public class BatarangWeapon : BaseRangedWeapon
                     }
                 } else if (statePhaseDesc.phase == StateMachine.StateMachinePhase.DONE)
                 {
-                    ChangeState(MiniGunEnum.UNLOAD);
+                    ChangeState(WeaponStateEnum.UNLOAD);
                 }
                     break;
-            case MiniGunEnum.UNLOAD:
+            case WeaponStateEnum.UNLOAD:
                 if (statePhaseDesc.phase == StateMachine.StateMachinePhase.INIT)
                 {
                     
@@ -176,10 +176,10 @@ public class BatarangWeapon : BaseRangedWeapon
                 }
                 else if (statePhaseDesc.phase == StateMachine.StateMachinePhase.DONE)
                 {
-                    ChangeState(MiniGunEnum.WAIT_TO_LOAD);
+                    ChangeState(WeaponStateEnum.WAIT_TO_LOAD);
                 }                 
                 break;
-            case MiniGunEnum.WAIT_TO_LOAD:
+            case WeaponStateEnum.WAIT_TO_LOAD:
                 if (statePhaseDesc.phase == StateMachine.StateMachinePhase.INIT)
                 {
                    
@@ -192,7 +192,7 @@ public class BatarangWeapon : BaseRangedWeapon
                     }
                 } else if (statePhaseDesc.phase == StateMachine.StateMachinePhase.DONE)
                 {
-                    ChangeState(MiniGunEnum.LOAD);
+                    ChangeState(WeaponStateEnum.LOAD);
                 }                
                 break;
         }

@@ -208,9 +208,9 @@ public class Chain2DGenerator : Obstacle
 
         // Every piece of code that attaches a joint to an anchor finds this child by the name
         // "helper". Renaming it breaks chain generation.
-        var hep = new GameObject("helper");
-        hep.transform.parent = PointA.transform;
-        hep.transform.localPosition = new Vector3(0, 0, 0);
+        var helper = new GameObject("helper");
+        helper.transform.parent = PointA.transform;
+        helper.transform.localPosition = new Vector3(0, 0, 0);
 
         if (!isFreeHanging)
         {
@@ -228,9 +228,9 @@ public class Chain2DGenerator : Obstacle
             spriteR.flipX = true;
             spriteR.flipY = true;
 
-            var hepB = new GameObject("helper");
-            hepB.transform.parent = PointB.transform;
-            hepB.transform.localPosition = new Vector3(0, 0, 0);
+            var helperB = new GameObject("helper");
+            helperB.transform.parent = PointB.transform;
+            helperB.transform.localPosition = new Vector3(0, 0, 0);
         }
     }
 

@@ -116,8 +116,8 @@ public class ItemManager : BaseSingletonObject
 		}
 
 		int idx = UnityEngine.Random.Range(0, possibilitiesCount);
-		Booster weaponToReturn = (Booster)possibilityMask[idx];
-		string nameToReturn = GetBoosterName(weaponToReturn);
+		Booster boosterToReturn = (Booster)possibilityMask[idx];
+		string nameToReturn = GetBoosterName(boosterToReturn);
 		return nameToReturn;
 	}
 
