@@ -116,8 +116,8 @@ public class ItemManager : BaseSingletonObject
 		}
 
 		int idx = UnityEngine.Random.Range(0, possibilitiesCount);
-		Booster weaponToReturn = (Booster)possibilityMask[idx];
-		string nameToReturn = GetBoosterName(weaponToReturn);
+		Booster boosterToReturn = (Booster)possibilityMask[idx];
+		string nameToReturn = GetBoosterName(boosterToReturn);
 		return nameToReturn;
 	}
 
@@ -183,7 +183,7 @@ public class ItemManager : BaseSingletonObject
 		{
 			case ScenesManager.LevelStatePhase.BEGIN:
 				// Looked up again on each level entry because the previous scene's object is gone.
-				layoutDescriptor = (LayoutDescriptor)UnityEngine.Object.FindObjectOfType(typeof(LayoutDescriptor));
+				layoutDescriptor = UnityEngine.Object.FindObjectOfType<LayoutDescriptor>();
 
 				if (layoutDescriptor != null)
 				{
@@ -261,7 +261,6 @@ public class ItemManager : BaseSingletonObject
 
 	public string GetWeaponName(Weapon weapon)
 	{
-		string nameToReturn = string.Empty;
 		switch (weapon)
 		{
 			case Weapon.HAMMER:
